@@ -1,0 +1,53 @@
+namespace RegistrationProcessModels.Models
+{
+    public class EmailOTPResult
+    {
+        /// <summary>
+        ///Get or sets the response message of email OTP.
+        /// </summary>
+        public string EmailOTPResponse { get; set; }
+
+        /// <summary>
+        ///Get or sets the token for validating OTP.
+        /// </summary>
+        public string Token { get; set; }
+
+        /// <summary>
+        ///Get or sets the enum to indicate the action of OTP request.
+        /// </summary>
+        public OTPRequestFrom RequestFrom { get; set; }
+
+        /// <summary>
+        /// Get or sets the state of validating user with sent OTP.
+        /// </summary>
+        public UserOTPValidate ValidateUser { get; set; }
+    }
+
+    /// <summary>
+    /// OTP Request source from.
+    /// </summary>
+    public enum OTPRequestFrom
+    {
+        Invitation = 0,
+        ForgotPassword = 1
+    }
+
+    /// <summary>
+    /// Email OTP Status.
+    /// </summary>
+    public enum EmailOTPstatusAPI
+    {
+        Sent = 0,
+        Verified = 1
+    }
+
+    /// <summary>
+    /// OTP User validation status.
+    /// </summary>
+    public enum UserOTPValidate
+    {
+        Failed = 0,
+        SuccessNewUser = 1,
+        SccessExistingUser = 2
+    }
+}

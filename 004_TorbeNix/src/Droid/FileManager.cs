@@ -1,0 +1,437 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using SMDatabase;
+using Android.Util;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.WindowsAzure.Storage;
+using Microsoft.WindowsAzure.Storage.Auth;
+using Microsoft.WindowsAzure.Storage.Blob;
+using Microsoft.WindowsAzure.Storage.DataMovement;
+
+using Android.App;
+
+using AlleNia.Azure;
+using AlleNia.Azure.Blob;
+
+namespace TorbeNix.Droid
+{
+	public static class FileManager
+	{
+		#region Fields
+
+		const string ShareName = "landatro";
+		const string Container = "landatro";
+		const string AccountKey = "<storage-account-key>";
+		static AzureBlobStorage mystorage;
+		static CancellationTokenSource cts;
+
+		static Version userVersion,appVersion;
+
+		static string andVersionName = "2.0.3";
+		static string iosVersionName = "1.2.3";
+
+		static string version, platform;
+
+		#endregion
+
+		#region Events
+
+		public static event OnFileProgressChanged FileProgressChanged;
+
+		#endregion
+
+		public static void Open()
+		{
+			mystorage = LandatroStorage;
+		}
+
+		public static AzureBlobStorage LandatroStorage
+		{
+			get
+			{
+				return new AzureBlobStorage(Container, AccountKey);
+			}
+		}
+
+		public static async Task<bool> UploadProfile(string filepath, string profileName)
+		{
+			try
+			{
+				Stream stream = File.OpenRead(filepath);
+
+				CloudBlobContainer container = new CloudBlobContainer(new Uri(SharedPrefs.TeamToken));
+				CloudBlockBlob blob = container.GetBlockBlobReference("Profile/" + profileName + ".jpg");
+				await blob.UploadFromStreamAsync(stream);
+
+				return true;
+			}
+			catch (FormatException e){
+				return false;
+			}
+			catch (OperationCanceledException e) {
+				return false;
+			}
+			catch (Exception e){
+				return false;
+			}
+		}
+
+		public static Task<bool> DownloadProfile(string filename)
+		{
+			return Task.Run(async() =>
+			{
+				try
+				{
+					MemoryStream stream = new MemoryStream();
+
+					CloudBlobContainer container = new CloudBlobContainer(new Uri(SharedPrefs.TeamToken));
+					CloudBlockBlob blob = container.GetBlockBlobReference("Profile/" + filename + ".jpg");
+
+					if (await blob.ExistsAsync())
+					{
+						await blob.DownloadToStreamAsync(stream);
+
+						if (stream != null && stream.Length > 0)
+						{
+							string path = Util.ProfileDirectory(filename);
+
+							if (File.Exists(path))
+							{
+								File.Delete(path);
+							}
+
+							using (FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite))
+							{
+								stream.WriteTo(fileStream);
+
+								fileStream.Close();
+								stream.Close();
+							}
+						}
+
+						return true;
+					}
+					else
+						return false;
+				}
+				catch (AlleNia.Azure.AzureException)
+				{
+					return false;
+				}
+				catch (Exception ex)
+				{
+					return false;
+				}
+			});
+		}
+
+		public static async Task<bool> UploadFile(string filepath, string filename, string username, int id)
+		{
+			try
+			{
+				string dir = Path.GetFileName(Path.GetDirectoryName(filepath));
+
+				Contact contact = SMDatabase.DataAccess.GetContact(dir);
+				if (contact != null)
+				{
+					version = contact.Version;
+					platform = contact.Platform;
+				}
+				else
+				{
+					Log.Debug("FileUpload", "Contact is null to get user version, downloading as Non-encrypted file...");
+
+					bool uploadStatus = await FileUpload(id, filepath, username, filename);
+					if (!uploadStatus)
+                    {
+						await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Failed);
+
+						return false;
+					}
+					else
+						return true;
+				}
+
+				userVersion = new Version(version);
+				if (platform == "0")
+				{
+					appVersion = new Version(andVersionName);
+				}
+				else
+				{
+					appVersion = new Version(iosVersionName);
+				}
+
+				if (userVersion > appVersion)
+				{
+					string directory = Path.GetDirectoryName(filepath);
+					Java.IO.File encryptionfile = new Java.IO.File(directory, "Encpt-" + filename);
+
+					var encstatus = Util.EncryptFile(filepath, encryptionfile.AbsolutePath);
+
+					if (encstatus == 1)
+					{
+						Log.Debug("FileEncryption", "File Encrypted Successfully...");
+
+						bool uploadStatus = await FileUpload(id, encryptionfile.AbsolutePath, username, filename);
+						if (!uploadStatus)
+						{
+							await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Failed);
+
+							return false;
+						}
+						else
+						{
+							if (encryptionfile.Exists())
+								encryptionfile.Delete();
+
+							return true;
+						}
+					}
+					else
+					{
+						Log.Debug("FileEncryption", "File Encryption is Failed...");
+
+						await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Failed);
+
+						if (encryptionfile.Exists())
+							encryptionfile.Delete();
+
+						return false;
+					}				
+				}
+				else
+				{
+					Log.Debug("FileUpload", "Lower version, Uploading as Non-encrypted file...");
+
+					bool uploadStatus = await FileUpload(id, filepath, username, filename);
+					if (!uploadStatus)
+					{
+						await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Failed);
+
+						return false;
+					}
+					else
+						return true;
+				}	
+			}
+			catch (FormatException e)
+			{
+				return false;
+			}
+			catch (OperationCanceledException e)
+			{
+				return false;
+			}
+			catch (Exception e)
+			{
+				await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Failed);
+
+				return false;
+			}
+		}
+
+		public static Task<bool> DownloadFile(string filename, string opponentUserName, int id)
+		{
+			return Task.Run(async () =>
+			{
+				try
+				{
+					CloudBlobContainer container = new CloudBlobContainer(new Uri(SharedPrefs.TeamToken));
+					CloudBlockBlob blob = container.GetBlockBlobReference(opponentUserName + "/Sent/" + filename);
+					string path = Util.LocalFileDirectory(opponentUserName, filename);
+
+					Contact contact = SMDatabase.DataAccess.GetContact(opponentUserName);
+					if (contact != null)
+					{
+						version = contact.Version;
+						platform = contact.Platform;
+					}
+					else
+					{
+						Log.Debug("FileDownload", "Contact is null to get user version, downloading as Non-encrypted file...");
+
+						bool doqueststatus = await FileDownload(id, opponentUserName, filename, path);
+						if (!doqueststatus)
+						{
+							await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Failed);
+
+							return false;
+						}
+						else
+							await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Completed);
+
+						return true;
+					}
+
+					userVersion = new Version(version);
+
+					if (platform == "0")
+					{
+						appVersion = new Version(andVersionName);
+					}
+					else
+					{
+						appVersion = new Version(iosVersionName);
+					}
+
+					if (userVersion > appVersion)
+					{
+						string dpath = Util.LocalFileDirectory(opponentUserName, "Encpt-" + filename);
+
+						bool downloadStatus = await FileDownload(id, opponentUserName, filename, dpath);
+						if (!downloadStatus)
+						{
+							await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Failed);
+
+							Log.Debug("FileDownload", "Exception at File Downloading...");
+
+							if (File.Exists(dpath))
+								File.Delete(dpath);
+
+							return false;
+						}
+						else
+						{
+							string decpath = Util.LocalFileDirectory(opponentUserName, filename);
+							var declocation = Util.DecryptFile(dpath, decpath);
+							if (declocation == 1)
+							{
+								await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Completed);
+
+								if (File.Exists(dpath))
+									File.Delete(dpath);
+
+								Log.Debug("FileDownload", "File Decrypted Successfully...");
+
+								return true;
+							}
+							else
+							{
+								await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Failed);
+
+								if(File.Exists(decpath))
+									File.Delete(decpath);
+
+								Log.Debug("FileDownload", "File Decryption Failed...");
+
+								return false;
+							}
+						}				
+					}
+					else
+					{
+						bool downloadStatus = await FileDownload(id, opponentUserName, filename, path);
+						if (!downloadStatus)
+						{
+							await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Failed);
+
+							Log.Debug("FileDownload", "Exception at File Downloading...");
+
+							return false;
+						}
+						else
+						{
+							await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Completed);
+
+							return true;
+						}								
+					}			
+				}
+				catch (AlleNia.Azure.AzureException)
+				{
+					return false;
+				}
+				catch (Exception ex)
+				{
+					await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Failed);
+
+					return false;
+				}
+			});
+		}
+
+		public static Task<string> GenerateSasToken()
+		{
+			return Task.Run(async () =>
+			{
+				if (mystorage == null)
+					Open();
+
+				cts = new CancellationTokenSource();
+				await mystorage.SetAccessPolicyAsync(Container, "landatropolicy", DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow.AddYears(10),
+													Access.Read | Access.Write | Access.Delete | Access.List);
+
+				string token = mystorage.GetSharedAccessSignature(Container, "landatropolicy");
+
+				return token;
+			});
+		}
+
+		public static async Task<bool> FileUpload(int id, string filepath, string username, string filename)
+		{
+			try
+			{
+				CloudBlobContainer container = new CloudBlobContainer(new Uri(SharedPrefs.TeamToken));
+				CloudBlockBlob blob = container.GetBlockBlobReference(username + "/Sent/" + filename);
+
+				await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Started);
+
+				Stream stream = File.OpenRead(filepath);
+				await blob.UploadFromStreamAsync(stream);
+
+				await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Completed);
+
+				Log.Debug("FileUpload", "File Uploaded Successfully...");
+
+				return true;
+			}
+			catch (Exception e)
+			{
+				await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Failed);
+
+				return false;
+			}		
+		}
+
+		public static async Task<bool> FileDownload(int id, string opponentUserName, string filename, string filePath)
+		{
+			try
+			{
+				string blobName = string.Format(opponentUserName + "/Sent/" + filename);
+				var blob = GetCloudBlob(blobName, BlobType.BlockBlob);
+
+				await TransferManager.DownloadAsync(blob, filePath);
+
+				Log.Debug("FileDownload", "File Downloaded Successfully...");
+
+				return true;
+			}
+			catch (Exception e)
+			{
+				await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Failed);
+
+				return false;
+			}			
+		}
+
+		public static CloudBlob GetCloudBlob(string blobName, BlobType blobType)
+		{
+			CloudBlobContainer container = new CloudBlobContainer(new Uri(SharedPrefs.TeamToken));
+
+			switch (blobType)
+			{
+				case BlobType.BlockBlob:
+					return container.GetBlockBlobReference(blobName);
+				case BlobType.PageBlob:
+					return container.GetPageBlobReference(blobName);
+				case BlobType.AppendBlob:
+					return container.GetAppendBlobReference(blobName);
+				default:
+					throw new ArgumentException(string.Format("Invalid blob type {0}", blobType.ToString()), "blobType");
+			}
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+using System.Runtime.CompilerServices;
+
+namespace AlleNia
+{
+    public interface IAsyncEnumerator<T>
+    {
+        Task<bool> Next();
+        T Current { get; }
+    }
+}

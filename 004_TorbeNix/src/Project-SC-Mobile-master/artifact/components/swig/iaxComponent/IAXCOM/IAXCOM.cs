@@ -1,0 +1,5 @@
+public delegate void OnMyDisplayNameChanged();
+
+public delegate void OnMyProfileChanged();
+
+public delegate void OnUnikIDGenerated();
