@@ -11,8 +11,6 @@ using SIPComponent;
 
 namespace TorbeNix.Droid
 {
-	public delegate void OnGSMCallStateChanged();
-
 	public class BroadcastReceivers
 	{
 		// Broadcast receiver for GSM state changes

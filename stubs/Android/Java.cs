@@ -1,0 +1,14 @@
+// Stand-in for the Java bridge of Mono.Android: the base object the app's types derive from.
+using System;
+
+namespace Java.Lang
+{
+	public class Object : IDisposable
+	{
+		public IntPtr Handle { get; protected set; }
+
+		public virtual void Dispose()
+		{
+		}
+	}
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Linq;
+using System.Text;
+using In.Co.Lanleria.PelneTra;
+using TorbeNix.Droid;
+using Xunit;
+
+namespace TorbeNix.Tests
+{
+	public class CoreTests
+	{
+		[Fact]
+		public void Base32RoundTripUsesItsOwnAlphabet()
+		{
+			var data = Encoding.UTF8.GetBytes("TorbeNix key 42");
+			var text = Base32.ToBase32String(data);
+			Assert.All(text, c => Assert.Contains(c, Base32.ValidChars));
+			Assert.Equal(data, Base32.FromBase32String(text));
+		}
+
+		[Fact]
+		public async System.Threading.Tasks.Task EncryptedKeyOpensOnlyWithItsPassword()
+		{
+			var share = Encoding.UTF8.GetBytes("share bytes of the user");
+			var key = await Crypto.GetEncryptedKey(share, "Secret#1");
+			var opened = await Crypto.GetDecryptedKey(key, "Secret#1");
+			Assert.Equal(System.Security.Cryptography.SHA256.HashData(share), opened);
+			Assert.Null(await Crypto.GetDecryptedKey(key, "wrong"));
+		}
+
+		[Fact]
+		public void VisualCryptographySharesJoinBackToTheData()
+		{
+			var data = Enumerable.Range(0, 300).Select(i => (byte)(i * 7)).ToArray();
+			VCBinary._seed = 0x5a;
+			var shares = VCBinary.Encrypt(data, 3);
+			Assert.Equal(data.Length * 3, shares.Length);
+			Assert.NotEqual(data, shares.Take(data.Length).ToArray());
+			Assert.Equal(data, VCBinary.Decrypt(shares, 3));
+		}
+	}
+}
