@@ -17,7 +17,7 @@ namespace Android.Graphics
 		public int ToArgb() => (A << 24) | (R << 16) | (G << 8) | B;
 	}
 
-	public class Bitmap : Java.Lang.Object
+	public partial class Bitmap : Java.Lang.Object
 	{
 	}
 }

@@ -1,0 +1,32 @@
+using System;
+using Android.App;
+using Android.Content;
+using Android.OS;
+
+namespace TorbeNix.Droid
+{
+	[Activity(Label = "TorbeNix", MainLauncher = true, NoHistory = true, Theme = "@style/Theme.AppCompat.Light.NoActionBar")]
+	public class SplashActivity : Activity
+	{
+		protected override void OnCreate(Bundle savedInstanceState)
+		{
+			base.OnCreate(savedInstanceState);
+			SharedPrefs.context = this;
+			if (SharedPrefs.IsPinEnabled)
+			{
+				var intent = new Intent(this, typeof(CheckPinActivity));
+				intent.PutExtra("CalledFrom", "Splash");
+				StartActivity(intent);
+			}
+			else if (!string.IsNullOrEmpty(SharedPrefs.Password))
+			{
+				StartActivity(typeof(DashboardActivity));
+			}
+			else
+			{
+				StartActivity(typeof(WelcomeActivity));
+			}
+			Finish();
+		}
+	}
+}
