@@ -93,6 +93,8 @@ namespace Android.App
 		internal static void StartActivity(Context from, Intent intent, int requestCode)
 		{
 			intent = new Intent(intent);
+			if (!intent.HasCategory(Intent.CategoryHome) && (intent.ComponentType == null || !typeof(Activity).IsAssignableFrom(intent.ComponentType)))
+				throw new ActivityNotFoundException("No Activity found to handle " + intent);
 			Looper.MainLooper.Post(() =>
 			{
 				if (intent.HasCategory(Intent.CategoryHome))
@@ -103,8 +105,6 @@ namespace Android.App
 						Hide(top);
 					return;
 				}
-				if (intent.ComponentType == null || !typeof(Activity).IsAssignableFrom(intent.ComponentType))
-					throw new ActivityNotFoundException("No Activity found to handle " + intent);
 				var previous = stack.LastOrDefault(a => !a.IsFinishing);
 				if ((intent.Flags & ActivityFlags.ClearTask) != 0)
 					foreach (var a in stack.ToArray())
@@ -135,6 +135,7 @@ namespace Android.App
 				activity.Start();
 				activity.resumed = true;
 				activity.Resume();
+				CreateOptionsMenu(activity);
 				if (previous != null && !previous.IsFinishing)
 					previous.Stop();
 			});
@@ -174,6 +175,20 @@ namespace Android.App
 				activity.Stop();
 				activity.Destroy();
 			});
+		}
+
+		/// <summary>Starts an activity of the app by its class name with string extras KEY=VALUE, as "am start" does.</summary>
+		public static void Start(string activityName, string[] extras)
+		{
+			var type = app.GetTypes().FirstOrDefault(t => t.Name == activityName && typeof(Activity).IsAssignableFrom(t)) ?? throw new ArgumentException("no activity " + activityName);
+			var intent = new Intent(Application.Context, type).SetFlags(ActivityFlags.NewTask);
+			foreach (var kv in extras)
+			{
+				var i = kv.IndexOf('=');
+				intent.PutExtra(kv.Substring(0, i), kv.Substring(i + 1));
+			}
+			StartActivity(Application.Context, intent, -1);
+			WaitIdle();
 		}
 
 		/// <summary>Waits until the main thread has nothing left to run now (pending delayed posts aside).</summary>
@@ -253,7 +268,14 @@ namespace Android.App
 		{
 			OnMain(() =>
 			{
-				Current?.OnBackPressed();
+				var dialog = OpenDialog;
+				if (dialog != null)
+				{
+					if (dialog.Cancelable)
+						dialog.Dismiss();
+				}
+				else
+					Current?.OnBackPressed();
 				return 0;
 			});
 			WaitIdle();
@@ -268,14 +290,13 @@ namespace Android.App
 				var top = Current;
 				sb.AppendLine(top == null ? "== (home screen)" : "== " + top.GetType().Name);
 				if (top?.content != null)
-					foreach (var v in top.content.All().Where(v => v.Shown))
-					{
-						var name = v.Id != 0 ? Resources.App.NameOf("Id", v.Id) : null;
-						var state = v.Describe();
-						if (name == null && state == null)
-							continue;
-						sb.AppendLine("  " + (name ?? "-") + " " + v.GetType().Name + (state != null ? " " + state : "") + (v.Enabled ? "" : " [disabled]"));
-					}
+					Describe(top.content, "  ", sb);
+				if (top != null)
+					foreach (var m in DescribeMenus(top))
+						sb.AppendLine(m);
+				var dialog = OpenDialog;
+				if (dialog != null)
+					sb.AppendLine("  dialog: " + dialog.GetType().Name + " " + dialog.Describe());
 				lock (gate)
 				{
 					foreach (var t in toasts.Skip(toastsShown))
@@ -292,6 +313,34 @@ namespace Android.App
 		}
 
 		static int toastsShown;
+
+		static void Describe(View v, string indent, StringBuilder sb)
+		{
+			if (v.Visibility != ViewStates.Visible)
+				return;
+			var name = v.Id != 0 ? Resources.App.NameOf("Id", v.Id) : null;
+			var state = v.Describe();
+			var list = v as AdapterView<IListAdapter>;
+			if (list != null)
+				state = list.Count + " rows";
+			if (name != null || state != null)
+			{
+				sb.AppendLine(indent + (name ?? "-") + " " + v.GetType().Name + (state != null ? " " + state : "") + (v.Enabled ? "" : " [disabled]"));
+				indent += "  ";
+			}
+			if (list != null)
+			{
+				for (int i = 0; i < list.Rows.Count; i++)
+				{
+					var row = new StringBuilder();
+					Describe(list.Rows[i], "", row);
+					sb.AppendLine(indent + "[" + i + "] " + row.ToString().Replace(Environment.NewLine, " | ").TrimEnd(' ', '|'));
+				}
+			}
+			else if (v is ViewGroup g)
+				for (int i = 0; i < g.ChildCount; i++)
+					Describe(g.GetChildAt(i), indent, sb);
+		}
 	}
 
 	public partial class ActivityNotFoundException : Exception

@@ -92,12 +92,6 @@ namespace Android.Views
 
 		internal virtual View Find(Func<View, bool> match) => match(this) ? this : null;
 
-		/// <summary>The views below this one, itself included, in layout order.</summary>
-		internal virtual IEnumerable<View> All()
-		{
-			yield return this;
-		}
-
 		internal bool Shown
 		{
 			get
@@ -160,8 +154,6 @@ namespace Android.Views
 		}
 
 		internal override View Find(Func<View, bool> match) => match(this) ? this : children.Select(c => c.Find(match)).FirstOrDefault(v => v != null);
-
-		internal override IEnumerable<View> All() => new View[] { this }.Concat(children.SelectMany(c => c.All()));
 	}
 
 	public partial class LayoutInflater : Java.Lang.Object
