@@ -20,7 +20,7 @@ namespace Launcher
 			Console.WriteLine("TorbeNix on the Android stand-in; data in " + Host.DataDir + ". " + Help);
 			Console.Write(Host.Screen());
 			string line;
-			while (Console.Out.Flush() is var _ && (line = Console.ReadLine()) != null)
+			while ((line = Console.ReadLine()) != null)
 			{
 				line = line.Trim();
 				if (line.Length == 0)
