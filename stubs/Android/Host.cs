@@ -65,11 +65,11 @@ namespace Android.App
 			Launch();
 		}
 
-		/// <summary>Opens the app from the launcher icon: its MainLauncher activity.</summary>
+		/// <summary>Opens the app from the launcher icon afresh: its MainLauncher activity on a cleared back stack.</summary>
 		public static void Launch()
 		{
 			var main = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-			StartActivity(Application.Context, new Intent(Application.Context, main).SetFlags(ActivityFlags.NewTask), -1);
+			StartActivity(Application.Context, new Intent(Application.Context, main).SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask), -1);
 			WaitIdle();
 		}
 
