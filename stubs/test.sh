@@ -2,6 +2,7 @@
 # Builds the app and runs its tests (README: "Build and test").
 set -euo pipefail
 cd "$(dirname "$0")/.."
+bash stubs/servers.sh
 out=$(mktemp)
 set +e
 dotnet test tests/TorbeNix.Tests 2>&1 | tee "$out"
