@@ -1886,6 +1886,25 @@ namespace TorbeNix.Droid
 			{
 			}
 		}
+		
+		public partial class String
+		{
+			
+			// aapt resource value: 0x7f0d0000
+			public const int rest_base_address = 2131558400;
+			
+			// aapt resource value: 0x7f0d0001
+			public const int xmpp_domain = 2131558401;
+			
+			static String()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private String()
+			{
+			}
+		}
 	}
 }
 #pragma warning restore 1591

@@ -21,6 +21,16 @@ namespace RegistrationProcessModels.Models
         /// Get or sets the state of validating user with sent OTP.
         /// </summary>
         public UserOTPValidate ValidateUser { get; set; }
+
+        /// <summary>
+        /// Get or sets the mobile number the user was invited with.
+        /// </summary>
+        public string Mobile { get; set; }
+
+        /// <summary>
+        /// Get or sets the address of the XMPP server.
+        /// </summary>
+        public string XmppIPAddress { get; set; }
     }
 
     /// <summary>
@@ -29,7 +39,10 @@ namespace RegistrationProcessModels.Models
     public enum OTPRequestFrom
     {
         Invitation = 0,
-        ForgotPassword = 1
+        ForgotPassword = 1,
+        SignIn = 2,
+        FromSignupPage = 3,
+        FromForgotPasswordPage = 4
     }
 
     /// <summary>
@@ -48,6 +61,14 @@ namespace RegistrationProcessModels.Models
     {
         Failed = 0,
         SuccessNewUser = 1,
-        SccessExistingUser = 2
+        SccessExistingUser = 2,
+        /// <summary>
+        /// A registered user: the sign-in succeeded.
+        /// </summary>
+        Valid = SccessExistingUser,
+        /// <summary>
+        /// Not yet a registered user: the mobile number is to be validated next.
+        /// </summary>
+        Invalid = SuccessNewUser
     }
 }

@@ -11,5 +11,15 @@ namespace RegistrationProcessModels.Models
         /// Get or sets the token for forgot password.
         /// </summary>
         public string Token { get; set; }
+
+        /// <summary>
+        /// Get or sets the verification code (the validated mobile OTP) of a forgotten password.
+        /// </summary>
+        public string ForgotPassword { get; set; }
+
+        /// <summary>
+        /// Get or sets the mobile number of the user.
+        /// </summary>
+        public string Mobile { get; set; }
     }
 }

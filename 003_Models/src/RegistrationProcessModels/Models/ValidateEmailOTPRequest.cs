@@ -16,5 +16,10 @@ namespace RegistrationProcessModels.Models
         /// Get or sets the team name of invitation request.
         /// </summary>
         public string TeamName { get; set; }
+
+        /// <summary>
+        /// Get or sets whether the OTP was sent for a forgotten password.
+        /// </summary>
+        public bool IsForgotPassword { get; set; }
     }
 }

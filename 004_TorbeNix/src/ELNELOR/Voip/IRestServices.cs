@@ -19,5 +19,11 @@ namespace TorbeNix.Droid
         Task<bool> SetPassword(ResetPassword pwdReqArgs);
         [Post("/user/forgotpwd")]
         Task<bool> ForgotPassword(ForgotPassword pwdReqArgs);
+        [Post("/user/login")]
+        ServiceResponse Login([Body] ValidateEmailOTPRequest emailOTPReqArgs);
+        [Post("/email/validateotp")]
+        Task<ServiceResponse> ValidateOTPAsync([Body] ValidateEmailOTPRequest emailOTPReqArgs);
+        [Post("/user/resetpassword")]
+        Task<bool> ResetPasswordAsync([Body] ResetPassword pwdReqArgs);
     }
 }

@@ -72,5 +72,26 @@ namespace TorbeNix.Droid {
             var arguments = new object[] { pwdReqArgs };
             return (Task<bool>)methodImpls["ForgotPassword"](Client, arguments);
         }
+
+        
+        public virtual ServiceResponse Login(ValidateEmailOTPRequest emailOTPReqArgs)
+        {
+            var arguments = new object[] { emailOTPReqArgs };
+            return (ServiceResponse)methodImpls["Login"](Client, arguments);
+        }
+
+        
+        public virtual Task<ServiceResponse> ValidateOTPAsync(ValidateEmailOTPRequest emailOTPReqArgs)
+        {
+            var arguments = new object[] { emailOTPReqArgs };
+            return (Task<ServiceResponse>)methodImpls["ValidateOTPAsync"](Client, arguments);
+        }
+
+        
+        public virtual Task<bool> ResetPasswordAsync(ResetPassword pwdReqArgs)
+        {
+            var arguments = new object[] { pwdReqArgs };
+            return (Task<bool>)methodImpls["ResetPasswordAsync"](Client, arguments);
+        }
     }
 }
