@@ -16,6 +16,135 @@ namespace TorbeNix.Droid
 		public partial class Drawable
 		{
 			
+			// aapt resource value: 0x7f600002
+			public const int DefaultProfileImg = 2136997890;
+			
+			// aapt resource value: 0x7f600003
+			public const int Default_Profile_Pic = 2136997891;
+			
+			// aapt resource value: 0x7f600004
+			public const int ProfileImage1 = 2136997892;
+			
+			// aapt resource value: 0x7f600005
+			public const int ProfilePlaceholder = 2136997893;
+			
+			// aapt resource value: 0x7f600006
+			public const int SUAAA0 = 2136997894;
+			
+			// aapt resource value: 0x7f600007
+			public const int Slider = 2136997895;
+			
+			// aapt resource value: 0x7f600008
+			public const int back48 = 2136997896;
+			
+			// aapt resource value: 0x7f600009
+			public const int box_frame_primary_alt = 2136997897;
+			
+			// aapt resource value: 0x7f60000a
+			public const int broadcast_icon = 2136997898;
+			
+			// aapt resource value: 0x7f60000b
+			public const int call = 2136997899;
+			
+			// aapt resource value: 0x7f60000c
+			public const int defaultContact = 2136997900;
+			
+			// aapt resource value: 0x7f60000d
+			public const int defaultProfilePic = 2136997901;
+			
+			// aapt resource value: 0x7f60000e
+			public const int emptyimg = 2136997902;
+			
+			// aapt resource value: 0x7f60000f
+			public const int file_manager_folder = 2136997903;
+			
+			// aapt resource value: 0x7f600010
+			public const int file_recent_tab = 2136997904;
+			
+			// aapt resource value: 0x7f600011
+			public const int file_user_tab = 2136997905;
+			
+			// aapt resource value: 0x7f600012
+			public const int filesIcon = 2136997906;
+			
+			// aapt resource value: 0x7f600013
+			public const int ic_action_Chat = 2136997907;
+			
+			// aapt resource value: 0x7f600014
+			public const int ic_chat = 2136997908;
+			
+			// aapt resource value: 0x7f600015
+			public const int ic_contacts = 2136997909;
+			
+			// aapt resource value: 0x7f600016
+			public const int ic_documents = 2136997910;
+			
+			// aapt resource value: 0x7f600017
+			public const int ic_double_tick = 2136997911;
+			
+			// aapt resource value: 0x7f600018
+			public const int ic_drawer = 2136997912;
+			
+			// aapt resource value: 0x7f600019
+			public const int ic_nophotos_tb = 2136997913;
+			
+			// aapt resource value: 0x7f60001a
+			public const int ic_tick = 2136997914;
+			
+			// aapt resource value: 0x7f60001b
+			public const int ic_tick_failed = 2136997915;
+			
+			// aapt resource value: 0x7f60001c
+			public const int image_camera = 2136997916;
+			
+			// aapt resource value: 0x7f60001d
+			public const int image_gallery = 2136997917;
+			
+			// aapt resource value: 0x7f60001e
+			public const int locationIcon = 2136997918;
+			
+			// aapt resource value: 0x7f60001f
+			public const int message_image_download = 2136997919;
+			
+			// aapt resource value: 0x7f600020
+			public const int musicIcon = 2136997920;
+			
+			// aapt resource value: 0x7f600021
+			public const int new_logo = 2136997921;
+			
+			// aapt resource value: 0x7f600022
+			public const int newsendevlop_popup = 2136997922;
+			
+			// aapt resource value: 0x7f600023
+			public const int noimage = 2136997923;
+			
+			// aapt resource value: 0x7f600024
+			public const int progressdw = 2136997924;
+			
+			// aapt resource value: 0x7f600025
+			public const int received_reply = 2136997925;
+			
+			// aapt resource value: 0x7f600026
+			public const int recevlop_popup = 2136997926;
+			
+			// aapt resource value: 0x7f600027
+			public const int reject = 2136997927;
+			
+			// aapt resource value: 0x7f600028
+			public const int reset_filetransfer = 2136997928;
+			
+			// aapt resource value: 0x7f600029
+			public const int sender_avatarcallog = 2136997929;
+			
+			// aapt resource value: 0x7f60002a
+			public const int slider_draw = 2136997930;
+			
+			// aapt resource value: 0x7f60002b
+			public const int update_status = 2136997931;
+			
+			// aapt resource value: 0x7f60002c
+			public const int videofile = 2136997932;
+			
 			static Drawable()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -1843,6 +1972,669 @@ namespace TorbeNix.Droid
 			// aapt resource value: 0x7f0c0042
 			public const int wrap_content = 2131492930;
 			
+			// aapt resource value: 0x7f60002d
+			public const int Broadcasttitle = 2136997933;
+			
+			// aapt resource value: 0x7f60002e
+			public const int EndCallincall = 2136997934;
+			
+			// aapt resource value: 0x7f60002f
+			public const int LocationMap = 2136997935;
+			
+			// aapt resource value: 0x7f600030
+			public const int MuteBtn = 2136997936;
+			
+			// aapt resource value: 0x7f600031
+			public const int Notes = 2136997937;
+			
+			// aapt resource value: 0x7f600032
+			public const int ReceiverText = 2136997938;
+			
+			// aapt resource value: 0x7f600033
+			public const int ReceiverTime = 2136997939;
+			
+			// aapt resource value: 0x7f600034
+			public const int RetainFilesSwitch = 2136997940;
+			
+			// aapt resource value: 0x7f600035
+			public const int ShreddedDateTextView = 2136997941;
+			
+			// aapt resource value: 0x7f600036
+			public const int ShreddedEnableSwitch = 2136997942;
+			
+			// aapt resource value: 0x7f600037
+			public const int SpeakerBtn = 2136997943;
+			
+			// aapt resource value: 0x7f600038
+			public const int ValidateOTPEditText1 = 2136997944;
+			
+			// aapt resource value: 0x7f600039
+			public const int ValidateOTPEditText2 = 2136997945;
+			
+			// aapt resource value: 0x7f60003a
+			public const int action_cancel = 2136997946;
+			
+			// aapt resource value: 0x7f60003b
+			public const int action_delete = 2136997947;
+			
+			// aapt resource value: 0x7f60003c
+			public const int action_paste = 2136997948;
+			
+			// aapt resource value: 0x7f60003d
+			public const int action_save = 2136997949;
+			
+			// aapt resource value: 0x7f60003e
+			public const int attachfile = 2136997950;
+			
+			// aapt resource value: 0x7f60003f
+			public const int audcanceltext = 2136997951;
+			
+			// aapt resource value: 0x7f600040
+			public const int audioiconview = 2136997952;
+			
+			// aapt resource value: 0x7f600041
+			public const int audiorecTime = 2136997953;
+			
+			// aapt resource value: 0x7f600042
+			public const int audiosndprogress = 2136997954;
+			
+			// aapt resource value: 0x7f600043
+			public const int audpjBar = 2136997955;
+			
+			// aapt resource value: 0x7f600044
+			public const int audrecprogress = 2136997956;
+			
+			// aapt resource value: 0x7f600045
+			public const int audretry = 2136997957;
+			
+			// aapt resource value: 0x7f600046
+			public const int ausertxt = 2136997958;
+			
+			// aapt resource value: 0x7f600047
+			public const int broadcast_list = 2136997959;
+			
+			// aapt resource value: 0x7f600048
+			public const int broadcastinfolayout = 2136997960;
+			
+			// aapt resource value: 0x7f600049
+			public const int btnBackup = 2136997961;
+			
+			// aapt resource value: 0x7f60004a
+			public const int btnForgotPass = 2136997962;
+			
+			// aapt resource value: 0x7f60004b
+			public const int btnSaveProfile = 2136997963;
+			
+			// aapt resource value: 0x7f60004c
+			public const int btnSendLocation = 2136997964;
+			
+			// aapt resource value: 0x7f60004d
+			public const int btnSubmit = 2136997965;
+			
+			// aapt resource value: 0x7f60004e
+			public const int btn_Next = 2136997966;
+			
+			// aapt resource value: 0x7f60004f
+			public const int btn_Resend = 2136997967;
+			
+			// aapt resource value: 0x7f600050
+			public const int btn_SignIn = 2136997968;
+			
+			// aapt resource value: 0x7f600051
+			public const int btn_SignUp = 2136997969;
+			
+			// aapt resource value: 0x7f600052
+			public const int btn_bcEdit = 2136997970;
+			
+			// aapt resource value: 0x7f600053
+			public const int btn_camera = 2136997971;
+			
+			// aapt resource value: 0x7f600054
+			public const int btn_changemobilenumber = 2136997972;
+			
+			// aapt resource value: 0x7f600055
+			public const int btn_gallary = 2136997973;
+			
+			// aapt resource value: 0x7f600056
+			public const int btn_next = 2136997974;
+			
+			// aapt resource value: 0x7f600057
+			public const int btn_save = 2136997975;
+			
+			// aapt resource value: 0x7f600058
+			public const int btn_sign = 2136997976;
+			
+			// aapt resource value: 0x7f600059
+			public const int btn_validateOTP = 2136997977;
+			
+			// aapt resource value: 0x7f60005a
+			public const int btnendCall = 2136997978;
+			
+			// aapt resource value: 0x7f60005b
+			public const int btnnewUser = 2136997979;
+			
+			// aapt resource value: 0x7f60005c
+			public const int btnplay = 2136997980;
+			
+			// aapt resource value: 0x7f60005d
+			public const int btnrestoreAccount = 2136997981;
+			
+			// aapt resource value: 0x7f60005e
+			public const int button_add_contacts = 2136997982;
+			
+			// aapt resource value: 0x7f60005f
+			public const int call_dialler = 2136997983;
+			
+			// aapt resource value: 0x7f600060
+			public const int call_image = 2136997984;
+			
+			// aapt resource value: 0x7f600061
+			public const int callchat = 2136997985;
+			
+			// aapt resource value: 0x7f600062
+			public const int cameraImgVw = 2136997986;
+			
+			// aapt resource value: 0x7f600063
+			public const int cancelBtn = 2136997987;
+			
+			// aapt resource value: 0x7f600064
+			public const int cancelImgButton = 2136997988;
+			
+			// aapt resource value: 0x7f600065
+			public const int checkboxForName = 2136997989;
+			
+			// aapt resource value: 0x7f600066
+			public const int chronometer1 = 2136997990;
+			
+			// aapt resource value: 0x7f600067
+			public const int codecsRadioGroup = 2136997991;
+			
+			// aapt resource value: 0x7f600068
+			public const int deleteMessage_text = 2136997992;
+			
+			// aapt resource value: 0x7f600069
+			public const int dialog_update_language = 2136997993;
+			
+			// aapt resource value: 0x7f60006a
+			public const int dialogtext = 2136997994;
+			
+			// aapt resource value: 0x7f60006b
+			public const int edmessage = 2136997995;
+			
+			// aapt resource value: 0x7f60006c
+			public const int emoji = 2136997996;
+			
+			// aapt resource value: 0x7f60006d
+			public const int emtvStatus = 2136997997;
+			
+			// aapt resource value: 0x7f60006e
+			public const int fileBtnCancel = 2136997998;
+			
+			// aapt resource value: 0x7f60006f
+			public const int fileModifiedTime = 2136997999;
+			
+			// aapt resource value: 0x7f600070
+			public const int fileName = 2136998000;
+			
+			// aapt resource value: 0x7f600071
+			public const int fileSize = 2136998001;
+			
+			// aapt resource value: 0x7f600072
+			public const int fileType = 2136998002;
+			
+			// aapt resource value: 0x7f600073
+			public const int filedetailslayout = 2136998003;
+			
+			// aapt resource value: 0x7f600074
+			public const int fileextension = 2136998004;
+			
+			// aapt resource value: 0x7f600075
+			public const int fileicon = 2136998005;
+			
+			// aapt resource value: 0x7f600076
+			public const int fileimagelayout = 2136998006;
+			
+			// aapt resource value: 0x7f600077
+			public const int fileiv = 2136998007;
+			
+			// aapt resource value: 0x7f600078
+			public const int filename = 2136998008;
+			
+			// aapt resource value: 0x7f600079
+			public const int fileoptions = 2136998009;
+			
+			// aapt resource value: 0x7f60007a
+			public const int fileotherview = 2136998010;
+			
+			// aapt resource value: 0x7f60007b
+			public const int filepBar = 2136998011;
+			
+			// aapt resource value: 0x7f60007c
+			public const int fileprogressbar = 2136998012;
+			
+			// aapt resource value: 0x7f60007d
+			public const int filerecbtnRetry = 2136998013;
+			
+			// aapt resource value: 0x7f60007e
+			public const int filereceiverimage = 2136998014;
+			
+			// aapt resource value: 0x7f60007f
+			public const int filereceiverimageTime = 2136998015;
+			
+			// aapt resource value: 0x7f600080
+			public const int filesfrag = 2136998016;
+			
+			// aapt resource value: 0x7f600081
+			public const int filesize = 2136998017;
+			
+			// aapt resource value: 0x7f600082
+			public const int fileslistviewid = 2136998018;
+			
+			// aapt resource value: 0x7f600083
+			public const int filetext = 2136998019;
+			
+			// aapt resource value: 0x7f600084
+			public const int filetype = 2136998020;
+			
+			// aapt resource value: 0x7f600085
+			public const int filevideoicon = 2136998021;
+			
+			// aapt resource value: 0x7f600086
+			public const int filevideoreceiver = 2136998022;
+			
+			// aapt resource value: 0x7f600087
+			public const int fragment_container = 2136998023;
+			
+			// aapt resource value: 0x7f600088
+			public const int fwdmessage = 2136998024;
+			
+			// aapt resource value: 0x7f600089
+			public const int header_tabs = 2136998025;
+			
+			// aapt resource value: 0x7f60008a
+			public const int imageRecvStatus = 2136998026;
+			
+			// aapt resource value: 0x7f60008b
+			public const int imageprogressbar = 2136998027;
+			
+			// aapt resource value: 0x7f60008c
+			public const int imagevideoprogressbar = 2136998028;
+			
+			// aapt resource value: 0x7f60008d
+			public const int imgBroadcast = 2136998029;
+			
+			// aapt resource value: 0x7f60008e
+			public const int imgButton = 2136998030;
+			
+			// aapt resource value: 0x7f60008f
+			public const int imgDialingUserPhoto = 2136998031;
+			
+			// aapt resource value: 0x7f600090
+			public const int imgIncomingCallAccept = 2136998032;
+			
+			// aapt resource value: 0x7f600091
+			public const int imgIncomingCallReject = 2136998033;
+			
+			// aapt resource value: 0x7f600092
+			public const int imgIncomingUserPhoto = 2136998034;
+			
+			// aapt resource value: 0x7f600093
+			public const int imgProfilePicCallLog = 2136998035;
+			
+			// aapt resource value: 0x7f600094
+			public const int imgTickASE_modi = 2136998036;
+			
+			// aapt resource value: 0x7f600095
+			public const int imgTickASE_name = 2136998037;
+			
+			// aapt resource value: 0x7f600096
+			public const int imgTickASE_size = 2136998038;
+			
+			// aapt resource value: 0x7f600097
+			public const int imgTickDSE_modi = 2136998039;
+			
+			// aapt resource value: 0x7f600098
+			public const int imgTickDSE_name = 2136998040;
+			
+			// aapt resource value: 0x7f600099
+			public const int imgTickDSE_size = 2136998041;
+			
+			// aapt resource value: 0x7f60009a
+			public const int imgUserIcon = 2136998042;
+			
+			// aapt resource value: 0x7f60009b
+			public const int ivActionMore = 2136998043;
+			
+			// aapt resource value: 0x7f60009c
+			public const int ivContactProfile = 2136998044;
+			
+			// aapt resource value: 0x7f60009d
+			public const int ivHasBack = 2136998045;
+			
+			// aapt resource value: 0x7f60009e
+			public const int ivOntnStatus = 2136998046;
+			
+			// aapt resource value: 0x7f60009f
+			public const int ivPassword = 2136998047;
+			
+			// aapt resource value: 0x7f6000a0
+			public const int ivProfileImg = 2136998048;
+			
+			// aapt resource value: 0x7f6000a1
+			public const int ivUserProfilePic = 2136998049;
+			
+			// aapt resource value: 0x7f6000a2
+			public const int iv_audio = 2136998050;
+			
+			// aapt resource value: 0x7f6000a3
+			public const int iv_broadcastdelete = 2136998051;
+			
+			// aapt resource value: 0x7f6000a4
+			public const int iv_cancel = 2136998052;
+			
+			// aapt resource value: 0x7f6000a5
+			public const int iv_pause = 2136998053;
+			
+			// aapt resource value: 0x7f6000a6
+			public const int iv_play = 2136998054;
+			
+			// aapt resource value: 0x7f6000a7
+			public const int iv_user_image = 2136998055;
+			
+			// aapt resource value: 0x7f6000a8
+			public const int ivaddbutton = 2136998056;
+			
+			// aapt resource value: 0x7f6000a9
+			public const int ivbackupimg = 2136998057;
+			
+			// aapt resource value: 0x7f6000aa
+			public const int ivmic = 2136998058;
+			
+			// aapt resource value: 0x7f6000ab
+			public const int ivsend = 2136998059;
+			
+			// aapt resource value: 0x7f6000ac
+			public const int layoutActionBar = 2136998060;
+			
+			// aapt resource value: 0x7f6000ad
+			public const int lb = 2136998061;
+			
+			// aapt resource value: 0x7f6000ae
+			public const int lv_broadcastcontacts = 2136998062;
+			
+			// aapt resource value: 0x7f6000af
+			public const int mediaController = 2136998063;
+			
+			// aapt resource value: 0x7f6000b0
+			public const int menuLayout = 2136998064;
+			
+			// aapt resource value: 0x7f6000b1
+			public const int message = 2136998065;
+			
+			// aapt resource value: 0x7f6000b2
+			public const int name_text_view = 2136998066;
+			
+			// aapt resource value: 0x7f6000b3
+			public const int nav_view = 2136998067;
+			
+			// aapt resource value: 0x7f6000b4
+			public const int newpassword = 2136998068;
+			
+			// aapt resource value: 0x7f6000b5
+			public const int noteName = 2136998069;
+			
+			// aapt resource value: 0x7f6000b6
+			public const int oldpassword = 2136998070;
+			
+			// aapt resource value: 0x7f6000b7
+			public const int opusCodec = 2136998071;
+			
+			// aapt resource value: 0x7f6000b8
+			public const int otherrecfileurlTime = 2136998072;
+			
+			// aapt resource value: 0x7f6000b9
+			public const int pbfile = 2136998073;
+			
+			// aapt resource value: 0x7f6000ba
+			public const int pinedit = 2136998074;
+			
+			// aapt resource value: 0x7f6000bb
+			public const int playButton = 2136998075;
+			
+			// aapt resource value: 0x7f6000bc
+			public const int playaudiopause = 2136998076;
+			
+			// aapt resource value: 0x7f6000bd
+			public const int playaudioplay = 2136998077;
+			
+			// aapt resource value: 0x7f6000be
+			public const int playchronometer = 2136998078;
+			
+			// aapt resource value: 0x7f6000bf
+			public const int profileimg = 2136998079;
+			
+			// aapt resource value: 0x7f6000c0
+			public const int progressBar = 2136998080;
+			
+			// aapt resource value: 0x7f6000c1
+			public const int recorditems = 2136998081;
+			
+			// aapt resource value: 0x7f6000c2
+			public const int restoreAccountlayout = 2136998082;
+			
+			// aapt resource value: 0x7f6000c3
+			public const int retrybutton = 2136998083;
+			
+			// aapt resource value: 0x7f6000c4
+			public const int retypenewpassword = 2136998084;
+			
+			// aapt resource value: 0x7f6000c5
+			public const int search = 2136998085;
+			
+			// aapt resource value: 0x7f6000c6
+			public const int search_dialer = 2136998086;
+			
+			// aapt resource value: 0x7f6000c7
+			public const int selectAll = 2136998087;
+			
+			// aapt resource value: 0x7f6000c8
+			public const int selectall = 2136998088;
+			
+			// aapt resource value: 0x7f6000c9
+			public const int sendImgButton = 2136998089;
+			
+			// aapt resource value: 0x7f6000ca
+			public const int shreddedDaysLayout = 2136998090;
+			
+			// aapt resource value: 0x7f6000cb
+			public const int snapImageView = 2136998091;
+			
+			// aapt resource value: 0x7f6000cc
+			public const int snapLayout = 2136998092;
+			
+			// aapt resource value: 0x7f6000cd
+			public const int sort = 2136998093;
+			
+			// aapt resource value: 0x7f6000ce
+			public const int speexCodec = 2136998094;
+			
+			// aapt resource value: 0x7f6000cf
+			public const int statustxt = 2136998095;
+			
+			// aapt resource value: 0x7f6000d0
+			public const int swMedia = 2136998096;
+			
+			// aapt resource value: 0x7f6000d1
+			public const int swNotifications = 2136998097;
+			
+			// aapt resource value: 0x7f6000d2
+			public const int swPin = 2136998098;
+			
+			// aapt resource value: 0x7f6000d3
+			public const int tabs = 2136998099;
+			
+			// aapt resource value: 0x7f6000d4
+			public const int tbMute = 2136998100;
+			
+			// aapt resource value: 0x7f6000d5
+			public const int tbSpeaker = 2136998101;
+			
+			// aapt resource value: 0x7f6000d6
+			public const int textTitle = 2136998102;
+			
+			// aapt resource value: 0x7f6000d7
+			public const int textView2 = 2136998103;
+			
+			// aapt resource value: 0x7f6000d8
+			public const int textView3 = 2136998104;
+			
+			// aapt resource value: 0x7f6000d9
+			public const int text_headername = 2136998105;
+			
+			// aapt resource value: 0x7f6000da
+			public const int text_view_recv_time = 2136998106;
+			
+			// aapt resource value: 0x7f6000db
+			public const int tvAppVersion = 2136998107;
+			
+			// aapt resource value: 0x7f6000dc
+			public const int tvChatCalls = 2136998108;
+			
+			// aapt resource value: 0x7f6000dd
+			public const int tvMute = 2136998109;
+			
+			// aapt resource value: 0x7f6000de
+			public const int tvNotifications = 2136998110;
+			
+			// aapt resource value: 0x7f6000df
+			public const int tvPin = 2136998111;
+			
+			// aapt resource value: 0x7f6000e0
+			public const int tvSpeaker = 2136998112;
+			
+			// aapt resource value: 0x7f6000e1
+			public const int tvTextmsg = 2136998113;
+			
+			// aapt resource value: 0x7f6000e2
+			public const int tvTitle = 2136998114;
+			
+			// aapt resource value: 0x7f6000e3
+			public const int tvUserStatus = 2136998115;
+			
+			// aapt resource value: 0x7f6000e4
+			public const int tv_maxlength2 = 2136998116;
+			
+			// aapt resource value: 0x7f6000e5
+			public const int tv_user_name = 2136998117;
+			
+			// aapt resource value: 0x7f6000e6
+			public const int tvcontactname = 2136998118;
+			
+			// aapt resource value: 0x7f6000e7
+			public const int tvlatmessage = 2136998119;
+			
+			// aapt resource value: 0x7f6000e8
+			public const int tvnochathistory = 2136998120;
+			
+			// aapt resource value: 0x7f6000e9
+			public const int tvunikid = 2136998121;
+			
+			// aapt resource value: 0x7f6000ea
+			public const int tvunikidge = 2136998122;
+			
+			// aapt resource value: 0x7f6000eb
+			public const int tx_size = 2136998123;
+			
+			// aapt resource value: 0x7f6000ec
+			public const int tx_title = 2136998124;
+			
+			// aapt resource value: 0x7f6000ed
+			public const int txtCaller = 2136998125;
+			
+			// aapt resource value: 0x7f6000ee
+			public const int txtEmail = 2136998126;
+			
+			// aapt resource value: 0x7f6000ef
+			public const int txtIncomingCaller = 2136998127;
+			
+			// aapt resource value: 0x7f6000f0
+			public const int txtOTP = 2136998128;
+			
+			// aapt resource value: 0x7f6000f1
+			public const int txtTeamName = 2136998129;
+			
+			// aapt resource value: 0x7f6000f2
+			public const int txtView0 = 2136998130;
+			
+			// aapt resource value: 0x7f6000f3
+			public const int txtView1 = 2136998131;
+			
+			// aapt resource value: 0x7f6000f4
+			public const int txtView2 = 2136998132;
+			
+			// aapt resource value: 0x7f6000f5
+			public const int txtView3 = 2136998133;
+			
+			// aapt resource value: 0x7f6000f6
+			public const int txtView4 = 2136998134;
+			
+			// aapt resource value: 0x7f6000f7
+			public const int txtView5 = 2136998135;
+			
+			// aapt resource value: 0x7f6000f8
+			public const int txtView6 = 2136998136;
+			
+			// aapt resource value: 0x7f6000f9
+			public const int txtView7 = 2136998137;
+			
+			// aapt resource value: 0x7f6000fa
+			public const int txtView8 = 2136998138;
+			
+			// aapt resource value: 0x7f6000fb
+			public const int txtView9 = 2136998139;
+			
+			// aapt resource value: 0x7f6000fc
+			public const int txt_event = 2136998140;
+			
+			// aapt resource value: 0x7f6000fd
+			public const int txtdialstatus = 2136998141;
+			
+			// aapt resource value: 0x7f6000fe
+			public const int txtmute = 2136998142;
+			
+			// aapt resource value: 0x7f6000ff
+			public const int txtname = 2136998143;
+			
+			// aapt resource value: 0x7f600100
+			public const int txtspeaker = 2136998144;
+			
+			// aapt resource value: 0x7f600101
+			public const int user_icon = 2136998145;
+			
+			// aapt resource value: 0x7f600102
+			public const int validateOTPScroll = 2136998146;
+			
+			// aapt resource value: 0x7f600103
+			public const int videoDuration = 2136998147;
+			
+			// aapt resource value: 0x7f600104
+			public const int videofilerecTime = 2136998148;
+			
+			// aapt resource value: 0x7f600105
+			public const int videolayout = 2136998149;
+			
+			// aapt resource value: 0x7f600106
+			public const int videopBar = 2136998150;
+			
+			// aapt resource value: 0x7f600107
+			public const int videoprogressbar = 2136998151;
+			
+			// aapt resource value: 0x7f600108
+			public const int viewPager = 2136998152;
+			
+			// aapt resource value: 0x7f600109
+			public const int vwVideoPreview = 2136998153;
+			
 			static Id()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -1885,6 +2677,31 @@ namespace TorbeNix.Droid
 			private Integer()
 			{
 			}
+		}
+		
+		public partial class Animation
+		{
+			
+			// aapt resource value: 0x7f600000
+			public const int abc_popup_enter = 2136997888;
+			
+			// aapt resource value: 0x7f600001
+			public const int shake_error = 2136997889;
+			
+		}
+		
+		public partial class Style
+		{
+			
+			// aapt resource value: 0x7f600150
+			public const int CustomTheme_Dialog = 2136998224;
+			
+			// aapt resource value: 0x7f600151
+			public const int MyAlertDialogStyle = 2136998225;
+			
+			// aapt resource value: 0x7f600152
+			public const int PopupAnimation = 2136998226;
+			
 		}
 	}
 }

@@ -603,6 +603,230 @@ namespace TorbeNix.Droid
 			/// Resource ID: 2130903186</summary>
 			public const int zxingscannerfragmentlayout = 2130903186;
 			
+			/// <summary>File: Resources/layout/BackUpFrag.xml
+			/// Resource ID: 2136998154</summary>
+			public const int BackUpFrag = 2136998154;
+			
+			/// <summary>File: Resources/layout/Broadcast.xml
+			/// Resource ID: 2136998155</summary>
+			public const int Broadcast = 2136998155;
+			
+			/// <summary>File: Resources/layout/CallInProgress.xml
+			/// Resource ID: 2136998156</summary>
+			public const int CallInProgress = 2136998156;
+			
+			/// <summary>File: Resources/layout/ChatHistoryLayout.xml
+			/// Resource ID: 2136998157</summary>
+			public const int ChatHistoryLayout = 2136998157;
+			
+			/// <summary>File: Resources/layout/CheckPinActivity.xml
+			/// Resource ID: 2136998158</summary>
+			public const int CheckPinActivity = 2136998158;
+			
+			/// <summary>File: Resources/layout/CustomActionBar.xml
+			/// Resource ID: 2136998159</summary>
+			public const int CustomActionBar = 2136998159;
+			
+			/// <summary>File: Resources/layout/CustomActionbarLayout.xml
+			/// Resource ID: 2136998160</summary>
+			public const int CustomActionbarLayout = 2136998160;
+			
+			/// <summary>File: Resources/layout/Dashboard.xml
+			/// Resource ID: 2136998161</summary>
+			public const int Dashboard = 2136998161;
+			
+			/// <summary>File: Resources/layout/DialingLayout.xml
+			/// Resource ID: 2136998162</summary>
+			public const int DialingLayout = 2136998162;
+			
+			/// <summary>File: Resources/layout/DistributionDialog.xml
+			/// Resource ID: 2136998163</summary>
+			public const int DistributionDialog = 2136998163;
+			
+			/// <summary>File: Resources/layout/FileInfoRow.xml
+			/// Resource ID: 2136998164</summary>
+			public const int FileInfoRow = 2136998164;
+			
+			/// <summary>File: Resources/layout/FilesTransfer.xml
+			/// Resource ID: 2136998165</summary>
+			public const int FilesTransfer = 2136998165;
+			
+			/// <summary>File: Resources/layout/IncomingcallLayout.xml
+			/// Resource ID: 2136998166</summary>
+			public const int IncomingcallLayout = 2136998166;
+			
+			/// <summary>File: Resources/layout/ListItemUserStatus.xml
+			/// Resource ID: 2136998167</summary>
+			public const int ListItemUserStatus = 2136998167;
+			
+			/// <summary>File: Resources/layout/Location.xml
+			/// Resource ID: 2136998168</summary>
+			public const int Location = 2136998168;
+			
+			/// <summary>File: Resources/layout/NoteDetails.xml
+			/// Resource ID: 2136998169</summary>
+			public const int NoteDetails = 2136998169;
+			
+			/// <summary>File: Resources/layout/Password2.xml
+			/// Resource ID: 2136998170</summary>
+			public const int Password2 = 2136998170;
+			
+			/// <summary>File: Resources/layout/SideMenuLayoutForFiles.xml
+			/// Resource ID: 2136998171</summary>
+			public const int SideMenuLayoutForFiles = 2136998171;
+			
+			/// <summary>File: Resources/layout/SideMenuLayoutForNotes.xml
+			/// Resource ID: 2136998172</summary>
+			public const int SideMenuLayoutForNotes = 2136998172;
+			
+			/// <summary>File: Resources/layout/SideMenulayoutformessages.xml
+			/// Resource ID: 2136998173</summary>
+			public const int SideMenulayoutformessages = 2136998173;
+			
+			/// <summary>File: Resources/layout/TransferFileHomePage.xml
+			/// Resource ID: 2136998174</summary>
+			public const int TransferFileHomePage = 2136998174;
+			
+			/// <summary>File: Resources/layout/Transfer_layout.xml
+			/// Resource ID: 2136998175</summary>
+			public const int Transfer_layout = 2136998175;
+			
+			/// <summary>File: Resources/layout/ValidateOTPLayout.xml
+			/// Resource ID: 2136998176</summary>
+			public const int ValidateOTPLayout = 2136998176;
+			
+			/// <summary>File: Resources/layout/Welcome.xml
+			/// Resource ID: 2136998177</summary>
+			public const int Welcome = 2136998177;
+			
+			/// <summary>File: Resources/layout/actionbar_layout.xml
+			/// Resource ID: 2136998178</summary>
+			public const int actionbar_layout = 2136998178;
+			
+			/// <summary>File: Resources/layout/activity_customalertdialogbox.xml
+			/// Resource ID: 2136998179</summary>
+			public const int activity_customalertdialogbox = 2136998179;
+			
+			/// <summary>File: Resources/layout/activity_file_options.xml
+			/// Resource ID: 2136998180</summary>
+			public const int activity_file_options = 2136998180;
+			
+			/// <summary>File: Resources/layout/activity_profile_page.xml
+			/// Resource ID: 2136998181</summary>
+			public const int activity_profile_page = 2136998181;
+			
+			/// <summary>File: Resources/layout/activity_qrgenerate.xml
+			/// Resource ID: 2136998182</summary>
+			public const int activity_qrgenerate = 2136998182;
+			
+			/// <summary>File: Resources/layout/activity_settings.xml
+			/// Resource ID: 2136998183</summary>
+			public const int activity_settings = 2136998183;
+			
+			/// <summary>File: Resources/layout/activity_share_create.xml
+			/// Resource ID: 2136998184</summary>
+			public const int activity_share_create = 2136998184;
+			
+			/// <summary>File: Resources/layout/broadcast.xml
+			/// Resource ID: 2136998185</summary>
+			public const int broadcast = 2136998185;
+			
+			/// <summary>File: Resources/layout/broadcast_detailedview.xml
+			/// Resource ID: 2136998186</summary>
+			public const int broadcast_detailedview = 2136998186;
+			
+			/// <summary>File: Resources/layout/contacts_file_listitems.xml
+			/// Resource ID: 2136998187</summary>
+			public const int contacts_file_listitems = 2136998187;
+			
+			/// <summary>File: Resources/layout/contactslayout.xml
+			/// Resource ID: 2136998188</summary>
+			public const int contactslayout = 2136998188;
+			
+			/// <summary>File: Resources/layout/conversation_audio_bubble.xml
+			/// Resource ID: 2136998189</summary>
+			public const int conversation_audio_bubble = 2136998189;
+			
+			/// <summary>File: Resources/layout/conversation_messagelog.xml
+			/// Resource ID: 2136998190</summary>
+			public const int conversation_messagelog = 2136998190;
+			
+			/// <summary>File: Resources/layout/conversation_messagesender_contact.xml
+			/// Resource ID: 2136998191</summary>
+			public const int conversation_messagesender_contact = 2136998191;
+			
+			/// <summary>File: Resources/layout/conversationtitleview.xml
+			/// Resource ID: 2136998192</summary>
+			public const int conversationtitleview = 2136998192;
+			
+			/// <summary>File: Resources/layout/conversationview.xml
+			/// Resource ID: 2136998193</summary>
+			public const int conversationview = 2136998193;
+			
+			/// <summary>File: Resources/layout/convmessage_receiver.xml
+			/// Resource ID: 2136998194</summary>
+			public const int convmessage_receiver = 2136998194;
+			
+			/// <summary>File: Resources/layout/convmessage_sender.xml
+			/// Resource ID: 2136998195</summary>
+			public const int convmessage_sender = 2136998195;
+			
+			/// <summary>File: Resources/layout/custonActionbar_BroadcastDetailsView.xml
+			/// Resource ID: 2136998196</summary>
+			public const int custonActionbar_BroadcastDetailsView = 2136998196;
+			
+			/// <summary>File: Resources/layout/dialog_update.xml
+			/// Resource ID: 2136998197</summary>
+			public const int dialog_update = 2136998197;
+			
+			/// <summary>File: Resources/layout/fileimagereceiver.xml
+			/// Resource ID: 2136998198</summary>
+			public const int fileimagereceiver = 2136998198;
+			
+			/// <summary>File: Resources/layout/fileoptions.xml
+			/// Resource ID: 2136998199</summary>
+			public const int fileoptions = 2136998199;
+			
+			/// <summary>File: Resources/layout/fileotherreceiver.xml
+			/// Resource ID: 2136998200</summary>
+			public const int fileotherreceiver = 2136998200;
+			
+			/// <summary>File: Resources/layout/fileslistfragment.xml
+			/// Resource ID: 2136998201</summary>
+			public const int fileslistfragment = 2136998201;
+			
+			/// <summary>File: Resources/layout/filevideoreceiver.xml
+			/// Resource ID: 2136998202</summary>
+			public const int filevideoreceiver = 2136998202;
+			
+			/// <summary>File: Resources/layout/fragment_gettingstarted.xml
+			/// Resource ID: 2136998203</summary>
+			public const int fragment_gettingstarted = 2136998203;
+			
+			/// <summary>File: Resources/layout/list_broadcastcontacts.xml
+			/// Resource ID: 2136998204</summary>
+			public const int list_broadcastcontacts = 2136998204;
+			
+			/// <summary>File: Resources/layout/mapimagereceiver.xml
+			/// Resource ID: 2136998205</summary>
+			public const int mapimagereceiver = 2136998205;
+			
+			/// <summary>File: Resources/layout/registration_view.xml
+			/// Resource ID: 2136998206</summary>
+			public const int registration_view = 2136998206;
+			
+			/// <summary>File: Resources/layout/restore_account.xml
+			/// Resource ID: 2136998207</summary>
+			public const int restore_account = 2136998207;
+			
+			/// <summary>File: Resources/layout/sorting_popup_up_or_down.xml
+			/// Resource ID: 2136998208</summary>
+			public const int sorting_popup_up_or_down = 2136998208;
+			
+			/// <summary>File: Resources/layout/validate_email_otp.xml
+			/// Resource ID: 2136998209</summary>
+			public const int validate_email_otp = 2136998209;
+			
 			static Layout()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -683,6 +907,34 @@ namespace TorbeNix.Droid
 			/// <summary>File: Resources/menu/userstatus_context_menu.xml
 			/// Resource ID: 2131689488</summary>
 			public const int userstatus_context_menu = 2131689488;
+			
+			/// <summary>File: Resources/menu/actionbar_selecteditem.xml
+			/// Resource ID: 2136998210</summary>
+			public const int actionbar_selecteditem = 2136998210;
+			
+			/// <summary>File: Resources/menu/chat_menu.xml
+			/// Resource ID: 2136998211</summary>
+			public const int chat_menu = 2136998211;
+			
+			/// <summary>File: Resources/menu/chathistory.xml
+			/// Resource ID: 2136998212</summary>
+			public const int chathistory = 2136998212;
+			
+			/// <summary>File: Resources/menu/context_menu.xml
+			/// Resource ID: 2136998213</summary>
+			public const int context_menu = 2136998213;
+			
+			/// <summary>File: Resources/menu/file_manager_actions.xml
+			/// Resource ID: 2136998214</summary>
+			public const int file_manager_actions = 2136998214;
+			
+			/// <summary>File: Resources/menu/sorting_menu_transfer.xml
+			/// Resource ID: 2136998215</summary>
+			public const int sorting_menu_transfer = 2136998215;
+			
+			/// <summary>File: Resources/menu/tool_menu.xml
+			/// Resource ID: 2136998216</summary>
+			public const int tool_menu = 2136998216;
 			
 			static Menu()
 			{
@@ -1473,6 +1725,34 @@ namespace TorbeNix.Droid
 			/// <summary>File: Resources/values/appstrings.xml
 			/// Resource ID: 2131230881</summary>
 			public const int validateinfo = 2131230881;
+			
+			/// <summary>File: Resources/values/strings.xml
+			/// Resource ID: 2136998217</summary>
+			public const int AppName = 2136998217;
+			
+			/// <summary>File: Resources/values/strings.xml
+			/// Resource ID: 2136998218</summary>
+			public const int app_service_name = 2136998218;
+			
+			/// <summary>File: Resources/values/strings.xml
+			/// Resource ID: 2136998219</summary>
+			public const int notif_incall_dial = 2136998219;
+			
+			/// <summary>File: Resources/values/strings.xml
+			/// Resource ID: 2136998220</summary>
+			public const int notif_incall_incall = 2136998220;
+			
+			/// <summary>File: Resources/values/strings.xml
+			/// Resource ID: 2136998221</summary>
+			public const int notif_incall_incoming = 2136998221;
+			
+			/// <summary>File: Resources/values/strings.xml
+			/// Resource ID: 2136998222</summary>
+			public const int notif_incall_missedcall = 2136998222;
+			
+			/// <summary>File: Resources/values/strings.xml
+			/// Resource ID: 2136998223</summary>
+			public const int pa = 2136998223;
 			
 			static String()
 			{
