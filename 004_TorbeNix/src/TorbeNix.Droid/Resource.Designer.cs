@@ -2635,6 +2635,123 @@ namespace TorbeNix.Droid
 			// aapt resource value: 0x7f600109
 			public const int vwVideoPreview = 2136998153;
 			
+			// aapt resource value: 0x7f600153
+			public const int action_newbroadcast = 2136998227;
+			
+			// aapt resource value: 0x7f600154
+			public const int btnCropCancel = 2136998228;
+			
+			// aapt resource value: 0x7f600155
+			public const int btnCropSave = 2136998229;
+			
+			// aapt resource value: 0x7f600156
+			public const int btnForgotSubmit = 2136998230;
+			
+			// aapt resource value: 0x7f600157
+			public const int btnSelectDone = 2136998231;
+			
+			// aapt resource value: 0x7f600158
+			public const int btnSendOTP = 2136998232;
+			
+			// aapt resource value: 0x7f600159
+			public const int btnSignIn = 2136998233;
+			
+			// aapt resource value: 0x7f60015a
+			public const int btnSignInForgotPass = 2136998234;
+			
+			// aapt resource value: 0x7f60015b
+			public const int btnSignInSignUp = 2136998235;
+			
+			// aapt resource value: 0x7f60015c
+			public const int btnSignUp = 2136998236;
+			
+			// aapt resource value: 0x7f60015d
+			public const int btnSignatureClear = 2136998237;
+			
+			// aapt resource value: 0x7f60015e
+			public const int btnSignatureDone = 2136998238;
+			
+			// aapt resource value: 0x7f60015f
+			public const int homeTabs = 2136998239;
+			
+			// aapt resource value: 0x7f600160
+			public const int homeViewPager = 2136998240;
+			
+			// aapt resource value: 0x7f600161
+			public const int ivCropImage = 2136998241;
+			
+			// aapt resource value: 0x7f600162
+			public const int ivFullImage = 2136998242;
+			
+			// aapt resource value: 0x7f600163
+			public const int ivProfileFull = 2136998243;
+			
+			// aapt resource value: 0x7f600164
+			public const int ivSignaturePad = 2136998244;
+			
+			// aapt resource value: 0x7f600165
+			public const int lvSelectContacts = 2136998245;
+			
+			// aapt resource value: 0x7f600166
+			public const int tvChatName = 2136998246;
+			
+			// aapt resource value: 0x7f600167
+			public const int tvChatNew = 2136998247;
+			
+			// aapt resource value: 0x7f600168
+			public const int tvChatTime = 2136998248;
+			
+			// aapt resource value: 0x7f600169
+			public const int tvFullFileName = 2136998249;
+			
+			// aapt resource value: 0x7f60016a
+			public const int tvNoteDate = 2136998250;
+			
+			// aapt resource value: 0x7f60016b
+			public const int tvNoteText = 2136998251;
+			
+			// aapt resource value: 0x7f60016c
+			public const int tvNoteTitle = 2136998252;
+			
+			// aapt resource value: 0x7f60016d
+			public const int tvProfileFullName = 2136998253;
+			
+			// aapt resource value: 0x7f60016e
+			public const int tvSelectTitle = 2136998254;
+			
+			// aapt resource value: 0x7f60016f
+			public const int tvSignInMessage = 2136998255;
+			
+			// aapt resource value: 0x7f600170
+			public const int txtCountryCode = 2136998256;
+			
+			// aapt resource value: 0x7f600171
+			public const int txtFirstName = 2136998257;
+			
+			// aapt resource value: 0x7f600172
+			public const int txtForgotEmail = 2136998258;
+			
+			// aapt resource value: 0x7f600173
+			public const int txtLastName = 2136998259;
+			
+			// aapt resource value: 0x7f600174
+			public const int txtMobileNumber = 2136998260;
+			
+			// aapt resource value: 0x7f600175
+			public const int txtSignInEmail = 2136998261;
+			
+			// aapt resource value: 0x7f600176
+			public const int txtSignInPassword = 2136998262;
+			
+			// aapt resource value: 0x7f600177
+			public const int txtSignUpPassword = 2136998263;
+			
+			// aapt resource value: 0x7f600178
+			public const int txtSignUpRePassword = 2136998264;
+			
+			// aapt resource value: 0x7f600179
+			public const int vvFullVideo = 2136998265;
+			
 			static Id()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

@@ -827,6 +827,10 @@ namespace TorbeNix.Droid
 			/// Resource ID: 2136998209</summary>
 			public const int validate_email_otp = 2136998209;
 			
+			/// <summary>File: Resources/layout/SelectContactView.xml
+			/// Resource ID: 2136998266</summary>
+			public const int SelectContactView = 2136998266;
+			
 			static Layout()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -935,6 +939,10 @@ namespace TorbeNix.Droid
 			/// <summary>File: Resources/menu/tool_menu.xml
 			/// Resource ID: 2136998216</summary>
 			public const int tool_menu = 2136998216;
+			
+			/// <summary>File: Resources/menu/contacts_selection_menu.xml
+			/// Resource ID: 2136998267</summary>
+			public const int contacts_selection_menu = 2136998267;
 			
 			static Menu()
 			{
