@@ -12,3 +12,14 @@ namespace Android.Widget { }
 namespace GalaSoft.MvvmLight.Threading { }
 namespace RALMERIO.SystemEx { }
 namespace TorbeNix.Droid.Adapters { }
+// Outside libraries the app imports without using a type of them (support helper).
+namespace Android.Support.V4.Content { }
+namespace GalaSoft.MvvmLight.Command { }
+namespace GalaSoft.MvvmLight.Helpers { }
+namespace Org.Json { }
+namespace System.Json { }
+namespace Xamarin.Geolocation { }
+namespace android.app { }
+namespace com.nostra13.imageloaderdemo.utils { }
+namespace com.refractored.components.stickylistheaders { }
+namespace Com.Refractored.Components.StickyListHeaders { }
