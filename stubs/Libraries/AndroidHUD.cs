@@ -1,4 +1,4 @@
-// Stand-in for AndroidHUD (AndHUD): a progress/status overlay; the one shown is listed in Android.App.DialogRecord.Open so the launcher sees it and can tap it.
+// Stand-in for AndroidHUD (AndHUD): a progress/status overlay, shown as a host dialog (Host.OpenDialog); "positive" taps it.
 using System;
 using Android.App;
 using Android.Content;
@@ -17,7 +17,7 @@ namespace AndroidHUD
 	{
 		static readonly AndHUD shared = new AndHUD();
 		readonly object token = new object();
-		DialogRecord current;
+		Hud current;
 
 		public static AndHUD Shared => shared;
 
@@ -27,55 +27,88 @@ namespace AndroidHUD
 			get
 			{
 				lock (token)
-					return current?.Message;
+					return current?.Status;
 			}
 		}
 
 		public void Show(Context context, string status = null, int progress = -1, MaskType maskType = MaskType.Black, TimeSpan? timeout = null, Action clickCallback = null, bool centered = true, Action cancelCallback = null)
-			=> Open(status + (progress >= 0 ? " " + progress + "%" : ""), "progress", timeout, clickCallback, cancelCallback);
+			=> Open(context, (status ?? "") + (progress >= 0 ? " " + progress + "%" : ""), timeout, clickCallback, cancelCallback);
 
 		public void ShowSuccessWithStatus(Context context, string status, MaskType maskType = MaskType.Black, TimeSpan? timeout = null, Action clickCallback = null, Action cancelCallback = null)
-			=> Open(status, "success", timeout, clickCallback, cancelCallback);
+			=> Open(context, "(success) " + status, timeout, clickCallback, cancelCallback);
 
 		public void ShowErrorWithStatus(Context context, string status, MaskType maskType = MaskType.Black, TimeSpan? timeout = null, Action clickCallback = null, Action cancelCallback = null)
-			=> Open(status, "error", timeout, clickCallback, cancelCallback);
+			=> Open(context, "(error) " + status, timeout, clickCallback, cancelCallback);
 
 		public void Dismiss(Context context = null)
 		{
+			Hud hud;
 			lock (token)
 			{
-				if (current != null)
-					DialogRecord.Remove(current);
+				hud = current;
 				current = null;
 			}
 			Looper.MainLooper.Remove(token);
+			hud?.Dismiss();
 		}
 
-		/// <summary>One HUD at a time: a new Show replaces the one shown. A tap runs clickCallback (which dismisses it, if the app wants); back runs cancelCallback.</summary>
-		void Open(string status, string kind, TimeSpan? timeout, Action clickCallback, Action cancelCallback)
+		/// <summary>One HUD at a time: a new Show replaces the one shown. A tap runs clickCallback (which dismisses it, if the app wants so); back runs cancelCallback.</summary>
+		void Open(Context context, string status, TimeSpan? timeout, Action clickCallback, Action cancelCallback)
 		{
 			Dismiss();
-			var r = new DialogRecord { Title = "hud " + kind, Message = status ?? "", Cancelable = cancelCallback != null };
-			if (clickCallback != null)
-				r.Buttons[DialogRecord.Positive] = ("tap", w => clickCallback());
-			r.Canceled = () =>
-			{
-				Dismiss();
-				cancelCallback?.Invoke();
-			};
+			var hud = new Hud(this, context ?? Application.Context, status, clickCallback, cancelCallback);
 			lock (token)
-			{
-				current = r;
-				DialogRecord.Add(r);
-			}
+				current = hud;
+			hud.Show();
 			if (timeout.HasValue && timeout.Value > TimeSpan.Zero)
 				Looper.MainLooper.Post(() =>
 				{
 					lock (token)
-						if (current != r)
+						if (current != hud)
 							return;
 					Dismiss();
 				}, (long)timeout.Value.TotalMilliseconds, token);
+		}
+
+		sealed class Hud : Dialog
+		{
+			internal readonly string Status;
+			readonly AndHUD owner;
+			readonly Action click, cancel;
+
+			internal Hud(AndHUD owner, Context context, string status, Action click, Action cancel) : base(context)
+			{
+				this.owner = owner;
+				Status = status;
+				this.click = click;
+				this.cancel = cancel;
+				SetCancelable(cancel != null);
+			}
+
+			/// <summary>Closed by the host (the back key) rather than by AndHUD.Dismiss: that is a cancel.</summary>
+			public override void Dismiss()
+			{
+				base.Dismiss();
+				bool cancelled;
+				lock (owner.token)
+				{
+					cancelled = owner.current == this;
+					if (cancelled)
+						owner.current = null;
+				}
+				if (cancelled)
+					cancel?.Invoke();
+			}
+
+			internal override string Describe() => "\"" + Status + "\"" + (click != null ? " [positive: tap]" : "");
+
+			internal override bool Answer(string which)
+			{
+				if (which != "positive" || click == null)
+					return false;
+				click();
+				return true;
+			}
 		}
 	}
 }

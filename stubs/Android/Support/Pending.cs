@@ -1,25 +1,9 @@
-// Stand-in for core Android members that the Support/library stand-ins call but other helpers own (lead: widgets, Java.Lang; system: Graphics, Service). DELETE THIS FILE when merging their branches.
+// Stand-in for core Android members that the Support/library stand-ins call but other helpers own and main lacks yet (lead: ImageView images, EditText selection, Java.Lang.Class/IOException, string->Java object; system: Bitmap, Drawable, Service). DELETE THIS FILE (or the parts the owners' merges bring) when merging.
 using System;
 using Android.Content;
 
 namespace Java.Lang
 {
-	public interface ICharSequence
-	{
-	}
-
-	public partial class String : Object, ICharSequence
-	{
-		readonly string value;
-
-		public String(string value)
-		{
-			this.value = value;
-		}
-
-		public override string ToString() => value;
-	}
-
 	public partial class Class : Object
 	{
 		internal Class(Type type)
@@ -78,26 +62,6 @@ namespace Android.Widget
 		}
 	}
 
-	public partial class CompoundButton : Button
-	{
-		public CompoundButton(Context context) : base(context)
-		{
-		}
-
-		public virtual bool Checked { get; set; }
-
-		public event EventHandler<CheckedChangeEventArgs> CheckedChange;
-
-		public partial class CheckedChangeEventArgs : EventArgs
-		{
-			public CheckedChangeEventArgs(bool isChecked)
-			{
-				IsChecked = isChecked;
-			}
-
-			public bool IsChecked { get; }
-		}
-	}
 }
 
 namespace Android.App
@@ -114,18 +78,6 @@ namespace Android.App
 	}
 }
 
-namespace Android.Content
-{
-	public partial class DialogClickEventArgs : EventArgs
-	{
-		public DialogClickEventArgs(int which)
-		{
-			Which = which;
-		}
-
-		public int Which { get; }
-	}
-}
 
 namespace Java.Lang
 {

@@ -86,28 +86,41 @@ namespace Android.Support.V4.View
 				adapter.DestroyItem(this, kv.Key, kv.Value);
 				items.Remove(kv.Key);
 			}
+			pageViews.RemoveAll(v => !items.Values.Any(i => adapter.IsViewFromObject(v, i)));
 			for (var p = Math.Max(0, current - 1); p <= Math.Min(count - 1, current + 1); p++)
 				if (!items.ContainsKey(p))
 					items[p] = adapter.InstantiateItem(this, p);
+			ShowCurrent();
 		}
 
-		Android.Views.View CurrentView
+		readonly List<Android.Views.View> pageViews = new List<Android.Views.View>();
+
+		/// <summary>Page views come here (a fragment's view, or the adapter's own); only the current page stays a child, so only it is on the screen.</summary>
+		public override void AddView(Android.Views.View child)
 		{
-			get
-			{
-				Java.Lang.Object item;
-				if (adapter == null || !items.TryGetValue(current, out item))
-					return null;
-				for (var i = 0; i < ChildCount; i++)
-					if (adapter.IsViewFromObject(GetChildAt(i), item))
-						return GetChildAt(i);
-				return null;
-			}
+			if (!pageViews.Contains(child))
+				pageViews.Add(child);
+			ShowCurrent();
 		}
 
-		internal override Android.Views.View Find(Func<Android.Views.View, bool> match) => match(this) ? this : CurrentView?.Find(match);
+		public override void RemoveView(Android.Views.View child)
+		{
+			pageViews.Remove(child);
+			base.RemoveView(child);
+		}
 
-		internal override IEnumerable<Android.Views.View> All() => new Android.Views.View[] { this }.Concat(CurrentView?.All() ?? Enumerable.Empty<Android.Views.View>());
+		void ShowCurrent()
+		{
+			Java.Lang.Object item;
+			var view = adapter != null && items.TryGetValue(current, out item) ? pageViews.FirstOrDefault(v => adapter.IsViewFromObject(v, item)) : null;
+			if (view == null && pageViews.Count > 0 && adapter != null && !items.ContainsKey(current))
+				view = pageViews.Last();
+			if (ChildCount == 1 && GetChildAt(0) == view)
+				return;
+			base.RemoveAllViews();
+			if (view != null)
+				base.AddView(view);
+		}
 
 		internal override string Describe() => adapter == null ? null : "page " + (current + 1) + "/" + adapter.Count + (adapter.GetPageTitle(current) is string t ? " \"" + t + "\"" : "");
 
@@ -125,10 +138,12 @@ namespace Android.Support.V4.View
 
 namespace Android.Support.V4.Widget
 {
-	/// <summary>A layout whose children with layout_gravity start/end are drawers: off the screen until opened.</summary>
+	/// <summary>A layout whose children with layout_gravity start/end are drawers: invisible until opened, as Android hides a closed drawer.</summary>
 	public partial class DrawerLayout : ViewGroup
 	{
 		readonly List<int> drawerIndexes = new List<int>();
+		readonly List<Android.Views.View> drawers = new List<Android.Views.View>();
+		int added;
 		bool open;
 
 		public DrawerLayout(Context context) : base(context)
@@ -137,11 +152,28 @@ namespace Android.Support.V4.Widget
 
 		public bool IsDrawerOpen(int gravity) => open;
 
-		public void OpenDrawer(int gravity) => open = true;
+		public void OpenDrawer(int gravity) => Set(true);
 
-		public void CloseDrawer(int gravity) => open = false;
+		public void CloseDrawer(int gravity) => Set(false);
 
-		public void CloseDrawers() => open = false;
+		public void CloseDrawers() => Set(false);
+
+		void Set(bool value)
+		{
+			open = value;
+			foreach (var d in drawers)
+				d.Visibility = open ? ViewStates.Visible : ViewStates.Invisible;
+		}
+
+		public override void AddView(Android.Views.View child)
+		{
+			base.AddView(child);
+			if (drawerIndexes.Contains(added++))
+			{
+				drawers.Add(child);
+				child.Visibility = open ? ViewStates.Visible : ViewStates.Invisible;
+			}
+		}
 
 		internal override void Apply(XElement e, Resources res)
 		{
@@ -154,16 +186,6 @@ namespace Android.Support.V4.Widget
 					drawerIndexes.Add(i);
 				i++;
 			}
-		}
-
-		/// <summary>What the screen shows: the drawers only while open (FindViewById still finds their views).</summary>
-		internal override IEnumerable<Android.Views.View> All()
-		{
-			yield return this;
-			for (var i = 0; i < ChildCount; i++)
-				if (open || !drawerIndexes.Contains(i))
-					foreach (var v in GetChildAt(i).All())
-						yield return v;
 		}
 
 		internal override string Describe() => open ? "drawer open" : null;

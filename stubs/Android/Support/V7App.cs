@@ -1,4 +1,4 @@
-// Stand-in for Android.Support.V7.App (appcompat v7): the activity's ActionBar (SupportActionBar, SetSupportActionBar) and AlertDialog with its Builder; shown dialogs are kept in DialogRecord.Open.
+// Stand-in for Android.Support.V7.App (appcompat v7): the activity's ActionBar (SupportActionBar, SetSupportActionBar) and AlertDialog with its Builder, shown through the host's dialogs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -82,35 +82,41 @@ namespace Android.Support.V7.App
 		public string Describe() => !IsShowing ? null : (HomeAsUp ? "[up] " : "") + (ShowTitle && toolbar == null ? "\"" + title + "\"" : "");
 	}
 
-	/// <summary>appcompat's AlertDialog: built by its Builder, shown dialogs are listed in DialogRecord.Open until dismissed.</summary>
-	public partial class AlertDialog : Java.Lang.Object
+	/// <summary>appcompat's AlertDialog: a Dialog of the host (Host.OpenDialog shows and answers it); items are answered by their index ("0", "1"...).</summary>
+	public partial class AlertDialog : Android.App.Dialog
 	{
-		internal readonly DialogRecord record = new DialogRecord();
-		internal readonly Context context;
+		readonly Dictionary<string, (string text, EventHandler<DialogClickEventArgs> handler)> buttons = new Dictionary<string, (string, EventHandler<DialogClickEventArgs>)>();
+		string message;
+		string[] items;
+		EventHandler<DialogClickEventArgs> itemClicked;
 
-		protected internal AlertDialog(Context context)
+		protected internal AlertDialog(Context context) : base(context)
 		{
-			this.context = context;
-			record.Dismiss = Dismiss;
 		}
 
-		public void SetTitle(string title) => record.Title = title;
+		public void SetMessage(string message) => this.message = message;
 
-		public void SetMessage(string message) => record.Message = message;
+		public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => buttons[whichButton == -1 ? "positive" : whichButton == -2 ? "negative" : "neutral"] = (text, handler);
 
-		public void SetCancelable(bool cancelable) => record.Cancelable = cancelable;
+		internal override string Describe() => base.Describe() + (message != null ? " \"" + message + "\"" : "")
+			+ (items != null ? " items [" + string.Join(", ", items) + "]" : "") + string.Concat(buttons.Select(b => " [" + b.Key + ": " + b.Value.text + "]"));
 
-		public void SetView(View view) => record.View = view;
-
-		public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => record.Buttons[whichButton] = (text, handler == null ? null : (Action<int>)(w => handler(this, new DialogClickEventArgs(w))));
-
-		public bool IsShowing => DialogRecord.Open.Contains(record);
-
-		public void Show() => DialogRecord.Add(record);
-
-		public void Dismiss() => DialogRecord.Remove(record);
-
-		public void Cancel() => Dismiss();
+		internal override bool Answer(string which)
+		{
+			int item;
+			if (items != null && int.TryParse(which, out item) && item >= 0 && item < items.Length)
+			{
+				Dismiss();
+				itemClicked?.Invoke(this, new DialogClickEventArgs(item));
+				return true;
+			}
+			(string text, EventHandler<DialogClickEventArgs> handler) button;
+			if (!buttons.TryGetValue(which, out button))
+				return false;
+			Dismiss();
+			button.handler?.Invoke(this, new DialogClickEventArgs(which == "positive" ? -1 : which == "negative" ? -2 : -3));
+			return true;
+		}
 
 		public partial class Builder : Java.Lang.Object
 		{
@@ -125,48 +131,36 @@ namespace Android.Support.V7.App
 			{
 			}
 
-			DialogRecord R => dialog.record;
-
 			public Builder SetTitle(string title)
 			{
-				R.Title = title;
+				dialog.SetTitle(title);
 				return this;
 			}
-
-			public Builder SetTitle(int resId) => SetTitle(dialog.context.GetString(resId));
 
 			public Builder SetMessage(string message)
 			{
-				R.Message = message;
+				dialog.message = message;
 				return this;
 			}
-
-			public Builder SetMessage(int resId) => SetMessage(dialog.context.GetString(resId));
 
 			public Builder SetCancelable(bool cancelable)
 			{
-				R.Cancelable = cancelable;
+				dialog.SetCancelable(cancelable);
 				return this;
 			}
-
-			public Builder SetView(View view)
-			{
-				R.View = view;
-				return this;
-			}
-
-			public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogRecord.Positive, text, handler);
-
-			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogRecord.Negative, text, handler);
-
-			public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogRecord.Neutral, text, handler);
 
 			public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler)
 			{
-				R.Items = items;
-				R.ItemClicked = handler == null ? null : (Action<int>)(w => handler(dialog, new DialogClickEventArgs(w)));
+				dialog.items = items;
+				dialog.itemClicked = handler;
 				return this;
 			}
+
+			public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(-1, text, handler);
+
+			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(-2, text, handler);
+
+			public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(-3, text, handler);
 
 			Builder Button(int which, string text, EventHandler<DialogClickEventArgs> handler)
 			{
@@ -181,107 +175,6 @@ namespace Android.Support.V7.App
 				dialog.Show();
 				return dialog;
 			}
-		}
-	}
-}
-
-namespace Android.App
-{
-	/// <summary>A dialog on the screen: what it shows and how to answer it. The launcher reads DialogRecord.Open (the top one is last).</summary>
-	public sealed partial class DialogRecord
-	{
-		public const int Positive = -1;
-		public const int Negative = -2;
-		public const int Neutral = -3;
-
-		static readonly List<DialogRecord> open = new List<DialogRecord>();
-
-		/// <summary>The dialogs shown and not dismissed, oldest first.</summary>
-		public static IReadOnlyList<DialogRecord> Open
-		{
-			get
-			{
-				lock (open)
-					return open.ToList();
-			}
-		}
-
-		public static DialogRecord Top => Open.LastOrDefault();
-
-		internal static void Add(DialogRecord r)
-		{
-			lock (open)
-				if (!open.Contains(r))
-					open.Add(r);
-		}
-
-		internal static void Remove(DialogRecord r)
-		{
-			lock (open)
-				open.Remove(r);
-		}
-
-		public string Title { get; set; }
-
-		public string Message { get; set; }
-
-		public string[] Items { get; set; }
-
-		public bool Cancelable { get; set; } = true;
-
-		public View View { get; set; }
-
-		/// <summary>Button texts and handlers by DialogRecord.Positive / Negative / Neutral.</summary>
-		public Dictionary<int, (string Text, Action<int> Handler)> Buttons { get; } = new Dictionary<int, (string, Action<int>)>();
-
-		public Action<int> ItemClicked { get; set; }
-
-		/// <summary>Closes the dialog (null for one that only its own callbacks close, like the HUD).</summary>
-		public Action Dismiss { get; set; }
-
-		/// <summary>What the back key runs on a cancelable dialog (else Dismiss).</summary>
-		public Action Canceled { get; set; }
-
-		/// <summary>A tap on a button (Positive, Negative, Neutral) or, for 0 and up, on an item; the dialog closes as Android closes it. Call on the main thread.</summary>
-		public void Answer(int which)
-		{
-			if (which >= 0)
-			{
-				if (Items == null || which >= Items.Length)
-					throw new ArgumentException("the dialog has no item " + which);
-				ItemClicked?.Invoke(which);
-			}
-			else
-			{
-				(string Text, Action<int> Handler) b;
-				if (!Buttons.TryGetValue(which, out b))
-					throw new ArgumentException("the dialog has no such button");
-				b.Handler?.Invoke(which);
-			}
-			Dismiss?.Invoke();
-		}
-
-		/// <summary>The back key: closes a cancelable dialog.</summary>
-		public bool Cancel()
-		{
-			if (!Cancelable)
-				return false;
-			if (Canceled != null)
-				Canceled();
-			else
-				Dismiss?.Invoke();
-			return true;
-		}
-
-		public override string ToString()
-		{
-			var parts = new List<string>();
-			if (Title != null) parts.Add("\"" + Title + "\"");
-			if (Message != null) parts.Add("\"" + Message + "\"");
-			if (Items != null) parts.Add("items [" + string.Join(", ", Items) + "]");
-			foreach (var kv in Buttons.OrderBy(kv => -kv.Key))
-				parts.Add((kv.Key == Positive ? "positive" : kv.Key == Negative ? "negative" : "neutral") + " \"" + kv.Value.Text + "\"");
-			return "dialog: " + string.Join(" ", parts);
 		}
 	}
 }
