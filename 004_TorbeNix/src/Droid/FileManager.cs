@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using SMDatabase;
+using static TorbeNix.Droid.SMDatabase;
 using Android.Util;
 using System.Threading;
 using System.Threading.Tasks;

@@ -6,7 +6,7 @@ using Android.Views;
 using Android.Widget;
 using Android.Content;
 using Android.Util;
-using SMDatabase;
+using static TorbeNix.Droid.SMDatabase;
 using Matrix;
 using System.IO;
 using Android.Provider;

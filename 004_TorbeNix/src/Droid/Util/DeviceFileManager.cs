@@ -52,7 +52,7 @@ namespace TorbeNix.Droid
 							Extension = fileInfo.Extension,
 							CreatedTime = fileInfo.CreationTime,
 							LastModifiedTime = fileInfo.LastWriteTime,
-							FileSize = fileInfo.FullName.Length,
+							FileSize = (fileInfo as FileInfo)?.Length ?? 0,
 							FilePath = fileInfo.FullName,
 							IsDirectory = ((fileInfo.Attributes & FileAttributes.Directory) == FileAttributes.Directory)
 						};
@@ -105,7 +105,7 @@ namespace TorbeNix.Droid
 							Extension = fileSysInfo.Extension,
 							CreatedTime = fileSysInfo.CreationTime,
 							LastModifiedTime = fileSysInfo.LastWriteTime,
-							FileSize = fileSysInfo.FullName.Length,
+							FileSize = (fileSysInfo as FileInfo)?.Length ?? 0,
 							FilePath = fileSysInfo.FullName,
 							IsDirectory = ((fileSysInfo.Attributes & FileAttributes.Directory) == FileAttributes.Directory)
 						};
@@ -124,7 +124,7 @@ namespace TorbeNix.Droid
 									Extension = fileInfo.Extension,
 									CreatedTime = fileInfo.CreationTime,
 									LastModifiedTime = fileInfo.LastWriteTime,
-									FileSize = fileInfo.FullName.Length,
+									FileSize = (fileInfo as FileInfo)?.Length ?? 0,
 									FilePath = fileInfo.FullName,
 									IsDirectory = ((fileSysInfo.Attributes & FileAttributes.Directory) == FileAttributes.Directory)
 								};

@@ -10,7 +10,7 @@ namespace TorbeNix.Droid
 	using Android.Views;
 	using Android.Widget;
 	using SecureMessaging.Shared.Core;
-	using SMDatabase;
+	using static TorbeNix.Droid.SMDatabase;
 	using TorbeNix.Core;
 	using Square.Picasso;
 	using Java.IO;

@@ -315,7 +315,7 @@ namespace TorbeNix.Droid
         {
             Android.Util.Log.Debug("DashboardView", "OnResume");
             
-            if (Manager.CallStatus == CallState.Idle && BackgroundService.Instance != null)
+            if (Manager.CallStatus == CallState.None && BackgroundService.Instance != null)
             {
                 BackgroundService.Instance.RefreshIncallIcon(IncallIconState.Idle, "name");
             }

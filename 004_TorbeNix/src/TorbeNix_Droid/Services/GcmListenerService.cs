@@ -11,7 +11,7 @@ using Android.Support.V4.App;
 using Matrix.Xml;
 using Matrix.Xmpp.Client;
 using Newtonsoft.Json;
-using SMDatabase;
+using static TorbeNix.Droid.SMDatabase;
 using Message = Matrix.Xmpp.Client.Message;
 
 namespace TorbeNix.Droid

@@ -210,7 +210,7 @@ namespace TorbeNix.Droid
 							}
 
 
-							if (_messageList [position].FileDownloadStatus == FileDownloadStatus.Initial) {
+							if (_messageList [position].FileDownloadStatus == FileDownloadStatus.Not_started) {
 								_messageList [position].FileDownloadStatus = FileDownloadStatus.Started;
 								Task.Run (async () => {
 
@@ -344,7 +344,7 @@ namespace TorbeNix.Droid
 
 							}
 
-							if (_messageList [position].FileDownloadStatus == FileDownloadStatus.Initial) {
+							if (_messageList [position].FileDownloadStatus == FileDownloadStatus.Not_started) {
 								_messageList [position].FileDownloadStatus = FileDownloadStatus.Started;
 								btnretry.Visibility = ViewStates.Gone;
 								context.RunOnUiThread (async () =>
@@ -479,7 +479,7 @@ namespace TorbeNix.Droid
 
 							}
 
-							if (_messageList [position].FileDownloadStatus == FileDownloadStatus.Initial) {
+							if (_messageList [position].FileDownloadStatus == FileDownloadStatus.Not_started) {
 								_messageList [position].FileDownloadStatus = FileDownloadStatus.Started;
 								filename.Text = _messageList [position].Message;
 								int ex1 = _messageList [position].Message.LastIndexOf ('.') + 1;
@@ -622,7 +622,7 @@ namespace TorbeNix.Droid
 
 							}
 
-							if (_messageList [position].FileDownloadStatus == FileDownloadStatus.Initial) {
+							if (_messageList [position].FileDownloadStatus == FileDownloadStatus.Not_started) {
 								_messageList [position].FileDownloadStatus = FileDownloadStatus.Started;
 								Task.Run (async () => {
 
@@ -856,7 +856,7 @@ namespace TorbeNix.Droid
 								locImageLayout.SetBackgroundResource (Resource.Drawable.received_reply);
 							}
 
-							if (_messageList [position].FileDownloadStatus == FileDownloadStatus.Initial) {
+							if (_messageList [position].FileDownloadStatus == FileDownloadStatus.Not_started) {
 								_messageList [position].FileDownloadStatus = FileDownloadStatus.Started;
 
 								Task.Run (async () => {

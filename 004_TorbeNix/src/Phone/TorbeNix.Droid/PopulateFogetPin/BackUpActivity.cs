@@ -11,7 +11,7 @@ using Java.Security;
 using Org.Json;
 using Refit;
 using TorbeNix.Droid;
-using SMDatabase;
+using static TorbeNix.Droid.SMDatabase;
 using Android.App;
 using Android.Preferences;
 using Android.Content.PM;

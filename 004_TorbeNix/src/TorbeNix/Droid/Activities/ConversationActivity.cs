@@ -32,7 +32,7 @@ using Android.Hardware;
 using Xamarin.Geolocation;
 using Android.Locations;
 using Android.Runtime;
-using SMDatabase;
+using static TorbeNix.Droid.SMDatabase;
 using com.lanleria.controls;
 using Square.Picasso;
 using com.welnevex.emojicon;
@@ -358,7 +358,7 @@ namespace TorbeNix.Droid
                         conversationadapter.NotifyDataSetChanged();
                     });
                };
-                DataAccess.FileDownloadStatusChanged += (int id, SMDatabase.FileDownloadStatus fileStatus) =>
+                DataAccess.FileDownloadStatusChanged += (int id, FileDownloadStatus fileStatus) =>
                {
                    var msg = selectedUserChat.Where(v => v.Id == id).SingleOrDefault();
                    if (msg != null)

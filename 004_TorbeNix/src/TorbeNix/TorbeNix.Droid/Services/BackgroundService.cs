@@ -91,7 +91,7 @@ namespace TorbeNix.Droid
             notificationManager = (NotificationManager)GetSystemService(NotificationService);
             amanager = (AudioManager)GetSystemService(AudioService);
 
-            notificationManager.Cancel((int)NotifyId.Connected);
+            notificationManager.Cancel((int)NotifyId.Notify);
             notifIntent = new Intent(this, typeof(DashboardActivity));
             notifIntent.SetFlags(
                 ActivityFlags.ClearTop |

@@ -393,7 +393,7 @@ namespace TorbeNix.Droid
 									if (!evaporateTimer.Enabled) {
 										evaporateTimer.Start ();
 									}
-									olist = db.Query<Conversation> ("UPDATE Conversation SET EvaporateTime = '" + ((int)DateTime.Now.AddSeconds (EvaporationTime).TimeOfDay.TotalSeconds) + "' WHERE SenderId = ?", om.SenderId);
+									olist = db.Query<Conversation> ("UPDATE Conversation SET EvaporateTime = '" + DateTimeOffset.Now.AddSeconds (EvaporationTime).ToUnixTimeSeconds () + "' WHERE SenderId = ?", om.SenderId);
 
 									break;
 								case MsgFormat.Image | MsgFormat.Evaporate:
@@ -408,7 +408,7 @@ namespace TorbeNix.Droid
 												evaporateTimer.Start ();
 											}
 											
-											olist = db.Query<Conversation> ("UPDATE Conversation SET EvaporateTime = '" + ((int)DateTime.Now.AddSeconds (EvaporationTime).TimeOfDay.TotalSeconds) + "' WHERE SenderId = ?", om.SenderId);
+											olist = db.Query<Conversation> ("UPDATE Conversation SET EvaporateTime = '" + DateTimeOffset.Now.AddSeconds (EvaporationTime).ToUnixTimeSeconds () + "' WHERE SenderId = ?", om.SenderId);
 										}
 
 									}
@@ -627,7 +627,7 @@ namespace TorbeNix.Droid
 							if (!evaporateTimer.Enabled) {
 								evaporateTimer.Start ();
 							}
-							var query = db.Query<Conversation> ("UPDATE Conversation SET EvaporateTime = '" + ((int)DateTime.Now.AddSeconds (EvaporationTime).TimeOfDay.TotalSeconds) + "' WHERE Id = ?", message.Id);
+							var query = db.Query<Conversation> ("UPDATE Conversation SET EvaporateTime = '" + DateTimeOffset.Now.AddSeconds (EvaporationTime).ToUnixTimeSeconds () + "' WHERE Id = ?", message.Id);
 						}
 					}
 					UpdateChatHistoryLog ();
@@ -864,7 +864,7 @@ namespace TorbeNix.Droid
 							if (!evaporateTimer.Enabled) {
 								evaporateTimer.Start ();
 							}
-							var query = db.Query<Conversation> ("UPDATE Conversation SET EvaporateTime = '" + ((int)DateTime.Now.AddSeconds (EvaporationTime).TimeOfDay.TotalSeconds) + "' WHERE SenderId = ?", newchat.SenderId);
+							var query = db.Query<Conversation> ("UPDATE Conversation SET EvaporateTime = '" + DateTimeOffset.Now.AddSeconds (EvaporationTime).ToUnixTimeSeconds () + "' WHERE SenderId = ?", newchat.SenderId);
 
 						}
 					}
@@ -923,7 +923,7 @@ namespace TorbeNix.Droid
 		{
 			try {
 				lock (db) {
-					int currentvalue = (int)DateTime.Now.TimeOfDay.TotalSeconds;
+					int currentvalue = (int)DateTimeOffset.Now.ToUnixTimeSeconds ();
 					var list = db.Table<Conversation> ().Where (v => v.EvaporateTime > 0 && v.EvaporateTime <= currentvalue);
 					if (list != null && list.Count () != 0) {
 						foreach (var msg in list) {

@@ -1,0 +1,94 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using TorbeNix.Droid;
+using Xunit;
+
+namespace TorbeNix.Tests
+{
+	public class DataTests
+	{
+		static readonly SMDatabase db;
+
+		static DataTests()
+		{
+			if (Android.App.Host.DataDir == null)
+				Android.App.Host.Start(typeof(MyApplication).Assembly, Path.Combine(Path.GetTempPath(), "torbenix-data-" + Guid.NewGuid().ToString("N")));
+			db = SMDatabase.DataAccess;
+		}
+
+		static Conversation AddMessage(string opponent, MsgFormat format)
+		{
+			var msg = new Conversation { OpponentName = opponent, Message = "hello", MessageType = format, IsEvaporate = format.HasFlag(MsgFormat.Evaporate), IsMine = true, MessageTime = DateTime.Now, SenderId = Util.GetMessageSenderId() };
+			msg.Id = db.AddNewChatConversation(msg);
+			return msg;
+		}
+
+		[Fact]
+		public void EvaporatingMessageIsDeletedWhenItsTimeIsUp()
+		{
+			var msg = AddMessage("evapeer", MsgFormat.Text | MsgFormat.Evaporate);
+			var evaporated = new TaskCompletionSource<bool>();
+			OnMessageEvaporated handler = id => { if (id == msg.Id) evaporated.TrySetResult(true); };
+			db.MessageEvaporated += handler;
+			db.ChangeMessageStatus(msg.SenderId, MessageStatus.Delivered);
+			Assert.NotEmpty(db.GetSpecificContactChatLog("evapeer"));
+			Assert.True(evaporated.Task.Wait(TimeSpan.FromSeconds(75)), "not evaporated");
+			db.MessageEvaporated -= handler;
+			Assert.Empty(db.GetSpecificContactChatLog("evapeer"));
+		}
+
+		[Fact]
+		public void DuplicateMessageIsRecognised()
+		{
+			var msg = AddMessage("duppeer", MsgFormat.Text);
+			Assert.True(db.IsDuplicateMessage(new Conversation { OpponentName = "duppeer", SenderId = msg.SenderId }));
+			Assert.False(db.IsDuplicateMessage(new Conversation { OpponentName = "duppeer", SenderId = Util.GetMessageSenderId() }));
+		}
+
+		[Fact]
+		public void BroadcastMembersAreAddedFoundAndRemoved()
+		{
+			var guid = Guid.NewGuid().ToString("N");
+			var list = db.AddDistribution("Team " + guid, guid);
+			list.AddMember(guid, "alice", false);
+			Assert.True(list.IsMember("alice"));
+			Assert.False(list.IsMember("bob"));
+			db.DeleteMember(guid, "alice");
+			Assert.False(list.IsMember("alice"));
+			list.Delete();
+			Assert.Null(db.GetDistributionDetails(guid));
+		}
+
+		[Fact]
+		public void MessageStatusMovesButDeliveredStays()
+		{
+			var msg = AddMessage("statuspeer", MsgFormat.Text);
+			MessageStatus raised = MessageStatus.Unsent;
+			OnMessageStatusChanged handler = (id, status) => { if (id == msg.SenderId) raised = status; };
+			db.MessageStatusChanged += handler;
+			db.ChangeMessageStatus(msg.SenderId, MessageStatus.Delivered);
+			Assert.Equal(MessageStatus.Delivered, raised);
+			//a late "sent" acknowledgement does not move a delivered message back
+			db.ChangeMessageStatus(msg.SenderId, MessageStatus.Sent, true);
+			db.MessageStatusChanged -= handler;
+			Assert.Equal(MessageStatus.Delivered, raised);
+			Assert.Equal(MessageStatus.Delivered, db.GetSpecificContactChatLog("statuspeer").Single(m => m.SenderId == msg.SenderId).MessageStatus);
+		}
+
+		[Fact]
+		public void MessageBodyOpensOnlyForItsReceiver()
+		{
+			var me = SharedPrefs.VoiceUserName;
+			SharedPrefs.VoiceUserName = "alice";
+			var body = Util.FormMessageBody("hi, alice", "alice", MsgFormat.Text | MsgFormat.Evaporate);
+			var comma = body.LastIndexOf(',');
+			Assert.Equal("5", body.Substring(comma + 1));
+			Assert.Equal("hi, alice", Util.DecryptMessage(body.Substring(0, comma)));
+			var other = Util.FormMessageBody("hi, bob", "bob", MsgFormat.Text);
+			Assert.NotEqual("hi, bob", Util.DecryptMessage(other.Substring(0, other.LastIndexOf(','))));
+			SharedPrefs.VoiceUserName = me;
+		}
+	}
+}
