@@ -50,7 +50,7 @@ namespace Android.App
 			DataDir = Path.GetFullPath(dataDir);
 			Directory.CreateDirectory(DataDir);
 			// Environment.SpecialFolder.Personal is $HOME on this platform.
-			Environment.SetEnvironmentVariable("HOME", DataDir);
+			System.Environment.SetEnvironmentVariable("HOME", DataDir);
 			log = new StreamWriter(Path.Combine(DataDir, "logcat.txt"), true) { AutoFlush = true };
 			var appClass = assembly.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ApplicationAttribute>() != null && typeof(Application).IsAssignableFrom(t));
 			var manifest = Path.Combine(Path.GetDirectoryName(assembly.Location), "AndroidManifest.xml");
@@ -185,8 +185,8 @@ namespace Android.App
 				if (Looper.MainLooper.Idle)
 				{
 					if (idleSince < 0)
-						idleSince = Environment.TickCount64;
-					else if (Environment.TickCount64 - idleSince >= settleMs)
+						idleSince = System.Environment.TickCount64;
+					else if (System.Environment.TickCount64 - idleSince >= settleMs)
 						return;
 				}
 				else
@@ -198,8 +198,8 @@ namespace Android.App
 		/// <summary>Waits until the condition holds on the main thread, up to the timeout; returns whether it held.</summary>
 		public static bool WaitUntil(Func<bool> condition, int timeoutMs = 10000)
 		{
-			var end = Environment.TickCount64 + timeoutMs;
-			while (Environment.TickCount64 < end)
+			var end = System.Environment.TickCount64 + timeoutMs;
+			while (System.Environment.TickCount64 < end)
 			{
 				if (Looper.MainLooper.Invoke(condition))
 				{

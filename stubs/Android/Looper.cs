@@ -36,7 +36,7 @@ namespace Android.OS
 			thread.Start();
 		}
 
-		static long Now => Environment.TickCount64;
+		static long Now => System.Environment.TickCount64;
 
 		internal void Post(Action act, long delayMs = 0, object token = null)
 		{

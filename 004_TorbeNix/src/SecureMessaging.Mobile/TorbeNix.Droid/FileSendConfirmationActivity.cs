@@ -80,7 +80,7 @@ namespace TorbeNix.Droid
 			if (fileFrom.Equals("Camera"))
 			{
 				bmp = Util.LoadAndResizeBitmap(filepath, height, width);
-				Matrix matrix = new Matrix();
+				Android.Graphics.Matrix matrix = new Android.Graphics.Matrix();
 				int rotation = 0;
 
 				try

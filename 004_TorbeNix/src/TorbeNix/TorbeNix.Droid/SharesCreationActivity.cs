@@ -241,7 +241,7 @@ namespace TorbeNix.Droid
 
                     Android.Graphics.Bitmap bmp = TorbeNix.Droid.Util.GetProfileImage(path, 350, 350);
 
-                    Matrix mtx = new Matrix();
+                    Android.Graphics.Matrix mtx = new Android.Graphics.Matrix();
 
                     int rotation = 0;
                     try
@@ -317,7 +317,7 @@ namespace TorbeNix.Droid
 
                     if (shareRes == 0)
                     {
-                        string[] f = Directory.GetFiles(DestPath, "*.bmp").ToArray();
+                        string[] f = Directory.GetFiles(DestPath, "*.bmp").OrderBy(p => p).ToArray();
                         Android.Graphics.Bitmap imgbmp1 = TorbeNix.Droid.Util.GetProfileImage(f[0], 350, 350);
 
                         RunOnUiThread(() =>
@@ -351,7 +351,7 @@ namespace TorbeNix.Droid
                     int ret = TorbeNix.Droid.Util.joinshares(DestPath);
                     if (ret == 0)
                     {
-                        string[] f = Directory.GetFiles(DestPath, "*.bmp").ToArray();
+                        string[] f = Directory.GetFiles(DestPath, "*.bmp").OrderBy(p => p).ToArray();
                         Android.Graphics.Bitmap imgbmp = TorbeNix.Droid.Util.GetProfileImage(f[5], 350, 350);
                         if (imgbmp != null)
                         {
