@@ -334,7 +334,7 @@ namespace Android.App
 				{
 					var row = new StringBuilder();
 					Describe(list.Rows[i], "", row);
-					sb.AppendLine(indent + "[" + i + "] " + row.ToString().Replace(Environment.NewLine, " | ").TrimEnd(' ', '|'));
+					sb.AppendLine(indent + "[" + i + "] " + row.ToString().Replace(System.Environment.NewLine, " | ").TrimEnd(' ', '|'));
 				}
 			}
 			else if (v is ViewGroup g)

@@ -10,5 +10,20 @@ namespace Java.Lang
 		public virtual void Dispose()
 		{
 		}
+
+		public static implicit operator Object(string s) => new String(s);
+	}
+
+	public partial class Class : Object
+	{
+		internal Class(Type type)
+		{
+			Name = type.FullName;
+			SimpleName = type.Name;
+		}
+
+		public string Name { get; }
+
+		public string SimpleName { get; }
 	}
 }

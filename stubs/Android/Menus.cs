@@ -192,22 +192,3 @@ namespace Android.App
 		}
 	}
 }
-
-namespace Java.Lang
-{
-	public interface ICharSequence
-	{
-	}
-
-	public partial class String : Object, ICharSequence
-	{
-		readonly string value;
-
-		public String(string value)
-		{
-			this.value = value;
-		}
-
-		public override string ToString() => value;
-	}
-}

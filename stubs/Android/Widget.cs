@@ -49,6 +49,12 @@ namespace Android.Widget
 		public EditText(Context context) : base(context)
 		{
 		}
+
+		public int SelectionStart { get; private set; } = -1;
+
+		public int SelectionEnd => SelectionStart;
+
+		public void SetSelection(int index) => SelectionStart = index;
 	}
 
 	public partial class Button : TextView
@@ -63,6 +69,25 @@ namespace Android.Widget
 		public ImageView(Context context) : base(context)
 		{
 		}
+
+		/// <summary>What the view shows: a drawable resource id, or a bitmap.</summary>
+		public int ImageResource { get; private set; }
+
+		public Android.Graphics.Bitmap ImageBitmap { get; private set; }
+
+		public void SetImageResource(int resId)
+		{
+			ImageResource = resId;
+			ImageBitmap = null;
+		}
+
+		public void SetImageBitmap(Android.Graphics.Bitmap bm)
+		{
+			ImageBitmap = bm;
+			ImageResource = 0;
+		}
+
+		internal override string Describe() => ImageBitmap != null ? "(image " + ImageBitmap.Width + "x" + ImageBitmap.Height + ")" : null;
 	}
 
 	public partial class ImageButton : ImageView

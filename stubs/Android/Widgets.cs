@@ -317,19 +317,6 @@ namespace Android.Views
 	}
 }
 
-namespace Android.Views.InputMethods
-{
-	public enum ImeAction
-	{
-		None = 1,
-		Go = 2,
-		Search = 3,
-		Send = 4,
-		Next = 5,
-		Done = 6
-	}
-}
-
 namespace Android.App
 {
 	public partial class Activity
