@@ -137,6 +137,17 @@ namespace Java.IO
 			}
 		}
 
+		/// <summary>Gives read permission to everyone (ownerOnly false) or to the owner only.</summary>
+		public bool SetReadable(bool readable, bool ownerOnly)
+		{
+			if (!Exists())
+				return false;
+			var read = ownerOnly ? UnixFileMode.UserRead : UnixFileMode.UserRead | UnixFileMode.GroupRead | UnixFileMode.OtherRead;
+			var mode = System.IO.File.GetUnixFileMode(Path);
+			System.IO.File.SetUnixFileMode(Path, readable ? mode | read : mode & ~read);
+			return true;
+		}
+
 		public File[] ListFiles() => IsDirectory ? Directory.EnumerateFileSystemEntries(Path).Select(p => new File(p)).ToArray() : null;
 	}
 }

@@ -204,3 +204,11 @@ namespace Android.Views.InputMethods
 		}
 	}
 }
+
+namespace Android.Animation
+{
+	/// <summary>A set of property animations played together (no frames are drawn here).</summary>
+	public partial class AnimatorSet : Java.Lang.Object
+	{
+	}
+}
