@@ -178,17 +178,6 @@ namespace Android.Content.PM
 	}
 }
 
-namespace Android.Views
-{
-	[Flags]
-	public enum SoftInput
-	{
-		StateHidden = 2,
-		AdjustResize = 16,
-		AdjustPan = 32
-	}
-}
-
 namespace Android.Runtime
 {
 	public enum JniHandleOwnership

@@ -58,7 +58,9 @@ namespace Android.Content
 		SingleTop = 0x20000000,
 		ClearTask = 0x00008000,
 		NoHistory = 0x40000000,
-		ReorderToFront = 0x00020000
+		ReorderToFront = 0x00020000,
+		ExcludeFromRecents = 0x00800000,
+		ClearWhenTaskReset = 0x00080000
 	}
 
 	public abstract partial class Context : Java.Lang.Object
@@ -166,6 +168,7 @@ namespace Android.Content
 		public Intent PutExtra(string name, int value) => Put(name, value);
 		public Intent PutExtra(string name, long value) => Put(name, value);
 		public Intent PutExtra(string name, byte[] value) => Put(name, value);
+		public Intent PutExtra(string name, string[] value) => Put(name, value);
 		public Intent PutExtras(Bundle bundle)
 		{
 			foreach (var kv in bundle.Values)
@@ -285,5 +288,71 @@ namespace Android.Content
 		}
 
 		public void Apply() => Commit();
+	}
+}
+
+namespace Android.Content
+{
+	public partial class Intent
+	{
+		public const string ActionView = "android.intent.action.VIEW";
+		public const string ActionSend = "android.intent.action.SEND";
+		public const string ActionPick = "android.intent.action.PICK";
+		public const string ActionGetContent = "android.intent.action.GET_CONTENT";
+		public const string ExtraStream = "android.intent.extra.STREAM";
+		public const string ExtraEmail = "android.intent.extra.EMAIL";
+		public const string ExtraSubject = "android.intent.extra.SUBJECT";
+
+		/// <summary>The system's "open with" picker for an intent: here the intent itself, as if the user picked the one app.</summary>
+		public static Intent CreateChooser(Intent target, string title) => target;
+	}
+
+	public partial class ContentResolver
+	{
+		public const string SchemeContent = "content";
+		public const string SchemeFile = "file";
+	}
+
+	public abstract partial class Context
+	{
+		public virtual Android.Content.PM.PackageManager PackageManager => new Android.Content.PM.PackageManager();
+	}
+}
+
+namespace Android.Content.PM
+{
+	public partial class PackageManager : Java.Lang.Object
+	{
+		/// <summary>The app's version from its manifest.</summary>
+		public PackageInfo GetPackageInfo(string packageName, int flags) => new PackageInfo { PackageName = packageName, VersionName = Android.App.Host.VersionName };
+	}
+
+	public partial class PackageInfo : Java.Lang.Object
+	{
+		public string PackageName { get; set; }
+
+		public string VersionName { get; set; }
+	}
+}
+
+namespace Android
+{
+	/// <summary>The Android framework's own resource ids (android.R).</summary>
+	public static partial class Resource
+	{
+		public static partial class Id
+		{
+			public const int Home = 16908332;
+		}
+
+		public static partial class Drawable
+		{
+			public const int IcMenuGallery = 17301567;
+		}
+
+		public static partial class Style
+		{
+			public const int ThemeDeviceDefaultDialog = 16974126;
+		}
 	}
 }

@@ -27,6 +27,8 @@ namespace Android.App
 
 		public static string PackageName { get; private set; }
 
+		public static string VersionName { get; private set; }
+
 		/// <summary>The last exception that reached the main loop, as Android would have crashed the app with it.</summary>
 		public static Exception Crash { get; private set; }
 
@@ -54,7 +56,9 @@ namespace Android.App
 			log = new StreamWriter(Path.Combine(DataDir, "logcat.txt"), true) { AutoFlush = true };
 			var appClass = assembly.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ApplicationAttribute>() != null && typeof(Application).IsAssignableFrom(t));
 			var manifest = Path.Combine(Path.GetDirectoryName(assembly.Location), "AndroidManifest.xml");
-			PackageName = File.Exists(manifest) ? (string)XElement.Load(manifest).Attribute("package") : assembly.GetName().Name;
+			var m = File.Exists(manifest) ? XElement.Load(manifest) : null;
+			PackageName = (string)m?.Attribute("package") ?? assembly.GetName().Name;
+			VersionName = (string)m?.Attribute(Resources.AndroidNs + "versionName") ?? "1.0";
 			Resources.Load(assembly, appClass?.Namespace ?? assembly.GetName().Name);
 			Looper.MainLooper.Invoke(() =>
 			{
@@ -340,13 +344,6 @@ namespace Android.App
 			else if (v is ViewGroup g)
 				for (int i = 0; i < g.ChildCount; i++)
 					Describe(g.GetChildAt(i), indent, sb);
-		}
-	}
-
-	public partial class ActivityNotFoundException : Exception
-	{
-		public ActivityNotFoundException(string message) : base(message)
-		{
 		}
 	}
 }

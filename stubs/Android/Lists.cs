@@ -31,7 +31,9 @@ namespace Android.Widget
 
 		public virtual Java.Lang.Object GetItem(int position) => null;
 
-		public void NotifyDataSetChanged() => Changed?.Invoke();
+		public virtual bool IsEnabled(int position) => true;
+
+		public virtual void NotifyDataSetChanged() => Changed?.Invoke();
 
 		public void NotifyDataSetInvalidated() => Changed?.Invoke();
 	}
@@ -263,6 +265,8 @@ namespace Android.Util
 		readonly SortedDictionary<int, bool> map = new SortedDictionary<int, bool>();
 
 		public void Put(int key, bool value) => map[key] = value;
+
+		public void Delete(int key) => map.Remove(key);
 
 		public bool Get(int key) => map.TryGetValue(key, out var v) && v;
 

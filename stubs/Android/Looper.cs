@@ -164,6 +164,8 @@ namespace Android.OS
 			return true;
 		}
 
+		public bool PostDelayed(Action action, TimeSpan delay) => PostDelayed(action, (long)delay.TotalMilliseconds);
+
 		public bool PostDelayed(Java.Lang.IRunnable runnable, long delayMillis)
 		{
 			looper.Post(runnable.Run, delayMillis, runnable);

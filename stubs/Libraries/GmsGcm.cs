@@ -64,6 +64,8 @@ namespace Android.Gms.Gcm
 	/// <summary>The service that GCM hands push messages to; the app overrides OnMessageReceived.</summary>
 	public abstract partial class GcmListenerService : Android.App.Service
 	{
+		public override Android.OS.IBinder OnBind(Android.Content.Intent intent) => null;
+
 		public virtual void OnMessageReceived(string from, Bundle data)
 		{
 		}
@@ -144,6 +146,8 @@ namespace Android.Gms.Gcm.Iid
 	/// <summary>The service told when the app's token must be refreshed; the app overrides OnTokenRefresh.</summary>
 	public abstract partial class InstanceIDListenerService : Android.App.Service
 	{
+		public override Android.OS.IBinder OnBind(Android.Content.Intent intent) => null;
+
 		public virtual void OnTokenRefresh()
 		{
 		}

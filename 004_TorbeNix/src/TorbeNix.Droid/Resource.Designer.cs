@@ -16,6 +16,9 @@ namespace TorbeNix.Droid
 		public partial class Drawable
 		{
 			
+			// aapt resource value: 0x7f400000
+			public const int Icon = 2134900736;
+			
 			// aapt resource value: 0x7f600002
 			public const int DefaultProfileImg = 2136997890;
 			

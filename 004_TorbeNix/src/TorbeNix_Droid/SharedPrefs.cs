@@ -882,6 +882,32 @@ namespace TorbeNix.Droid
         }
         #endregion
 
+        #region Role
+
+        private static string _role;
+        public static string Role {
+
+            get {
+
+                if (_role == null)
+                    _role = Util.DecryptSharedPref(sp.GetString ("Role", null));
+                return _role;
+
+            }
+            set {
+                if (value == null) {
+                    spEditor.Remove ("Role");
+                    spEditor.Commit ();
+                    _role = null;
+                } else if (_role != value) {
+                    _role = value;
+                    spEditor.PutString ("Role", Util.EncryptSharedPref(value));
+                    spEditor.Commit ();
+                }
+            }
+        }
+        #endregion
+
         #region RequestFrom
 
         private static int _requestFrom;

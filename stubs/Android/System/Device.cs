@@ -438,6 +438,13 @@ namespace Android.Content
 	public partial class ContentResolver : Java.Lang.Object
 	{
 		public Database.ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) => Android.Provider.MediaStore.Query(uri, selection, selectionArgs);
+
+		/// <summary>The MIME type of a media-store item, from its file.</summary>
+		public string GetType(Android.Net.Uri uri)
+		{
+			using (var c = Android.Provider.MediaStore.Query(uri, null, null))
+				return c != null && c.MoveToFirst() ? Android.Webkit.MimeTypeMap.Singleton.GetMimeTypeFromExtension(System.IO.Path.GetExtension(c.GetString(1)).TrimStart('.').ToLowerInvariant()) : null;
+		}
 	}
 
 	public abstract partial class Context

@@ -362,6 +362,8 @@ namespace Android.Graphics
 
 		public Color Color { get; set; } = Color.Black;
 
+		public float StrokeWidth { get; set; }
+
 		public bool AntiAlias
 		{
 			get { return (Flags & PaintFlags.AntiAlias) != 0; }
@@ -377,6 +379,7 @@ namespace Android.Graphics
 			return new SKPaint
 			{
 				IsAntialias = AntiAlias,
+				StrokeWidth = StrokeWidth,
 				Color = new SKColor((uint)Color.ToArgb()),
 				ColorFilter = ColorFilter?.Create()
 			};
@@ -421,5 +424,17 @@ namespace Android.Graphics
 		}
 
 		public void DrawColor(Color color) => Draw(c => c.Clear(new SKColor((uint)color.ToArgb())));
+
+		public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint) => Draw(c =>
+		{
+			using (var p = paint.ToSk())
+				c.DrawLine(startX, startY, stopX, stopY, p);
+		});
+
+		public void DrawCircle(float cx, float cy, float radius, Paint paint) => Draw(c =>
+		{
+			using (var p = paint.ToSk())
+				c.DrawCircle(cx, cy, radius, p);
+		});
 	}
 }

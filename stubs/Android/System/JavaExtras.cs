@@ -32,7 +32,7 @@ namespace Java.Lang
 		public override int GetHashCode() => value;
 	}
 
-	public interface ICharSequence : IDisposable
+	public interface ICharSequence : IDisposable, System.Collections.Generic.IEnumerable<char>
 	{
 		int Length();
 		char CharAt(int index);
@@ -50,6 +50,10 @@ namespace Java.Lang
 		public int Length() => value.Length;
 
 		public char CharAt(int index) => value[index];
+
+		public System.Collections.Generic.IEnumerator<char> GetEnumerator() => value.GetEnumerator();
+
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => value.GetEnumerator();
 
 		public override string ToString() => value;
 	}

@@ -30,6 +30,10 @@ namespace Android.Text
 
 		public char CharAt(int index) => text[index];
 
+		public System.Collections.Generic.IEnumerator<char> GetEnumerator() => text.GetEnumerator();
+
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => text.GetEnumerator();
+
 		public override string ToString() => text;
 	}
 

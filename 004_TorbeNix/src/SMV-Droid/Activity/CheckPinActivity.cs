@@ -66,14 +66,14 @@ namespace TorbeNix.Droid
 					break;
 			}
 
-			if (editPin.Text.Length == SecureMessaging.Core.SharedPrefs.AppPin.Length)
+			if (editPin.Text.Length == SharedPrefs.AppPin.Length)
 			{
-				if (SecureMessaging.Core.SharedPrefs.AppPin == editPin.Text)
+				if (SharedPrefs.AppPin == editPin.Text)
 				{
 					switch (this.viewFrom)
 					{
 						case "Splash":
-							if (!string.IsNullOrEmpty(SecureMessaging.Core.SharedPrefs.Password))
+							if (!string.IsNullOrEmpty(SharedPrefs.Password))
 							{
 								this.StartActivity(typeof(DashboardActivity));
 								this.Finish();
@@ -89,8 +89,8 @@ namespace TorbeNix.Droid
 
 							break;
 						case "Settings":
-							SecureMessaging.Core.SharedPrefs.IsPinEnabled = false;
-							SecureMessaging.Core.SharedPrefs.AppPin = string.Empty;
+							SharedPrefs.IsPinEnabled = false;
+							SharedPrefs.AppPin = string.Empty;
 							this.Finish();
 							break;
 						default:

@@ -23,6 +23,7 @@ using System.Threading.Tasks;
 using System.Runtime.ExceptionServices;
 using Java.Net;
 using System.Diagnostics;
+using Activity = Android.App.Activity;
 using Android.Graphics;
 using Android.Util;
 using System.IO;
