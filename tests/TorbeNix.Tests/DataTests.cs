@@ -13,8 +13,7 @@ namespace TorbeNix.Tests
 
 		static DataTests()
 		{
-			if (Android.App.Host.DataDir == null)
-				Android.App.Host.Start(typeof(MyApplication).Assembly, Path.Combine(Path.GetTempPath(), "torbenix-data-" + Guid.NewGuid().ToString("N")));
+			AppFixture.Start();
 			db = SMDatabase.DataAccess;
 		}
 
