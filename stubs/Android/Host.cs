@@ -109,7 +109,8 @@ namespace Android.App
 						Hide(top);
 					return;
 				}
-				var previous = stack.LastOrDefault(a => !a.IsFinishing);
+				// the activity on screen is paused first, even when it is finishing
+				var previous = stack.LastOrDefault(a => a.resumed) ?? stack.LastOrDefault(a => !a.IsFinishing);
 				if ((intent.Flags & ActivityFlags.ClearTask) != 0)
 					foreach (var a in stack.ToArray())
 						Finish(a);
