@@ -117,6 +117,8 @@ namespace Android.Content
 		{
 			Action = other.Action;
 			ComponentType = other.ComponentType;
+			Data = other.Data;
+			Type = other.Type;
 			Flags = other.Flags;
 			extras = new Bundle(other.extras);
 			categories.AddRange(other.categories);

@@ -97,6 +97,11 @@ namespace Android.App
 		internal static void StartActivity(Context from, Intent intent, int requestCode)
 		{
 			intent = new Intent(intent);
+			if (!intent.HasCategory(Intent.CategoryHome) && intent.ComponentType == null && intent.Action != null)
+			{
+				StartExternal(from, intent, requestCode);
+				return;
+			}
 			if (!intent.HasCategory(Intent.CategoryHome) && (intent.ComponentType == null || !typeof(Activity).IsAssignableFrom(intent.ComponentType)))
 				throw new ActivityNotFoundException("No Activity found to handle " + intent);
 			Looper.MainLooper.Post(() =>
@@ -279,7 +284,7 @@ namespace Android.App
 					if (dialog.Cancelable)
 						dialog.Dismiss();
 				}
-				else
+				else if (!CancelRequest())
 					Current?.OnBackPressed();
 				return 0;
 			});
@@ -302,6 +307,11 @@ namespace Android.App
 				var dialog = OpenDialog;
 				if (dialog != null)
 					sb.AppendLine("  dialog: " + dialog.GetType().Name + " " + dialog.Describe());
+				var request = DescribeRequest();
+				if (request != null)
+					sb.AppendLine(request);
+				foreach (var n in notifications.ToList())
+					sb.AppendLine("  notification " + n.Id + ": " + n.Notification);
 				lock (gate)
 				{
 					foreach (var t in toasts.Skip(toastsShown))

@@ -8,7 +8,18 @@ namespace Launcher
 {
 	static class Program
 	{
-		const string Help = "commands: screen | tap ID | longtap ID | type ID TEXT | item ID N | longitem ID N | menu ID | dialog positive|negative|neutral | back | start ACTIVITY [KEY=VALUE ...] | wait MS | quit";
+		const string Help = "commands: screen | tap ID | longtap ID | type ID TEXT | item ID N | longitem ID N | menu ID | dialog positive|negative|neutral|N | back | pick PATH | push KEY=VALUE ... | broadcast ACTION | notification N | start ACTIVITY [KEY=VALUE ...] | wait MS | quit";
+
+		static System.Collections.Generic.Dictionary<string, string> Pairs(string[] pairs)
+		{
+			var d = new System.Collections.Generic.Dictionary<string, string>();
+			foreach (var kv in pairs)
+			{
+				var i = kv.IndexOf('=');
+				d[kv.Substring(0, i)] = kv.Substring(i + 1);
+			}
+			return d;
+		}
 
 		static int Main(string[] args)
 		{
@@ -60,6 +71,26 @@ namespace Launcher
 							break;
 						case "back":
 							Host.Back();
+							break;
+						case "pick":
+							// the open barcode scanner, or the camera, gallery or file picker the app asked for
+							if (ZXing.Mobile.MobileBarcodeScanner.Scanning != null)
+								ZXing.Mobile.MobileBarcodeScanner.AnswerPick((arg + " " + rest).Trim());
+							else
+								Host.Pick((arg + " " + rest).Trim());
+							Host.WaitIdle();
+							break;
+						case "push":
+							Android.Gms.Gcm.GcmListenerService.Push(Pairs((arg + " " + rest).Split(' ', StringSplitOptions.RemoveEmptyEntries)));
+							Host.WaitIdle();
+							break;
+						case "broadcast":
+							Host.Broadcast(arg);
+							Host.WaitIdle();
+							break;
+						case "notification":
+							Host.TapNotification(int.Parse(arg));
+							Host.WaitIdle();
 							break;
 						case "start":
 							Host.Start(arg, rest.Split(' ', StringSplitOptions.RemoveEmptyEntries));
