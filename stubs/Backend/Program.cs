@@ -73,7 +73,7 @@ return 0;
 EmailOTPResult Result(User u, UserOTPValidate validate, OTPRequestFrom from) => new EmailOTPResult
 {
 	EmailOTPResponse = "Success", Token = store.Token(u), RequestFrom = from, ValidateUser = validate,
-	Mobile = u.Mobile, XmppIPAddress = xmppHost
+	Mobile = u.Mobile, XmppIPAddress = xmppHost, TeamToken = validate == UserOTPValidate.Valid ? store.TeamContainer(u.Team) : null
 };
 
 // The secret on the e-mail screen: the invitation OTP (new user), the forgot-password OTP, or the password (registered user).

@@ -1,7 +1,9 @@
-// Stand-in for TorbeNix's REST backend: its user store, OTPs, outbox, tokens and the prosody accounts it keeps.
+// Stand-in for TorbeNix's REST backend: its user store, OTPs, outbox, tokens, the prosody accounts and the team blob containers it keeps.
 using System.Diagnostics;
 using System.Security.Cryptography;
 using System.Text;
+using Microsoft.WindowsAzure.Storage;
+using Microsoft.WindowsAzure.Storage.Blob;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -147,6 +149,27 @@ public class Store
 		var p = parts[1].Replace('-', '+').Replace('_', '/');
 		p = p.PadRight(p.Length + (4 - p.Length % 4) % 4, '=');
 		return (string)JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(p)))["unique_name"];
+	}
+	#endregion
+
+	#region Blob storage
+	/// <summary>The storage account from the setting TORBENIX_BLOB (a connection string); azurite's development account by default.</summary>
+	static CloudStorageAccount BlobAccount => CloudStorageAccount.Parse(
+		Environment.GetEnvironmentVariable("TORBENIX_BLOB") is { Length: > 0 } s ? s : "UseDevelopmentStorage=true");
+
+	/// <summary>Creates the team's container where missing and returns its URL with a SAS (read, write, delete, list) for a year.</summary>
+	public string TeamContainer(string team)
+	{
+		var name = "team-" + Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(Key(team)))).Substring(0, 16).ToLowerInvariant();
+		var container = BlobAccount.CreateCloudBlobClient().GetContainerReference(name);
+		container.CreateIfNotExistsAsync().GetAwaiter().GetResult();
+		var sas = container.GetSharedAccessSignature(new SharedAccessBlobPolicy
+		{
+			Permissions = SharedAccessBlobPermissions.Read | SharedAccessBlobPermissions.Write | SharedAccessBlobPermissions.Delete | SharedAccessBlobPermissions.List,
+			SharedAccessStartTime = DateTimeOffset.UtcNow.AddMinutes(-5),
+			SharedAccessExpiryTime = DateTimeOffset.UtcNow.AddYears(1)
+		});
+		return container.Uri + sas;
 	}
 	#endregion
 

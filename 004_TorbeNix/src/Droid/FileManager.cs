@@ -9,6 +9,7 @@ using Microsoft.WindowsAzure.Storage;
 using Microsoft.WindowsAzure.Storage.Auth;
 using Microsoft.WindowsAzure.Storage.Blob;
 using Microsoft.WindowsAzure.Storage.DataMovement;
+using Microsoft.WindowsAzure.Storage.Core.Util;
 
 using Android.App;
 
@@ -23,7 +24,9 @@ namespace TorbeNix.Droid
 
 		const string ShareName = "landatro";
 		const string Container = "landatro";
-		const string AccountKey = "<storage-account-key>";
+		//The storage account and its key come from the settings (string resources)
+		static string Account { get { return Application.Context.GetString(Resource.String.azure_blob_account); } }
+		static string AccountKey { get { return Application.Context.GetString(Resource.String.azure_blob_key); } }
 		static AzureBlobStorage mystorage;
 		static CancellationTokenSource cts;
 
@@ -51,7 +54,8 @@ namespace TorbeNix.Droid
 		{
 			get
 			{
-				return new AzureBlobStorage(Container, AccountKey);
+				AzureBlobStorage.Endpoint = Application.Context.GetString(Resource.String.azure_blob_endpoint);
+				return new AzureBlobStorage(Account, AccountKey);
 			}
 		}
 
@@ -379,10 +383,14 @@ namespace TorbeNix.Droid
 
 				await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Started);
 
-				Stream stream = File.OpenRead(filepath);
-				await blob.UploadFromStreamAsync(stream);
+				using (Stream stream = File.OpenRead(filepath))
+				{
+					long length = stream.Length;
+					await blob.UploadFromStreamAsync(stream, null, null, null, new Progress<StorageProgress>(p => RaiseProgress(id, p.BytesTransferred, length)), CancellationToken.None);
+				}
 
 				await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Completed);
+				RaiseProgress(id, 1, 1);
 
 				Log.Debug("FileUpload", "File Uploaded Successfully...");
 
@@ -403,7 +411,10 @@ namespace TorbeNix.Droid
 				string blobName = string.Format(opponentUserName + "/Sent/" + filename);
 				var blob = GetCloudBlob(blobName, BlobType.BlockBlob);
 
-				await TransferManager.DownloadAsync(blob, filePath);
+				await blob.FetchAttributesAsync();
+				var context = new SingleTransferContext { ProgressHandler = new Progress<Microsoft.WindowsAzure.Storage.DataMovement.TransferStatus>(p => RaiseProgress(id, p.BytesTransferred, blob.Properties.Length)) };
+				await TransferManager.DownloadAsync(blob, filePath, null, context);
+				RaiseProgress(id, 1, 1);
 
 				Log.Debug("FileDownload", "File Downloaded Successfully...");
 
@@ -415,6 +426,13 @@ namespace TorbeNix.Droid
 
 				return false;
 			}			
+		}
+
+		//Tells the chat how far a transfer is, in percent
+		static void RaiseProgress(int id, long done, long total)
+		{
+			if (total > 0)
+				FileProgressChanged?.Invoke(id, (int)(done * 100 / total));
 		}
 
 		public static CloudBlob GetCloudBlob(string blobName, BlobType blobType)

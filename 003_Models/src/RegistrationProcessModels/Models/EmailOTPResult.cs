@@ -31,6 +31,11 @@ namespace RegistrationProcessModels.Models
         /// Get or sets the address of the XMPP server.
         /// </summary>
         public string XmppIPAddress { get; set; }
+
+        /// <summary>
+        /// Get or sets the SAS URL of the team's blob container, where the chat files travel.
+        /// </summary>
+        public string TeamToken { get; set; }
     }
 
     /// <summary>

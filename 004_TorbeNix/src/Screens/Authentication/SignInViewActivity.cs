@@ -144,6 +144,7 @@ namespace TorbeNix.Droid
             SharedPrefs.DisplayName = emailId;
             SharedPrefs.TeamDomain = Util.Domain;
             SharedPrefs.Email = emailId;
+            SharedPrefs.TeamToken = resp.TeamToken;
 
             List<UserStatus> statuslist = SMDatabase.DataAccess.GetStatusList();
             if (statuslist.Count == 0)

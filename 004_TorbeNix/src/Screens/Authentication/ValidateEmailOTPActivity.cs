@@ -170,6 +170,7 @@ namespace TorbeNix.Droid
                     SharedPrefs.DisplayName = emailId;
                         SharedPrefs.TeamDomain = Util.Domain;
                         SharedPrefs.Email = emailId;
+                        SharedPrefs.TeamToken = resp.TeamToken;
                                               
 
                     List<UserStatus> statuslist = SMDatabase.DataAccess.GetStatusList();

@@ -1019,6 +1019,15 @@ namespace TorbeNix.Droid
 
 			/// <summary>File: Resources/values/strings.xml</summary>
 			public const int xmpp_domain = 2131558401;
+
+			/// <summary>File: Resources/values/strings.xml</summary>
+			public const int azure_blob_endpoint = 2137063424;
+
+			/// <summary>File: Resources/values/strings.xml</summary>
+			public const int azure_blob_account = 2137063425;
+
+			/// <summary>File: Resources/values/strings.xml</summary>
+			public const int azure_blob_key = 2137063426;
 			
 			/// <summary>File: Resources/values/appstrings.xml
 			/// Resource ID: 2131230772</summary>
