@@ -199,11 +199,11 @@ namespace Android.Widget
 
 		public bool OutsideTouchable { get; set; }
 
-		public void ShowAtLocation(View parent, GravityFlags gravity, int x, int y) => IsShowing = true;
+		public void ShowAtLocation(View parent, GravityFlags gravity, int x, int y) { IsShowing = true; Attach(parent); }
 
-		public void ShowAsDropDown(View anchor) => IsShowing = true;
+		public void ShowAsDropDown(View anchor) { IsShowing = true; Attach(anchor); }
 
-		public void Dismiss() => IsShowing = false;
+		public void Dismiss() { IsShowing = false; Detach(); }
 	}
 
 	public partial class TextView

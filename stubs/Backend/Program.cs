@@ -73,7 +73,7 @@ return 0;
 EmailOTPResult Result(User u, UserOTPValidate validate, OTPRequestFrom from) => new EmailOTPResult
 {
 	EmailOTPResponse = "Success", Token = store.Token(u), RequestFrom = from, ValidateUser = validate,
-	Mobile = u.Mobile, XmppIPAddress = xmppHost, TeamToken = validate == UserOTPValidate.Valid ? store.TeamContainer(u.Team) : null
+	Mobile = u.Mobile, XmppIPAddress = xmppHost
 };
 
 // The secret on the e-mail screen: the invitation OTP (new user), the forgot-password OTP, or the password (registered user).
@@ -96,7 +96,12 @@ EmailOTPResult Result(User u, UserOTPValidate validate, OTPRequestFrom from) => 
 		return (200, Result(u, UserOTPValidate.Valid, OTPRequestFrom.SignIn));
 	}
 	if (u.State == UserState.Registered && !req.IsForgotPassword && Store.CheckPassword(u, req.OTP))
-		return (200, Result(u, UserOTPValidate.Valid, OTPRequestFrom.ForgotPassword));
+	{
+		// signed in: with the SAS URL of the team's blob container, where the chat files travel
+		var signedIn = Result(u, UserOTPValidate.Valid, OTPRequestFrom.ForgotPassword);
+		signedIn.TeamToken = store.TeamContainer(u.Team);
+		return (200, signedIn);
+	}
 	return (401, failed);
 });
 

@@ -28,14 +28,14 @@ namespace RegistrationProcessModels.Models
         public string Mobile { get; set; }
 
         /// <summary>
+        /// Get or sets the SAS URL of the team's blob container, where the chat files travel; given to a signed-in user.
+        /// </summary>
+        public string TeamToken { get; set; }
+
+        /// <summary>
         /// Get or sets the address of the XMPP server.
         /// </summary>
         public string XmppIPAddress { get; set; }
-
-        /// <summary>
-        /// Get or sets the SAS URL of the team's blob container, where the chat files travel.
-        /// </summary>
-        public string TeamToken { get; set; }
     }
 
     /// <summary>

@@ -141,10 +141,10 @@ namespace TorbeNix.Droid
             Util.Domain = Util.Hostname;
             SharedPrefs.Password = password;
             SharedPrefs.Domain = resp.XmppIPAddress;
+            SharedPrefs.TeamToken = resp.TeamToken;
             SharedPrefs.DisplayName = emailId;
             SharedPrefs.TeamDomain = Util.Domain;
             SharedPrefs.Email = emailId;
-            SharedPrefs.TeamToken = resp.TeamToken;
 
             List<UserStatus> statuslist = SMDatabase.DataAccess.GetStatusList();
             if (statuslist.Count == 0)

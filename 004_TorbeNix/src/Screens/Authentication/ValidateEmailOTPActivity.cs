@@ -167,10 +167,10 @@ namespace TorbeNix.Droid
                         Util.Domain = Util.Hostname;
                         SharedPrefs.Password = otp;
                     SharedPrefs.Domain = resp.XmppIPAddress;
+                    SharedPrefs.TeamToken = resp.TeamToken;
                     SharedPrefs.DisplayName = emailId;
                         SharedPrefs.TeamDomain = Util.Domain;
                         SharedPrefs.Email = emailId;
-                        SharedPrefs.TeamToken = resp.TeamToken;
                                               
 
                     List<UserStatus> statuslist = SMDatabase.DataAccess.GetStatusList();
