@@ -75,6 +75,20 @@ namespace Android.App
 			return true;
 		}
 
-		static string DescribeRequest() => pendingRequest == null ? null : "  waiting for a file: " + pendingRequest.Value.intent.Action + (pendingRequest.Value.intent.Type != null ? " (" + pendingRequest.Value.intent.Type + ")" : "");
+		static int openedShown;
+
+		/// <summary>The pending request and the intents opened since the last screen, as lines of the screen.</summary>
+		static string DescribeRequest()
+		{
+			var lines = new List<string>();
+			if (pendingRequest != null)
+				lines.Add("  waiting for a file: " + pendingRequest.Value.intent.Action + (pendingRequest.Value.intent.Type != null ? " (" + pendingRequest.Value.intent.Type + ")" : ""));
+			lock (opened)
+			{
+				lines.AddRange(opened.Skip(openedShown).Select(o => "  opened: " + o));
+				openedShown = opened.Count;
+			}
+			return lines.Count == 0 ? null : string.Join(System.Environment.NewLine, lines);
+		}
 	}
 }

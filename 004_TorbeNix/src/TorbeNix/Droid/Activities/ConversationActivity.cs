@@ -536,14 +536,14 @@ namespace TorbeNix.Droid
                             if (view != null)
                             {
 
-                                btnretry = view.FindViewById<Button>(Resource.Id.retrybutton);
-                                btncancel = view.FindViewById<ImageButton>(Resource.Id.cancelBtn);
+                                View retry = view.FindViewById(Resource.Id.filerecbtnRetry);
+                                btncancel = view.FindViewById<ImageButton>(Resource.Id.fileBtnCancel);
 
                                 switch (messagetype.MessageType)
                                 {
                                     case MsgFormat.File:
-                                        fileimageview = view.FindViewById<ImageView>(Resource.Id.fileiv);
-                                        filelayoutpgBar = view.FindViewById<ProgressBar>(Resource.Id.filepBar);
+                                        fileimageview = view.FindViewById<ImageView>(Resource.Id.fileotherview);
+                                        filelayoutpgBar = view.FindViewById<ProgressBar>(Resource.Id.fileprogressbar);
                                         RunOnUiThread(() =>
                                         {
                                             if (filelayoutpgBar.Progress <= 100)
@@ -553,7 +553,7 @@ namespace TorbeNix.Droid
                                                 {
                                                     filelayoutpgBar.Visibility = ViewStates.Gone;
                                                     btncancel.Visibility = ViewStates.Gone;
-                                                    btnretry.Visibility = ViewStates.Gone;
+                                                    retry.Visibility = ViewStates.Gone;
                                                     fileimageview.Visibility = ViewStates.Visible;
                                                 }
                                             }
@@ -562,8 +562,8 @@ namespace TorbeNix.Droid
                                         break;
 
                                     case MsgFormat.Video:
-                                        videolayoutpgbr = view.FindViewById<ProgressBar>(Resource.Id.videopBar);
-                                        btnplay = view.FindViewById<ImageButton>(Resource.Id.filevideoicon);
+                                        videolayoutpgbr = view.FindViewById<ProgressBar>(Resource.Id.videoprogressbar);
+                                        btnplay = view.FindViewById<ImageButton>(Resource.Id.btnplay);
                                         RunOnUiThread(() =>
                                         {
                                             if (videolayoutpgbr.Progress <= 100)
@@ -573,7 +573,7 @@ namespace TorbeNix.Droid
                                                 {
                                                     videolayoutpgbr.Visibility = ViewStates.Gone;
                                                     btncancel.Visibility = ViewStates.Gone;
-                                                    btnretry.Visibility = ViewStates.Gone;
+                                                    retry.Visibility = ViewStates.Gone;
                                                     btnplay.Visibility = ViewStates.Visible;
                                                 }
                                             }
@@ -581,10 +581,10 @@ namespace TorbeNix.Droid
                                         });
                                         break;
                                     case MsgFormat.Audio:
-                                        audPBar = view.FindViewById<ProgressBar>(Resource.Id.audpjBar);
-                                        audioLayoutpgbar = view.FindViewById<ProgressBar>(Resource.Id.progressBar);
-                                        ivAudCancel = view.FindViewById<ImageView>(Resource.Id.iv_cancel);
-                                        ivPlay = view.FindViewById<ImageView>(Resource.Id.audioiconview);
+                                        audPBar = view.FindViewById<ProgressBar>(Resource.Id.audiosndprogress);
+                                        audioLayoutpgbar = view.FindViewById<ProgressBar>(Resource.Id.audrecprogress);
+                                        ivAudCancel = view.FindViewById<ImageView>(Resource.Id.audcanceltext);
+                                        ivPlay = view.FindViewById<ImageView>(Resource.Id.playaudioplay);
                                         RunOnUiThread(() =>
                                         {
                                             if (audioLayoutpgbar.Progress <= 100)

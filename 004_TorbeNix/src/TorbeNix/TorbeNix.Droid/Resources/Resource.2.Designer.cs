@@ -1018,9 +1018,6 @@ namespace TorbeNix.Droid
 			public const int rest_base_address = 2131558400;
 
 			/// <summary>File: Resources/values/strings.xml</summary>
-			public const int xmpp_domain = 2131558401;
-
-			/// <summary>File: Resources/values/strings.xml</summary>
 			public const int azure_blob_endpoint = 2137063424;
 
 			/// <summary>File: Resources/values/strings.xml</summary>
@@ -1028,6 +1025,9 @@ namespace TorbeNix.Droid
 
 			/// <summary>File: Resources/values/strings.xml</summary>
 			public const int azure_blob_key = 2137063426;
+
+			/// <summary>File: Resources/values/strings.xml</summary>
+			public const int xmpp_domain = 2131558401;
 			
 			/// <summary>File: Resources/values/appstrings.xml
 			/// Resource ID: 2131230772</summary>
