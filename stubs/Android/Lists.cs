@@ -285,9 +285,15 @@ namespace Android.App
 	{
 		static AdapterView<IListAdapter> List(string idName) => Find(idName) as AdapterView<IListAdapter> ?? throw new ArgumentException("no list '" + idName + "' on the screen");
 
-		/// <summary>Taps row n of a list.</summary>
+		/// <summary>Taps row n of a list (or tab n of a tab row).</summary>
 		public static void Item(string idName, int n)
 		{
+			if (Find(idName) is Android.Support.Design.Widget.TabLayout tabs)
+			{
+				OnMain(() => { tabs.GetTabAt(n).Select(); return 0; });
+				WaitIdle();
+				return;
+			}
 			var list = List(idName);
 			OnMain(() => list.PerformItemClick(n));
 			WaitIdle();

@@ -269,13 +269,11 @@ namespace TorbeNix.Droid
 			{
 				if ( msg.Message.Body != null )
 				{
-					if ( msg.Message.Type == Matrix.Xmpp.MessageType.Chat )
+					if ( msg.Message.Type == Matrix.Xmpp.MessageType.Normal )
 					{
 						if ( this.Activity != null )
 						{
-							string senderID = msg.Message.From.ToString ( );
-							string [ ] value = senderID.Split ( '@' );
-							String userName = value [ 0 ];
+							String userName = msg.Message.From.User;
 							int position = GetItemPositionByName ( userName );
 
 							if ( msg.Message.Body == "Composing" )

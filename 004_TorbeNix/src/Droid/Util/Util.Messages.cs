@@ -91,7 +91,7 @@ namespace TorbeNix.Droid
 				var data = Convert.FromBase64String(body);
 				using (var aes = Aes.Create())
 				{
-					aes.Key = MessageKey(SharedPrefs.VoiceUserName);
+					aes.Key = MessageKey(SharedPrefs.UserName);
 					var plain = aes.DecryptCbc(new ReadOnlySpan<byte>(data, 16, data.Length - 16), new ReadOnlySpan<byte>(data, 0, 16));
 					return Encoding.UTF8.GetString(plain);
 				}

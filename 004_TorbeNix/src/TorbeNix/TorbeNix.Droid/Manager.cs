@@ -108,9 +108,9 @@ namespace TorbeNix.Droid
             if (xmppCon == null)
             {
                 xmppCon = new XmppClient();
-                xmppCon.OnLogin += (s, e) => ConnectionStatus = XmppConnectionStatus.Connected;
-                xmppCon.OnAuthError += (s, e) => ConnectionStatus = XmppConnectionStatus.Failed;
-                xmppCon.OnClose += (s, e) => ConnectionStatus = XmppConnectionStatus.Failed;
+                xmppCon.OnLogin += (s, e) => { ConnectionStatus = XmppConnectionStatus.Connected; Android.Util.Log.Info("Xmpp", "Signed in as " + xmppCon.Jid); };
+                xmppCon.OnAuthError += (s, e) => { ConnectionStatus = XmppConnectionStatus.Failed; Android.Util.Log.Info("Xmpp", "Sign-in refused"); };
+                xmppCon.OnClose += (s, e) => { ConnectionStatus = XmppConnectionStatus.Failed; Android.Util.Log.Info("Xmpp", "Connection closed"); };
                 xmppCon.OnRosterItem += XmppCon_OnRosterItem;
                 xmppCon.OnPresence += XmppCon_OnPresence;
                 xmppCon.OnMessage += XmppCon_OnMessage;

@@ -57,9 +57,7 @@ namespace TorbeNix.Droid
 
         public static void AddMessageToDB(Message msg)
         {
-            string addr = msg.From.ToString();
-            string[] oppUserArray = addr.Split('@');
-            string oppUserId = oppUserArray[0];
+            string oppUserId = msg.From.User;
             string MessageBody = string.Empty;
 
             int groupType = 0;

@@ -138,6 +138,7 @@ namespace TorbeNix.Droid
                         foreach (var item in list)
                             item.PropertyChanged += Contact_PropertyChanged;
 						_Contacts = new ObservableCollection<Contact> (list);
+						_Contacts.CollectionChanged += _contacts_CollectionChanged;
 						if (ContactsChanged != null) {
 							ContactsChanged ();
 						}
