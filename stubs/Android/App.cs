@@ -149,7 +149,14 @@ namespace Android.App
 
 		public virtual void Finish() => Host.Finish(this);
 
-		public void RunOnUiThread(Action action) => Looper.MainLooper.Post(action);
+		// Runs at once on the main thread, as Android does; posted from other threads.
+		public void RunOnUiThread(Action action)
+		{
+			if (Looper.MainLooper.IsCurrentThread)
+				action();
+			else
+				Looper.MainLooper.Post(action);
+		}
 	}
 }
 

@@ -243,7 +243,7 @@ namespace Android.App
 		public static View Find(string idName)
 		{
 			var id = Resources.App.IdOf("Id", idName);
-			return OnMain(() => id == 0 ? null : Current?.content?.FindViewById(id));
+			return OnMain(() => id == 0 ? null : Current?.content?.FindViewById(id) ?? TitleView(Current)?.FindViewById(id));
 		}
 
 		static View Shown(string idName)
@@ -271,7 +271,7 @@ namespace Android.App
 		public static void Type(string idName, string text)
 		{
 			var v = Shown(idName) as TextView ?? throw new ArgumentException("'" + idName + "' takes no text");
-			OnMain(() => v.Text = text);
+			OnMain(() => { v.Text = text; (v as EditText)?.SetSelection(text.Length); return 0; });
 			WaitIdle();
 		}
 
@@ -300,6 +300,8 @@ namespace Android.App
 				var sb = new StringBuilder();
 				var top = Current;
 				sb.AppendLine(top == null ? "== (home screen)" : "== " + top.GetType().Name);
+				if (TitleView(top) != null)
+					Describe(TitleView(top), "  ", sb);
 				if (top?.content != null)
 					Describe(top.content, "  ", sb);
 				if (top != null)

@@ -50,11 +50,14 @@ namespace Android.Widget
 		{
 		}
 
-		public int SelectionStart { get; private set; } = -1;
+		int selection;
+
+		/// <summary>The cursor: at the start after the code sets the text, at the end after the user typed (Host.Type).</summary>
+		public int SelectionStart => Math.Min(selection, Text.Length);
 
 		public int SelectionEnd => SelectionStart;
 
-		public void SetSelection(int index) => SelectionStart = index;
+		public void SetSelection(int index) => selection = index;
 	}
 
 	public partial class Button : TextView
@@ -87,7 +90,7 @@ namespace Android.Widget
 			ImageResource = 0;
 		}
 
-		internal override string Describe() => ImageBitmap != null ? "(image " + ImageBitmap.Width + "x" + ImageBitmap.Height + ")" : null;
+		internal override string Describe() => ImageBitmap != null ? "(image " + ImageBitmap.Width + "x" + ImageBitmap.Height + ")" : ImageResource != 0 ? "(" + Android.Content.Res.Resources.App.NameOf("Drawable", ImageResource) + ")" : null;
 	}
 
 	public partial class ImageButton : ImageView

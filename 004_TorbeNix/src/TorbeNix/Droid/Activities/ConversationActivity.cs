@@ -1592,13 +1592,13 @@ namespace TorbeNix.Droid
             if (edmessage.Text != string.Empty)
             {
                 var insertdraftmessage = new DraftMessage();
-                insertdraftmessage.OpponentUser = _selectedName;
+                insertdraftmessage.OpponentUser = userName;
                 insertdraftmessage.DraftMsg = edmessage.Text;
                 DataAccess.SaveDraftMessage(insertdraftmessage);
             }
             else if (edmessage != null && edmessage.Text == string.Empty)
             {
-                DataAccess.DeleteDraftMessage(_selectedName);
+                DataAccess.DeleteDraftMessage(userName);
             }
 
             if (conversationadapter != null && conversationadapter.player != null && conversationadapter.player.IsPlaying)
@@ -1950,7 +1950,7 @@ namespace TorbeNix.Droid
                                 }
                                 Util.Clipboard = msg_text;
 
-                                if (Util.Clipboard != string.Empty || Util.Clipboard != null)
+                                if (!string.IsNullOrEmpty(Util.Clipboard))
                                 {
                                     menu.FindItem(Resource.Id.fwdmessage).SetVisible(true);
                                 }
@@ -2022,7 +2022,7 @@ namespace TorbeNix.Droid
         switch (item.ItemId)
         {
             case Resource.Id.fwdmessage:
-                if (Util.Clipboard != string.Empty || Util.Clipboard != null)
+                if (!string.IsNullOrEmpty(Util.Clipboard))
                     {
                     int cursorPosition = edmessage.SelectionStart;
                     string textBeforeCursor = edmessage.Text.Substring(0, cursorPosition);
