@@ -166,7 +166,8 @@ namespace Android.App
 		/// <summary>Picks a menu item by its Resource.Id name: from the action mode's menu when one is open, else from the options menu.</summary>
 		public static void Menu(string idName)
 		{
-			var id = Resources.App.IdOf("Id", idName);
+			// an item the code added without a resource id goes by its number
+			var id = int.TryParse(idName, out var number) ? number : Resources.App.IdOf("Id", idName);
 			OnMain(() =>
 			{
 				var top = Current ?? throw new InvalidOperationException("no screen");
@@ -186,7 +187,7 @@ namespace Android.App
 			var menu = (Menu)(top.actionMode?.menu ?? top.optionsMenu);
 			if (menu == null)
 				yield break;
-			var items = menu.Items.Where(i => i.IsVisible).Select(i => (Resources.App.NameOf("Id", i.ItemId) ?? "-") + " \"" + i.TitleFormatted + "\"").ToList();
+			var items = menu.Items.Where(i => i.IsVisible).Select(i => (Resources.App.NameOf("Id", i.ItemId) ?? i.ItemId.ToString()) + " \"" + i.TitleFormatted + "\"").ToList();
 			if (items.Count > 0)
 				yield return (top.actionMode != null ? "  action mode: " : "  menu: ") + string.Join(", ", items);
 		}

@@ -43,7 +43,7 @@ namespace TorbeNix.Droid
             this.Window.SetFlags(WindowManagerFlags.Secure, WindowManagerFlags.Secure);// to dismiss screenshot of an activity
             _viewopenedfrom = Intent.GetStringExtra("ViewOpenedFrom") ?? "default";
             _broadcastTilte = Intent.GetStringExtra("BroadcastTilte") ?? "default";
-            SetContentView(Resource.Layout.broadcast);
+            SetContentView(Resource.Layout.broadcast_title);
             _edbroadcasttitle = FindViewById<EmojiconEditText>(Resource.Id.Broadcasttitle);
             tv_maxlength = FindViewById<TextView>(Resource.Id.tv_maxlength2);
             Window.SetSoftInputMode(SoftInput.StateVisible);

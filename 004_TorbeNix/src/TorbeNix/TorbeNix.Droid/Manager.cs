@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 using Android.Content;
 using Android.Hardware;
 using Android.Net;
@@ -18,6 +19,8 @@ namespace TorbeNix.Droid
     public static class Manager
     {
         const string XmppResource = "PelneTra";
+        //XEP-0092: the app version a contact runs decides what may be sent to it (broadcasts, file transfers)
+        const string VersionNs = "jabber:iq:version";
 
         static Context _context;
         static string _jingleSid;
@@ -115,6 +118,7 @@ namespace TorbeNix.Droid
                 xmppCon.OnPresence += XmppCon_OnPresence;
                 xmppCon.OnMessage += XmppCon_OnMessage;
                 xmppCon.OnJingle += XmppCon_OnJingle;
+                xmppCon.OnIq += XmppCon_OnIq;
             }
             xmppCon.Username = SharedPrefs.UserName;
             xmppCon.Password = SharedPrefs.Password;
@@ -174,10 +178,40 @@ namespace TorbeNix.Droid
                     return;
                 contact.Type = presence.Type;
                 contact.Show = presence.Show;
+                if (presence.Type == PresenceType.Available && string.IsNullOrEmpty(contact.Version))
+                    RequestVersion(presence.From, contact);
                 if (presence.Type == PresenceType.Available && presence.Status != null)
                     SMDatabase.DataAccess.UpdateStatusMessage(username, presence.Status);
                 UserPresenceChanged?.Invoke(username);
             });
+        }
+
+        static void RequestVersion(Jid from, Contact contact)
+        {
+            xmppCon.SendIq(new Iq(IqType.Get, from, new XElement(XName.Get("query", VersionNs))), answer =>
+            {
+                var query = answer.Query;
+                if (answer.Type != IqType.Result || query == null)
+                    return;
+                var platform = (string)query.Element(XName.Get("os", VersionNs)) == "iOS" ? Platform.iOS : Platform.Android;
+                var version = (string)query.Element(XName.Get("version", VersionNs));
+                Post(() => SMDatabase.DataAccess.AddContact(new Contact { Username = contact.Username, ContactName = contact.ContactName, Platform = ((int)platform).ToString(), Version = version }));
+            });
+        }
+
+        static void XmppCon_OnIq(object sender, IqEventArgs e)
+        {
+            var query = e.Iq.Query;
+            if (e.Iq.Type != IqType.Get || query == null || query.Name != XName.Get("query", VersionNs))
+                return;
+            var context = Android.App.Application.Context;
+            var reply = XmppClient.Reply(e.Iq);
+            reply.Add(new XElement(XName.Get("query", VersionNs),
+                new XElement(XName.Get("name", VersionNs), context.GetString(Resource.String.app_name)),
+                new XElement(XName.Get("version", VersionNs), context.PackageManager.GetPackageInfo(context.PackageName, 0).VersionName),
+                new XElement(XName.Get("os", VersionNs), "Android")));
+            xmppCon.Send(reply);
+            e.Handled = true;
         }
 
         static void XmppCon_OnMessage(object sender, MessageEventArgs e)

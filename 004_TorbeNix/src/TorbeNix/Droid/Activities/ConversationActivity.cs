@@ -476,9 +476,11 @@ namespace TorbeNix.Droid
 
         private void Manager_UserPresenceChanged(string username)
         {
+            if (username != userName)
+                return;
             RunOnUiThread(() =>
             {
-                _Userlaststatus = _astatustv.Text = "Online";
+                UpdateUserStatus();
                 _auserIconView.BorderColor = Convert.ToInt32(Color.ParseColor("#00C853"));
             });
         }
@@ -1357,8 +1359,7 @@ namespace TorbeNix.Droid
 
                             var memberhistory = new ChatHistory();
                             memberhistory.UserName = distributionMembers[i].UserName;
-                            _selectedName = DataAccess.GetContactName(distributionMembers[i].UserName);
-                            memberhistory.DisplayName = _selectedName;
+                            memberhistory.DisplayName = DataAccess.GetContactName(distributionMembers[i].UserName);
                             memberhistory.LastMessage = membermsg.Message;
                             memberhistory.LastSentTime = DateTime.Now;
                             memberhistory.MessageId = membermsg.SenderId;

@@ -727,9 +727,9 @@ namespace TorbeNix.Droid
 			/// Resource ID: 2136998184</summary>
 			public const int activity_share_create = 2136998184;
 			
-			/// <summary>File: Resources/layout/broadcast.xml
+			/// <summary>File: Resources/layout/broadcast_title.xml (its name differs from Broadcast.xml by more than case)
 			/// Resource ID: 2136998185</summary>
-			public const int broadcast = 2136998185;
+			public const int broadcast_title = 2136998185;
 			
 			/// <summary>File: Resources/layout/broadcast_detailedview.xml
 			/// Resource ID: 2136998186</summary>
