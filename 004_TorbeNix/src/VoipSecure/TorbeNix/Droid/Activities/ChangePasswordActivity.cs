@@ -168,6 +168,7 @@ namespace TorbeNix.Droid
                 var resetPassword = new ResetPassword
                 {
                     ForgotPassword = null,
+                    Token = SharedPrefs.ServiceToken,
                     Password = newpassword,
                     Mobile = Preferences.GetString(PreferencesConstants.MobileNumber)
                 };
