@@ -25,6 +25,9 @@ namespace Android.App
 
 		public static string DataDir { get; private set; }
 
+		/// <summary>The app's assembly.</summary>
+		internal static Assembly App => app;
+
 		public static string PackageName { get; private set; }
 
 		public static string VersionName { get; private set; }

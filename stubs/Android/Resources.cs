@@ -8,10 +8,18 @@ using System.Xml.Linq;
 
 namespace Android.Runtime
 {
+	/// <summary>Hands the app's resource ids to the libraries' designer classes, once: the app's Resource.UpdateIdValues.</summary>
 	public static partial class ResourceIdManager
 	{
+		static bool updated;
+
 		public static void UpdateIdValues()
 		{
+			if (updated || Android.App.Host.App == null)
+				return;
+			updated = true;
+			Android.App.Host.App.GetTypes().FirstOrDefault(t => t.Name == "Resource" && t.GetMethod("UpdateIdValues", BindingFlags.Public | BindingFlags.Static) != null)
+				?.GetMethod("UpdateIdValues").Invoke(null, null);
 		}
 	}
 }

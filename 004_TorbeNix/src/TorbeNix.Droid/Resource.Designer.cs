@@ -16,9 +16,6 @@ namespace TorbeNix.Droid
 		public partial class Drawable
 		{
 			
-			// aapt resource value: 0x7f400000
-			public const int Icon = 2134900736;
-			
 			// aapt resource value: 0x7f600002
 			public const int DefaultProfileImg = 2136997890;
 			
@@ -2822,6 +2819,16 @@ namespace TorbeNix.Droid
 			// aapt resource value: 0x7f600152
 			public const int PopupAnimation = 2136998226;
 			
+		}
+		
+		public partial class Styleable
+		{
+			
+			public static int[] CircleImageView = new int[] { 2130772266, 2130772267 };
+			
+			public static int[] ProgressWheel = new int[] { 2130772254, 2130772255, 2130772256, 2130772257, 2130772258, 2130772259, 2130772260, 2130772261, 2130772262, 2130772263, 2130772264, 2130772265 };
+			
+			public static int[] Emojicon = new int[] { 2130772251, 2130772252, 2130772253 };
 		}
 	}
 }
