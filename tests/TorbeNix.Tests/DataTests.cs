@@ -79,15 +79,15 @@ namespace TorbeNix.Tests
 		[Fact]
 		public void MessageBodyOpensOnlyForItsReceiver()
 		{
-			var me = SharedPrefs.VoiceUserName;
-			SharedPrefs.VoiceUserName = "alice";
+			var me = SharedPrefs.UserName;
+			SharedPrefs.UserName = "alice";
 			var body = Util.FormMessageBody("hi, alice", "alice", MsgFormat.Text | MsgFormat.Evaporate);
 			var comma = body.LastIndexOf(',');
 			Assert.Equal("5", body.Substring(comma + 1));
 			Assert.Equal("hi, alice", Util.DecryptMessage(body.Substring(0, comma)));
 			var other = Util.FormMessageBody("hi, bob", "bob", MsgFormat.Text);
 			Assert.NotEqual("hi, bob", Util.DecryptMessage(other.Substring(0, other.LastIndexOf(','))));
-			SharedPrefs.VoiceUserName = me;
+			SharedPrefs.UserName = me;
 		}
 	}
 }

@@ -20,11 +20,11 @@ namespace TorbeNix.Tests
 		}
 
 		/// <summary>Welcome → e-mail OTP → mobile OTP → sign-up → sign-in, as a new user does it.</summary>
-		internal static string Register(string name, string password)
+		internal static string Register(string name, string password, string team = "Team")
 		{
 			var email = Servers.NewEmail(name);
 			var mobile = "+4915" + new Random().Next(10000000, 99999999);
-			Servers.Invite(email, "Team", mobile);
+			Servers.Invite(email, team, mobile);
 			NewDevice();
 			Host.Tap("btnnewUser");
 			Host.Type("txtEmail", email);

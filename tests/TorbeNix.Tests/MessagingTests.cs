@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Xml.Linq;
+using Android.App;
+using Android.Widget;
+using Matrix;
+using Matrix.Xmpp;
+using Matrix.Xmpp.Client;
+using TorbeNix.Droid;
+using Xunit;
+using static TorbeNix.Droid.SMDatabase;
+
+namespace TorbeNix.Tests
+{
+	/// <summary>Chat between the app's user and two teammates who are plain XMPP peers.</summary>
+	[Collection("app")]
+	public class MessagingTests
+	{
+		const string Password = "Chat#pass1";
+
+		sealed class Peer
+		{
+			public readonly string Email;
+			public readonly XmppClient Client = new XmppClient { XmppDomain = "torbenix.local", Hostname = "127.0.0.1", Resource = "peer", Password = Password };
+			readonly BlockingCollection<Message> inbox = new BlockingCollection<Message>();
+
+			public Peer(string email)
+			{
+				Email = Client.Username = email;
+				Client.OnMessage += (s, e) => inbox.Add(e.Message);
+				// answers the app's XEP-0092 question as the app does: a version with broadcasts
+				Client.OnIq += (s, e) =>
+				{
+					if (e.Iq.Query?.Name.NamespaceName != "jabber:iq:version")
+						return;
+					var reply = XmppClient.Reply(e.Iq);
+					reply.Add(new XElement(XName.Get("query", "jabber:iq:version"), new XElement(XName.Get("version", "jabber:iq:version"), "2.1.0")));
+					Client.Send(reply);
+					e.Handled = true;
+				};
+				Client.Open();
+			}
+
+			public Message Next(Func<Message, bool> match)
+			{
+				Message m;
+				while (inbox.TryTake(out m, 15000))
+					if (match(m))
+						return m;
+				throw new TimeoutException("no such message for " + Email);
+			}
+
+			public Message NextChat() => Next(m => m.Type == MessageType.Chat && m.Body != null);
+		}
+
+		static readonly Lazy<Tuple<string, Peer, Peer>> users = new Lazy<Tuple<string, Peer, Peer>>(() =>
+		{
+			var team = "Chat" + Guid.NewGuid().ToString("N").Substring(0, 6);
+			var p1 = new Peer(RegistrationTests.Register("pia", Password, team));
+			var p2 = new Peer(RegistrationTests.Register("pit", Password, team));
+			var me = RegistrationTests.Register("meg", Password, team);
+			Host.Broadcast("android.intent.action.BOOT_COMPLETED");
+			if (Manager.xmppCon?.Username != me)
+			{
+				Manager.ResetXmppClient();
+				Manager.XmppOpen();
+			}
+			Host.Start("DashboardActivity", new string[0]);
+			Assert.True(Host.WaitUntil(() => new[] { p1, p2 }.All(p => DataAccess.GetContact(p.Email)?.Version == "2.1.0"), 20000), Host.Screen());
+			return Tuple.Create(me, p1, p2);
+		});
+
+		static void Open(string contact)
+		{
+			Host.Start("ConversationActivity", new[] { "ConversationContact=" + contact });
+			Assert.IsType<ConversationActivity>(Host.Current);
+		}
+
+		static string Input => ((EditText)Host.Find("edmessage")).Text;
+
+		[Fact]
+		public void PeersShowOnlineAndAPeersMessageLandsInTheChatAndIsAcknowledged()
+		{
+			var me = users.Value.Item1;
+			var peer = users.Value.Item2;
+			Host.Start("DashboardActivity", new string[0]);
+			Host.Item("homeTabs", 1);
+			Assert.True(Host.WaitUntil(() => Host.Screen().Contains("\"Online\"")), Host.Screen());
+
+			var sent = peer.Client.SendMessage(new Jid(me + "@torbenix.local"), Util.FormMessageBody("hi from the peer", me, MsgFormat.Text));
+			Assert.True(Host.WaitUntil(() => DataAccess.GetSpecificContactChatLog(peer.Email).Any(c => c.SenderId == sent.Id && c.Message == "hi from the peer" && !c.IsMine)));
+			Assert.Contains(DataAccess.ChatHistory, h => h.UserName == peer.Email && h.LastMessage == "hi from the peer");
+			Assert.Equal(sent.Id, peer.Next(m => m.ReceivedId != null).ReceivedId);
+		}
+
+		[Fact]
+		public void TextSentFromTheScreenReachesThePeerIsDeliveredAndCopiesIntoTheInput()
+		{
+			var me = users.Value.Item1;
+			var peer = users.Value.Item2;
+			Open(peer.Email);
+			Host.Type("edmessage", "hello peer");
+			Host.Tap("ivsend");
+			var got = peer.NextChat();
+			Assert.Equal(me, got.From.User);
+			Assert.True(Host.WaitUntil(() => DataAccess.GetSpecificContactChatLog(peer.Email).Single(c => c.SenderId == got.Id).MessageStatus == MessageStatus.Delivered));
+
+			var rows = DataAccess.GetSpecificContactChatLog(peer.Email).Count();
+			Host.LongItem("msglistview", rows - 1);
+			Host.Menu("menu_copy");
+			Host.Menu("fwdmessage");
+			Assert.Equal("hello peer", Input);
+		}
+
+		[Fact]
+		public void EvaporatingMessageGoesAfterItsTime()
+		{
+			var peer = users.Value.Item2;
+			Open(peer.Email);
+			Host.Type("edmessage", "gone soon");
+			Host.LongTap("ivsend");
+			Assert.True((MsgFormat)int.Parse(peer.NextChat().Body.Split(',').Last()) == (MsgFormat.Text | MsgFormat.Evaporate));
+			Assert.Contains(DataAccess.GetSpecificContactChatLog(peer.Email), c => c.Message == "gone soon");
+			Assert.True(Host.WaitUntil(() => !DataAccess.GetSpecificContactChatLog(peer.Email).Any(c => c.Message == "gone soon"), 75000));
+			Assert.True(Host.WaitUntil(() => !Host.Screen().Contains("gone soon")));
+		}
+
+		[Fact]
+		public void DraftIsRestoredWhenTheChatIsOpenedAgain()
+		{
+			var peer = users.Value.Item3;
+			Open(peer.Email);
+			Host.Type("edmessage", "half written");
+			Host.Back();
+			Open(peer.Email);
+			Assert.Equal("half written", Input);
+			Host.Type("edmessage", "");
+			Host.Back();
+		}
+
+		[Fact]
+		public void BroadcastListOfTwoReachesBoth()
+		{
+			var peers = new[] { users.Value.Item2, users.Value.Item3 };
+			Host.Start("DashboardActivity", new string[0]);
+			Host.Menu("4");
+			var title = "News " + Guid.NewGuid().ToString("N").Substring(0, 6);
+			Host.Type("Broadcasttitle", title);
+			Host.Tap("btn_next");
+			Host.Tap("button_add_contacts");
+			var picker = (ContactsAdapter)((ListView)Host.Find("lvSelectContacts")).Adapter;
+			foreach (var p in peers)
+				Host.Item("lvSelectContacts", Enumerable.Range(0, picker.Count).First(i => picker[i].Username == p.Email));
+			Host.Tap("btnSelectDone");
+			Host.Tap("btn_save");
+			Assert.IsType<ConversationActivity>(Host.Current);
+
+			var list = DataAccess.ChatHistory.Single(h => h.DisplayName == title).UserName;
+			Assert.Equal(peers.Select(p => p.Email).OrderBy(e => e), DataAccess.GetDistributionMembers(list).Select(m => m.UserName).OrderBy(e => e));
+			Host.Type("edmessage", "to everyone");
+			Host.Tap("ivsend");
+			foreach (var p in peers)
+				Assert.True(((MsgFormat)int.Parse(p.NextChat().Body.Split(',').Last())).HasFlag(MsgFormat.Broadcast));
+		}
+	}
+}
