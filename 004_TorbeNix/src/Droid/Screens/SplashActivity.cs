@@ -12,6 +12,11 @@ namespace TorbeNix.Droid
 		{
 			base.OnCreate(savedInstanceState);
 			SharedPrefs.context = this;
+			//A signed-in user stays connected while the app runs
+			if (!string.IsNullOrEmpty(SharedPrefs.Password) && !BackgroundService.IsReady)
+			{
+				StartService(new Intent(Intent.ActionMain).SetClass(this, typeof(BackgroundService)));
+			}
 			if (SharedPrefs.IsPinEnabled)
 			{
 				var intent = new Intent(this, typeof(CheckPinActivity));
