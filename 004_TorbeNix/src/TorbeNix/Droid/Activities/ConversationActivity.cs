@@ -476,9 +476,11 @@ namespace TorbeNix.Droid
 
         private void Manager_UserPresenceChanged(string username)
         {
+            if (username != userName)
+                return;
             RunOnUiThread(() =>
             {
-                _Userlaststatus = _astatustv.Text = "Online";
+                UpdateUserStatus();
                 _auserIconView.BorderColor = Convert.ToInt32(Color.ParseColor("#00C853"));
             });
         }
@@ -1357,8 +1359,7 @@ namespace TorbeNix.Droid
 
                             var memberhistory = new ChatHistory();
                             memberhistory.UserName = distributionMembers[i].UserName;
-                            _selectedName = DataAccess.GetContactName(distributionMembers[i].UserName);
-                            memberhistory.DisplayName = _selectedName;
+                            memberhistory.DisplayName = DataAccess.GetContactName(distributionMembers[i].UserName);
                             memberhistory.LastMessage = membermsg.Message;
                             memberhistory.LastSentTime = DateTime.Now;
                             memberhistory.MessageId = membermsg.SenderId;
@@ -1592,13 +1593,13 @@ namespace TorbeNix.Droid
             if (edmessage.Text != string.Empty)
             {
                 var insertdraftmessage = new DraftMessage();
-                insertdraftmessage.OpponentUser = _selectedName;
+                insertdraftmessage.OpponentUser = userName;
                 insertdraftmessage.DraftMsg = edmessage.Text;
                 DataAccess.SaveDraftMessage(insertdraftmessage);
             }
             else if (edmessage != null && edmessage.Text == string.Empty)
             {
-                DataAccess.DeleteDraftMessage(_selectedName);
+                DataAccess.DeleteDraftMessage(userName);
             }
 
             if (conversationadapter != null && conversationadapter.player != null && conversationadapter.player.IsPlaying)
@@ -1950,7 +1951,7 @@ namespace TorbeNix.Droid
                                 }
                                 Util.Clipboard = msg_text;
 
-                                if (Util.Clipboard != string.Empty || Util.Clipboard != null)
+                                if (!string.IsNullOrEmpty(Util.Clipboard))
                                 {
                                     menu.FindItem(Resource.Id.fwdmessage).SetVisible(true);
                                 }
@@ -2022,7 +2023,7 @@ namespace TorbeNix.Droid
         switch (item.ItemId)
         {
             case Resource.Id.fwdmessage:
-                if (Util.Clipboard != string.Empty || Util.Clipboard != null)
+                if (!string.IsNullOrEmpty(Util.Clipboard))
                     {
                     int cursorPosition = edmessage.SelectionStart;
                     string textBeforeCursor = edmessage.Text.Substring(0, cursorPosition);
