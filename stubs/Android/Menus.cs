@@ -172,7 +172,8 @@ namespace Android.App
 			{
 				var top = Current ?? throw new InvalidOperationException("no screen");
 				var menu = (Menu)(top.actionMode?.menu ?? top.optionsMenu);
-				var item = menu?.Items.FirstOrDefault(i => i.ItemId == id && i.IsVisible) ?? throw new ArgumentException("no menu item '" + idName + "'");
+				// "home": the Up (or drawer) button of the action bar
+				var item = (idName == "home" ? new MenuItem { ItemId = Android.Resource.Id.Home } : null) ?? menu?.Items.FirstOrDefault(i => i.ItemId == id && i.IsVisible) ?? throw new ArgumentException("no menu item '" + idName + "'");
 				if (top.actionMode != null)
 					top.actionMode.Callback.OnActionItemClicked(top.actionMode, item);
 				else

@@ -376,6 +376,8 @@ namespace TorbeNix.Droid
 
 		public static async Task<bool> FileUpload(int id, string filepath, string username, string filename)
 		{
+			DateTime startedOn = DateTime.Now;
+			string localPath = Path.Combine(Path.GetDirectoryName(filepath), filename);
 			try
 			{
 				CloudBlobContainer container = new CloudBlobContainer(new Uri(SharedPrefs.TeamToken));
@@ -393,12 +395,14 @@ namespace TorbeNix.Droid
 				RaiseProgress(id, 1, 1);
 
 				Log.Debug("FileUpload", "File Uploaded Successfully...");
+				AddTransfer(localPath, filepath, false, true, startedOn);
 
 				return true;
 			}
 			catch (Exception e)
 			{
 				await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Failed);
+				AddTransfer(localPath, filepath, false, false, startedOn);
 
 				return false;
 			}		
@@ -406,6 +410,8 @@ namespace TorbeNix.Droid
 
 		public static async Task<bool> FileDownload(int id, string opponentUserName, string filename, string filePath)
 		{
+			DateTime startedOn = DateTime.Now;
+			string localPath = Util.LocalFileDirectory(opponentUserName, filename);
 			try
 			{
 				string blobName = string.Format(opponentUserName + "/Sent/" + filename);
@@ -417,15 +423,34 @@ namespace TorbeNix.Droid
 				RaiseProgress(id, 1, 1);
 
 				Log.Debug("FileDownload", "File Downloaded Successfully...");
+				AddTransfer(localPath, filePath, true, true, startedOn);
 
 				return true;
 			}
 			catch (Exception e)
 			{
 				await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Failed);
+				AddTransfer(localPath, filePath, true, false, startedOn);
 
 				return false;
 			}			
+		}
+
+		//Puts a transfer into the history of uploads or downloads: the file as the user knows it, the size of what travelled
+		static void AddTransfer(string localPath, string transferredPath, bool isDownload, bool completed, DateTime startedOn)
+		{
+			long size = File.Exists(transferredPath) ? new FileInfo(transferredPath).Length : 0;
+			int fileId = DataAccess.AddFileItem(new FileItem
+			{
+				Name = Path.GetFileName(localPath), FilePath = localPath, Parent = Path.GetDirectoryName(localPath),
+				Extension = Path.GetExtension(localPath), FileSize = size, LastModifiedTime = DateTime.Now,
+				Status = FileStatus.Local
+			});
+			DataAccess.AddTransferItems(new TransferHistory
+			{
+				FileId = fileId, IsDownload = isDownload, Status = completed ? TransferStatus.Completed : TransferStatus.Failed,
+				StartedOn = startedOn, CompletedOn = DateTime.Now, CurrentSize = size
+			});
 		}
 
 		//Tells the chat how far a transfer is, in percent
