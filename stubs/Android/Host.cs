@@ -251,7 +251,7 @@ namespace Android.App
 
 		static View Shown(string idName)
 		{
-			var v = Find(idName);
+			var v = FindShown(idName) ?? Find(idName);
 			if (v == null || !OnMain(() => v.Shown))
 				throw new ArgumentException("no view '" + idName + "' on the screen");
 			return v;

@@ -1,5 +1,6 @@
-// Stand-in for Android's PopupWindow on the screen: a shown popup's view joins its window's view tree (so the host finds and lists it) until dismissed.
+// Stand-in for Android's PopupWindow on the screen (a shown popup's view joins its window's view tree until dismissed) and the host's finding of the shown view of an id.
 using Android.App;
+using Android.Content.Res;
 using Android.Views;
 
 namespace Android.Widget
@@ -23,6 +24,19 @@ namespace Android.Widget
 			if (ContentView != null)
 				shownIn?.RemoveView(ContentView);
 			shownIn = null;
+		}
+	}
+}
+
+namespace Android.App
+{
+	public static partial class Host
+	{
+		/// <summary>The shown view with this Resource.Id name (in a list, the row where it shows), or null.</summary>
+		static View FindShown(string idName)
+		{
+			var id = Resources.App.IdOf("Id", idName);
+			return OnMain(() => id == 0 ? null : Current?.content?.Find(v => v.Id == id && v.Shown) ?? TitleView(Current)?.Find(v => v.Id == id && v.Shown));
 		}
 	}
 }
