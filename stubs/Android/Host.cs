@@ -51,8 +51,9 @@ namespace Android.App
 			app = assembly;
 			DataDir = Path.GetFullPath(dataDir);
 			Directory.CreateDirectory(DataDir);
-			// Environment.SpecialFolder.Personal is $HOME on this platform.
+			// Environment.SpecialFolder.Personal is $HOME/Documents on this platform ("" while it does not exist).
 			System.Environment.SetEnvironmentVariable("HOME", DataDir);
+			Directory.CreateDirectory(Path.Combine(DataDir, "Documents"));
 			log = new StreamWriter(Path.Combine(DataDir, "logcat.txt"), true) { AutoFlush = true };
 			var appClass = assembly.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ApplicationAttribute>() != null && typeof(Application).IsAssignableFrom(t));
 			var manifest = Path.Combine(Path.GetDirectoryName(assembly.Location), "AndroidManifest.xml");
@@ -256,7 +257,7 @@ namespace Android.App
 		public static void Tap(string idName)
 		{
 			var v = Shown(idName);
-			OnMain(() => v.PerformClick());
+			OnMain(() => v.Touch() || v.PerformClick());
 			WaitIdle();
 		}
 

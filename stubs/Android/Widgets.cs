@@ -270,6 +270,7 @@ namespace Android.Views
 
 		public void SetOnTouchListener(IOnTouchListener listener)
 		{
+			touchListener = listener;
 		}
 
 		public ViewTreeObserver ViewTreeObserver { get; } = new ViewTreeObserver();

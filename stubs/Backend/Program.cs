@@ -28,6 +28,7 @@ if (args.Length > 0 && args[0] == "invite")
 var url = Environment.GetEnvironmentVariable("TORBENIX_BACKEND_URL");
 if (string.IsNullOrEmpty(url)) url = "http://127.0.0.1:5080";
 var xmppHost = new Uri(url).Host;
+var pbxHost = (Environment.GetEnvironmentVariable("TORBENIX_PBX") ?? "127.0.0.1:4569").Split(':')[0];
 
 var builder = WebApplication.CreateSlimBuilder();
 builder.Logging.ClearProviders();
@@ -73,7 +74,11 @@ return 0;
 EmailOTPResult Result(User u, UserOTPValidate validate, OTPRequestFrom from) => new EmailOTPResult
 {
 	EmailOTPResponse = "Success", Token = store.Token(u), RequestFrom = from, ValidateUser = validate,
-	Mobile = u.Mobile, XmppIPAddress = xmppHost
+	Mobile = u.Mobile, XmppIPAddress = xmppHost,
+	// a signed-in user gets the voice account: the PBX routes calls by this name
+	VoiceUserName = validate == UserOTPValidate.Valid ? u.Email : null,
+	VoicePassword = validate == UserOTPValidate.Valid ? store.VoicePassword(u) : null,
+	VoiceDomain = validate == UserOTPValidate.Valid ? pbxHost : null
 };
 
 // The secret on the e-mail screen: the invitation OTP (new user), the forgot-password OTP, or the password (registered user).

@@ -136,6 +136,9 @@ public class Store
 		return head + "." + body + "." + B64(HMACSHA256.HashData(TokenKey(), Encoding.ASCII.GetBytes(head + "." + body)));
 	}
 
+	/// <summary>The user's password on the PBX: derived from the server key, so it needs no storing.</summary>
+	public string VoicePassword(User u) => B64(HMACSHA256.HashData(TokenKey(), Encoding.UTF8.GetBytes("voice:" + u.Email)));
+
 	/// <summary>The e-mail a token was issued to, or null when its signature does not hold.</summary>
 	public string TokenEmail(string token)
 	{

@@ -8,7 +8,7 @@ namespace Launcher
 {
 	static class Program
 	{
-		const string Help = "commands: screen | tap ID | longtap ID | type ID TEXT | item ID N | longitem ID N | menu ID | dialog positive|negative|neutral|N | back | pick PATH | push KEY=VALUE ... | broadcast ACTION | notification N | start ACTIVITY [KEY=VALUE ...] | wait MS | quit";
+		const string Help = "commands: screen | tap ID | longtap ID | type ID TEXT | item ID N | longitem ID N | menu ID | dialog positive|negative|neutral|N | back | pick PATH | push KEY=VALUE ... | broadcast ACTION | notification N | start ACTIVITY [KEY=VALUE ...] | tab ID N | home | return | wait MS | quit";
 
 		static System.Collections.Generic.Dictionary<string, string> Pairs(string[] pairs)
 		{
@@ -94,6 +94,15 @@ namespace Launcher
 							break;
 						case "start":
 							Host.Start(arg, rest.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+							break;
+						case "tab":
+							Host.Tab(arg, int.Parse(rest));
+							break;
+						case "home":
+							Host.Home();
+							break;
+						case "return":
+							Host.Return();
 							break;
 						case "wait":
 							System.Threading.Thread.Sleep(int.Parse(arg));

@@ -55,6 +55,12 @@ namespace AndroidHUD
 		/// <summary>One HUD at a time: a new Show replaces the one shown. A tap runs clickCallback (which dismisses it, if the app wants so); back runs cancelCallback.</summary>
 		void Open(Context context, string status, TimeSpan? timeout, Action clickCallback, Action cancelCallback)
 		{
+			// shown on the UI thread, in turn with what the app posted there before
+			if (!Looper.MainLooper.IsCurrentThread)
+			{
+				Looper.MainLooper.Post(() => Open(context, status, timeout, clickCallback, cancelCallback));
+				return;
+			}
 			Dismiss();
 			var hud = new Hud(this, context ?? Application.Context, status, clickCallback, cancelCallback);
 			lock (token)

@@ -18,7 +18,7 @@ namespace RALMERIO.TelephonyEx.Voip.IAX
 			public bool Outgoing, Ringing, Answered;
 		}
 
-		const int CauseUserBusy = 17;
+		const int CauseUserBusy = 17, CauseNoAnswer = 19;
 		readonly object gate = new object();
 		readonly BlockingCollection<iaxc_event> queue = new BlockingCollection<iaxc_event>();
 		Session[] calls = new Session[0];
@@ -330,7 +330,7 @@ namespace RALMERIO.TelephonyEx.Voip.IAX
 		// number is "user:password@host/extension", as IAXLine.MakeCall writes it.
 		public void Call(string number)
 		{
-			var m = Regex.Match(number ?? string.Empty, @"^([^:@/]+):([^@/]*)@([^/]*)/(\S+)$");
+			var m = Regex.Match(number ?? string.Empty, @"^([^:/]+):([^@/]*)@([^/]*)/(\S+)$");
 			lock (gate)
 			{
 				if (!m.Success)
@@ -404,6 +404,9 @@ namespace RALMERIO.TelephonyEx.Voip.IAX
 			Send(string.Format("{0} {1} {2}", !c.Outgoing && !c.Answered ? "REJECT" : "HANGUP", c.Id, cause));
 			State(n);
 			Text(n, string.Format("Hanging up call {0}", n));
+			// an incoming call the app declines unanswered as missed (not a contact) is told back as a call that got no line
+			if (!c.Outgoing && !c.Answered && cause == CauseNoAnswer)
+				Text(-1, string.Format("-1 Incoming Call from {0},{1}", c.Remote, cause));
 		}
 
 		public int Mute_mode(int enable)

@@ -8,7 +8,11 @@ namespace TorbeNix.Droid
         //The IAX texts of the outgoing call: answered -> the in-call screen; busy, rejected, hung up or timed out -> back
         void Iax_TextChnaged(int lineNumber, IAXTTextEventType texttype, string text)
         {
-            if (text.Equals("Call 0 answered"))
+            if (text.Equals("Call 0 ringing"))
+            {
+                RunOnUiThread(ShowRinging);
+            }
+            else if (text.Equals("Call 0 answered"))
             {
                 RunOnUiThread(CallInprogressCommonMethod);
             }

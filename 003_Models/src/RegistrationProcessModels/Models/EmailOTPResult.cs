@@ -31,6 +31,21 @@ namespace RegistrationProcessModels.Models
         /// Get or sets the address of the XMPP server.
         /// </summary>
         public string XmppIPAddress { get; set; }
+
+        /// <summary>
+        /// Get or sets the user's name on the voice (IAX) server; given to a signed-in user.
+        /// </summary>
+        public string VoiceUserName { get; set; }
+
+        /// <summary>
+        /// Get or sets the user's password on the voice (IAX) server.
+        /// </summary>
+        public string VoicePassword { get; set; }
+
+        /// <summary>
+        /// Get or sets the address of the voice (IAX) server.
+        /// </summary>
+        public string VoiceDomain { get; set; }
     }
 
     /// <summary>

@@ -144,6 +144,9 @@ namespace TorbeNix.Droid
             SharedPrefs.DisplayName = emailId;
             SharedPrefs.TeamDomain = Util.Domain;
             SharedPrefs.Email = emailId;
+            SharedPrefs.VoiceUserName = resp.VoiceUserName;
+            SharedPrefs.VoicePassword = resp.VoicePassword;
+            SharedPrefs.VoiceDomain = resp.VoiceDomain;
 
             List<UserStatus> statuslist = SMDatabase.DataAccess.GetStatusList();
             if (statuslist.Count == 0)

@@ -57,9 +57,8 @@ namespace TorbeNix.Droid
 
         public static void AddMessageToDB(Message msg)
         {
-            string addr = msg.From.ToString();
-            string[] oppUserArray = addr.Split('@');
-            string oppUserId = oppUserArray[0];
+            //The user part of the sender's JID (user names are e-mails, so not the text before the first '@')
+            string oppUserId = msg.From.User;
             string MessageBody = string.Empty;
 
             int groupType = 0;
@@ -99,7 +98,8 @@ namespace TorbeNix.Droid
                     chCall.CallType = "MissedCall";
                     chCall.CallTime = Util.UpdateReceivedMsgTime(msg.Delay);
                     DataAccess.AddNewCallHistoryLog(chCall);
-                    BackgroundService.Instance.RefreshIncallIcon(IncallIconState.MissedCall, DisplayName);
+                    if (BackgroundService.Instance != null)
+                        BackgroundService.Instance.RefreshIncallIcon(IncallIconState.MissedCall, DisplayName);
                     return;
                 }
                 MessageBody = Util.DecryptMessage (msg.Body);

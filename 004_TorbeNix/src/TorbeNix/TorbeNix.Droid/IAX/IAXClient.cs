@@ -90,7 +90,8 @@ namespace RALMERIO.TelephonyEx.Voip.IAX
 
         public string GetExtensionNumber()
         {
-            return FLines.Host.User;
+            //Before the first registration, the voice user name the backend gave at sign-in
+            return string.IsNullOrEmpty(FLines.Host.User) ? TorbeNix.Droid.SharedPrefs.VoiceUserName : FLines.Host.User;
         }
 
         public void PlayTone(string wav)

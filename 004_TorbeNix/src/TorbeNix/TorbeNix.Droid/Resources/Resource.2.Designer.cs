@@ -1019,6 +1019,9 @@ namespace TorbeNix.Droid
 
 			/// <summary>File: Resources/values/strings.xml</summary>
 			public const int xmpp_domain = 2131558401;
+
+			/// <summary>File: Resources/values/strings.xml</summary>
+			public const int gcm_sender_id = 2141192192;
 			
 			/// <summary>File: Resources/values/appstrings.xml
 			/// Resource ID: 2131230772</summary>

@@ -136,7 +136,7 @@ namespace TorbeNix.Droid
             }
 
             var intent = new Intent(this, typeof(BroadcastReceivers.KeepAliveHandler));
-            mkeepAlivePendingIntent = PendingIntent.GetBroadcast(this, 0, intent, PendingIntentFlags.OneShot);
+            mkeepAlivePendingIntent = PendingIntent.GetBroadcast(this, 0, intent, PendingIntentFlags.UpdateCurrent);
             AlarmManager alarm = GetSystemService(Context.AlarmService) as AlarmManager;
             alarm.SetRepeating(AlarmType.ElapsedRealtimeWakeup, SystemClock.ElapsedRealtime() + 60000L,
                 60000L, mkeepAlivePendingIntent);
@@ -157,7 +157,11 @@ namespace TorbeNix.Droid
                 if (Util.IsNetworkAvailable)
                 {
                     Manager.XmppOpen();
-                    if (Manager.iaxc != null && Manager.iaxc.RegisterationId == 0 && SharedPrefs.VoiceUserName != null && !string.IsNullOrEmpty(SharedPrefs.Password))
+                    if (string.IsNullOrEmpty(SharedPrefs.GCMRegisterationId))
+                    {
+                        StartService(new Intent(this, typeof(RegistrationIntentService)));
+                    }
+                    if (Manager.iaxc != null && Manager.iaxc.RegisterationId == 0 && SharedPrefs.VoiceUserName != null && !string.IsNullOrEmpty(SharedPrefs.VoicePassword))
                     {
                         Manager.iaxc.CallerIdName = SharedPrefs.VoiceUserName;
                         Manager.iaxc.Register(SharedPrefs.VoiceUserName, SharedPrefs.VoicePassword, SharedPrefs.VoiceDomain);
@@ -188,7 +192,7 @@ namespace TorbeNix.Droid
             else if (ninfo.GetState() == NetworkInfo.State.Connected)
             {
                 Android.Util.Log.Info("Connection", "Connection in Service");
-                if (Manager.iaxc != null && Manager.iaxc.RegisterationId == 0 && SharedPrefs.VoiceUserName != null && !string.IsNullOrEmpty(SharedPrefs.Password))
+                if (Manager.iaxc != null && Manager.iaxc.RegisterationId == 0 && SharedPrefs.VoiceUserName != null && !string.IsNullOrEmpty(SharedPrefs.VoicePassword))
                 {
                     Manager.iaxc.Register(SharedPrefs.VoiceUserName, SharedPrefs.VoicePassword, SharedPrefs.VoiceDomain);
                 }
