@@ -116,6 +116,7 @@ namespace TorbeNix.Droid
                 Manager.DialerUserName = string.Empty;
                 Manager.StopRingTone();
                 Finish();
+                return;
             }
             accept.SetOnTouchListener(this);
             reject.SetOnTouchListener(this);

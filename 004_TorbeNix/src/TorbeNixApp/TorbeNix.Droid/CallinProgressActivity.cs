@@ -194,6 +194,8 @@ namespace TorbeNix.Droid
             Manager.TextChanged += Handle_Text_Changed;
             Manager.ConnectivityChanged -= Manager_ConnectivityChanged;
             Manager.ConnectivityChanged += Manager_ConnectivityChanged;
+            Manager.JingleSessionTerminate -= Manager_JingleSessionTerminate;
+            Manager.JingleSessionTerminate += Manager_JingleSessionTerminate;
 
             Util.IPAddress = Util.GetIPAddress;
 
@@ -438,7 +440,7 @@ namespace TorbeNix.Droid
         {
             return Task.Run(async () =>
             {
-                int TenSecondCounter = 500000;
+                int TenSecondCounter = 20000;
 
                 while (isNetworkConnected == false)
                 {

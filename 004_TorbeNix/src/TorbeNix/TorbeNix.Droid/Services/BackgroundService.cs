@@ -122,7 +122,7 @@ namespace TorbeNix.Droid
             if (SharedPrefs.Domain != null)
             {
                 Util.Domain = SharedPrefs.Domain;
-                Util.Hostname = "203.0.113.10";
+                Util.Hostname = SharedPrefs.TeamDomain;
             }
 
 
