@@ -149,7 +149,14 @@ namespace Android.App
 
 		public virtual void Finish() => Host.Finish(this);
 
-		public void RunOnUiThread(Action action) => Looper.MainLooper.Post(action);
+		// On the main thread the action runs at once, as on Android; from another thread it is posted.
+		public void RunOnUiThread(Action action)
+		{
+			if (Looper.MainLooper.IsCurrentThread)
+				action();
+			else
+				Looper.MainLooper.Post(action);
+		}
 	}
 }
 
@@ -226,7 +233,8 @@ namespace Java.IO
 
 		public string Path { get; }
 
-		public string AbsolutePath => System.IO.Path.GetFullPath(Path);
+		// A relative path is taken from the root, the working directory of an Android app.
+		public string AbsolutePath => System.IO.Path.GetFullPath(Path, "/");
 
 		public bool Exists() => System.IO.File.Exists(Path) || System.IO.Directory.Exists(Path);
 

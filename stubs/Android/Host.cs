@@ -51,8 +51,9 @@ namespace Android.App
 			app = assembly;
 			DataDir = Path.GetFullPath(dataDir);
 			Directory.CreateDirectory(DataDir);
-			// Environment.SpecialFolder.Personal is $HOME on this platform.
+			// Environment.SpecialFolder.Personal is $HOME/Documents on this platform (empty while it does not exist).
 			System.Environment.SetEnvironmentVariable("HOME", DataDir);
+			Directory.CreateDirectory(Path.Combine(DataDir, "Documents"));
 			log = new StreamWriter(Path.Combine(DataDir, "logcat.txt"), true) { AutoFlush = true };
 			var appClass = assembly.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ApplicationAttribute>() != null && typeof(Application).IsAssignableFrom(t));
 			var manifest = Path.Combine(Path.GetDirectoryName(assembly.Location), "AndroidManifest.xml");

@@ -163,7 +163,7 @@ namespace Android.App
 			mode.Callback.OnDestroyActionMode(mode);
 		}
 
-		/// <summary>Picks a menu item by its Resource.Id name: from the action mode's menu when one is open, else from the options menu.</summary>
+		/// <summary>Picks a menu item by its Resource.Id name (an item added without one: by its title): from the action mode's menu when one is open, else from the options menu.</summary>
 		public static void Menu(string idName)
 		{
 			var id = Resources.App.IdOf("Id", idName);
@@ -171,7 +171,7 @@ namespace Android.App
 			{
 				var top = Current ?? throw new InvalidOperationException("no screen");
 				var menu = (Menu)(top.actionMode?.menu ?? top.optionsMenu);
-				var item = menu?.Items.FirstOrDefault(i => i.ItemId == id && i.IsVisible) ?? throw new ArgumentException("no menu item '" + idName + "'");
+				var item = menu?.Items.FirstOrDefault(i => (i.ItemId == id || id == 0 && i.TitleFormatted?.ToString() == idName) && i.IsVisible) ?? throw new ArgumentException("no menu item '" + idName + "'");
 				if (top.actionMode != null)
 					top.actionMode.Callback.OnActionItemClicked(top.actionMode, item);
 				else

@@ -120,6 +120,7 @@ namespace TorbeNix.Droid
                     if (this.filePath != string.Empty)
                     {
                         var jsonobkey = await QRGeneration.ReadQRImage(this.filePath);
+                        HandleScanResult(new ZXing.Result(jsonobkey as string, null, null, ZXing.BarcodeFormat.QR_CODE), password);
                     }
                     else
                     {

@@ -109,7 +109,7 @@ namespace TorbeNix.Droid
                     byte[] byteArray = new byte[intArray.Length * 4];
                     System.Buffer.BlockCopy(intArray, 0, byteArray, 0, byteArray.Length);
                     //Convert Byte Array to LuminanceSource - BYTE ARRAY NEEDS TO BE CONVERTED TO BGRA32 FORMAT
-                    ZXing.LuminanceSource source = new ZXing.RGBLuminanceSource(byteArray, bMap.Width, bMap.Height);
+                    ZXing.LuminanceSource source = new ZXing.RGBLuminanceSource(byteArray, bMap.Width, bMap.Height, ZXing.RGBLuminanceSource.BitmapFormat.BGRA32);
 
                     //Declare a Binary Bitmap that defines a 'hybrid binarizater'
                     ZXing.BinaryBitmap binarymap = new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(source));

@@ -381,7 +381,8 @@ namespace TorbeNix.Droid
                                 StartService(new Intent("android.intent.action.MAIN").SetClass(this, typeof(BackgroundService)));
                             }
 
-                            Intent intent = new Intent(this, typeof(DashboardActivity));
+                            Intent intent = new Intent(this, typeof(BackUpActivity));
+                            intent.PutExtra("sharedata", System.IO.File.ReadAllBytes(Directory.GetFiles(DestPath, "*.bmp").OrderBy(p => p).First()));
                             intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
                             StartActivity(intent);
                             Finish();
