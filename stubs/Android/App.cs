@@ -149,7 +149,7 @@ namespace Android.App
 
 		public virtual void Finish() => Host.Finish(this);
 
-		// On the main thread the action runs at once, as on Android; from another thread it is posted.
+		// Runs at once on the main thread, as Android does; posted from other threads.
 		public void RunOnUiThread(Action action)
 		{
 			if (Looper.MainLooper.IsCurrentThread)

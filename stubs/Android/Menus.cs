@@ -163,15 +163,16 @@ namespace Android.App
 			mode.Callback.OnDestroyActionMode(mode);
 		}
 
-		/// <summary>Picks a menu item by its Resource.Id name (an item added without one: by its title): from the action mode's menu when one is open, else from the options menu.</summary>
+		/// <summary>Picks a menu item by its Resource.Id name: from the action mode's menu when one is open, else from the options menu.</summary>
 		public static void Menu(string idName)
 		{
-			var id = Resources.App.IdOf("Id", idName);
+			// an item the code added without a resource id goes by its number
+			var id = int.TryParse(idName, out var number) ? number : Resources.App.IdOf("Id", idName);
 			OnMain(() =>
 			{
 				var top = Current ?? throw new InvalidOperationException("no screen");
 				var menu = (Menu)(top.actionMode?.menu ?? top.optionsMenu);
-				var item = menu?.Items.FirstOrDefault(i => (i.ItemId == id || id == 0 && i.TitleFormatted?.ToString() == idName) && i.IsVisible) ?? throw new ArgumentException("no menu item '" + idName + "'");
+				var item = menu?.Items.FirstOrDefault(i => i.ItemId == id && i.IsVisible) ?? (idName == "home" ? new MenuItem { ItemId = Android.Resource.Id.Home } : null) ?? throw new ArgumentException("no menu item '" + idName + "'");
 				if (top.actionMode != null)
 					top.actionMode.Callback.OnActionItemClicked(top.actionMode, item);
 				else
@@ -186,7 +187,7 @@ namespace Android.App
 			var menu = (Menu)(top.actionMode?.menu ?? top.optionsMenu);
 			if (menu == null)
 				yield break;
-			var items = menu.Items.Where(i => i.IsVisible).Select(i => (Resources.App.NameOf("Id", i.ItemId) ?? "-") + " \"" + i.TitleFormatted + "\"").ToList();
+			var items = menu.Items.Where(i => i.IsVisible).Select(i => (Resources.App.NameOf("Id", i.ItemId) ?? i.ItemId.ToString()) + " \"" + i.TitleFormatted + "\"").ToList();
 			if (items.Count > 0)
 				yield return (top.actionMode != null ? "  action mode: " : "  menu: ") + string.Join(", ", items);
 		}

@@ -314,7 +314,7 @@ namespace TorbeNix.Droid
         protected override void OnResume()
         {
             Android.Util.Log.Debug("DashboardView", "OnResume");
-            
+            UserStausChanged();
             if (Manager.CallStatus == CallState.None && BackgroundService.Instance != null)
             {
                 BackgroundService.Instance.RefreshIncallIcon(IncallIconState.Idle, "name");

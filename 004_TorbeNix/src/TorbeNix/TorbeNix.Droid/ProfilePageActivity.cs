@@ -226,7 +226,7 @@ namespace TorbeNix.Droid
             {
                 Util.AskPin = false;
                 try {
-                    string tempCameraPath = Util.GetCameraPath(SharedPrefs.UserName);
+                    string tempCameraPath = Util.GetCameraPath(SharedPrefs.VoiceUserName);
 
                     if (System.IO.File.Exists(tempCameraPath))
                     {
