@@ -265,6 +265,7 @@ namespace TorbeNix.Droid
                 Intent locationSendIntent = new Intent(this, typeof(FileSendConfirmationActivity));
                 locationSendIntent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearWhenTaskReset);
                 locationSendIntent.PutExtra("ChatSelectedName", _selectedName);
+                locationSendIntent.PutExtra("ConversationContact", userName);
                 locationSendIntent.PutExtra("MessageType", "Location");
                 locationSendIntent.PutExtra("FilePath", file.AbsolutePath);
 
