@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using Android.App;
+using Android.Content;
 using Android.Graphics;
 using In.Co.Lanleria.PelneTra;
 using TorbeNix.Droid;
@@ -8,6 +11,7 @@ using Xunit;
 
 namespace TorbeNix.Tests
 {
+	[Collection("app")]
 	public class SharesTests
 	{
 		static int[] Pixels(Bitmap b)
@@ -39,6 +43,39 @@ namespace TorbeNix.Tests
 			File.Copy(f[1], f[0], true);
 			Assert.Equal(-3, Util.joinshares(dir));
 			Directory.Delete(dir, true);
+		}
+
+		[Fact]
+		public async System.Threading.Tasks.Task BackupQrRestoresTheKeyWithItsPasswordOnly()
+		{
+			var share = RandomNumberGenerator.GetBytes(300);
+			Host.Start("WelcomeActivity", new string[0]);
+			Host.OnMain(() => { Host.Current.StartActivity(new Intent(Host.Current, typeof(BackUpActivity)).PutExtra("sharedata", share)); return 0; });
+			Host.Type("edpwd", "qr-pass1");
+			Host.Type("edrepwd", "qr-pass1");
+			Host.Tap("btnBackup");
+			Assert.True(Host.WaitUntil(() => Host.Current is QRGenerationActivity && File.Exists(Android.OS.Environment.ExternalStorageDirectory.Path + "/BackupQR.png")), Host.Screen());
+			var key = SharedPrefs.ShareKey;
+			var qr = Path.Combine(Directory.CreateTempSubdirectory("qr").FullName, "BackupQR.png");
+			File.Copy(Android.OS.Environment.ExternalStorageDirectory.Path + "/BackupQR.png", qr);
+
+			SharedPrefs.ShareKey = null;
+			SharedPrefs.IsPinEnabled = false;
+			SharedPrefs.Password = null;
+			Host.Launch();
+			Host.Tap("btnrestoreAccount");
+			Host.Type("edpassword", "qr-pass2");
+			Host.Tap("btnscan");
+			ZXing.Mobile.MobileBarcodeScanner.AnswerPick(qr);
+			Assert.True(Host.WaitUntil(() => Host.Toasts.LastOrDefault() == "Invalid Password.Backup Data Can't be retrived"), Host.Screen());
+			Assert.Null(SharedPrefs.ShareKey);
+
+			Host.Type("edpassword", "qr-pass1");
+			Host.Tap("btnbrowse");
+			Host.Pick(qr);
+			Assert.True(Host.WaitUntil(() => Host.Current is SignInViewActivity), Host.Screen());
+			Assert.Equal(key, SharedPrefs.ShareKey);
+			Assert.Equal(SHA256.HashData(share), await Crypto.GetDecryptedKey(SharedPrefs.ShareKey, "qr-pass1"));
 		}
 	}
 }
