@@ -233,7 +233,8 @@ namespace Java.IO
 
 		public string Path { get; }
 
-		public string AbsolutePath => System.IO.Path.GetFullPath(Path);
+		// A relative path is taken from the root, the working directory of an Android app.
+		public string AbsolutePath => System.IO.Path.GetFullPath(Path, "/");
 
 		public bool Exists() => System.IO.File.Exists(Path) || System.IO.Directory.Exists(Path);
 
