@@ -260,7 +260,7 @@ namespace Android.App
 		public static void Tap(string idName)
 		{
 			var v = Shown(idName);
-			OnMain(() => v.PerformClick());
+			OnMain(() => v.Touch() || v.PerformClick());
 			WaitIdle();
 		}
 

@@ -53,6 +53,7 @@ namespace TorbeNix.Tests
 		{
 			AppFixture.Start();
 			SharedPrefs.TeamDomain = "torbenix.local";
+			SharedPrefs.UserName = me;
 			SharedPrefs.VoiceUserName = me;
 			SharedPrefs.VoicePassword = "pw";
 			SharedPrefs.VoiceDomain = Pbx;

@@ -97,7 +97,8 @@ namespace TorbeNix.Droid
                     chCall.CallType = "MissedCall";
                     chCall.CallTime = Util.UpdateReceivedMsgTime(msg.Delay);
                     DataAccess.AddNewCallHistoryLog(chCall);
-                    BackgroundService.Instance.RefreshIncallIcon(IncallIconState.MissedCall, DisplayName);
+                    if (BackgroundService.Instance != null)
+                        BackgroundService.Instance.RefreshIncallIcon(IncallIconState.MissedCall, DisplayName);
                     return;
                 }
                 MessageBody = Util.DecryptMessage (msg.Body);
