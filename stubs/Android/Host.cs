@@ -191,11 +191,11 @@ namespace Android.App
 			});
 		}
 
-		/// <summary>Starts an activity of the app by its class name with string extras KEY=VALUE, as "am start" does.</summary>
+		/// <summary>Starts an activity of the app afresh (on a cleared back stack) by its class name with string extras KEY=VALUE, as "am start" does.</summary>
 		public static void Start(string activityName, string[] extras)
 		{
 			var type = app.GetTypes().FirstOrDefault(t => t.Name == activityName && typeof(Activity).IsAssignableFrom(t)) ?? throw new ArgumentException("no activity " + activityName);
-			var intent = new Intent(Application.Context, type).SetFlags(ActivityFlags.NewTask);
+			var intent = new Intent(Application.Context, type).SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
 			foreach (var kv in extras)
 			{
 				var i = kv.IndexOf('=');
