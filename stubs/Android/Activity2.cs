@@ -51,8 +51,6 @@ namespace Android.App
 		protected virtual void OnNewIntent(Intent intent)
 		{
 		}
-
-		internal void NewIntent(Intent intent) => OnNewIntent(intent);
 	}
 
 	public sealed partial class ActivityAttribute
@@ -103,14 +101,6 @@ namespace Android.Widget
 		IOnEditorActionListener editorActionListener;
 
 		public void SetOnEditorActionListener(IOnEditorActionListener listener) => editorActionListener = listener;
-
-		/// <summary>The keyboard's action key (Done, Send...) pressed in this field.</summary>
-		internal void PerformEditorAction(Android.Views.InputMethods.ImeAction action)
-		{
-			if (editorActionListener != null && editorActionListener.OnEditorAction(this, action, null))
-				return;
-			EditorAction?.Invoke(this, new EditorActionEventArgs(true, action, null));
-		}
 
 		public partial class EditorActionEventArgs : EventArgs
 		{

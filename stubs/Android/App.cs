@@ -34,7 +34,6 @@ namespace Android.App
 		public Android.Content.PM.LaunchMode LaunchMode { get; set; }
 		public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
 		public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
-		public Android.Views.SoftInput WindowSoftInputMode { get; set; }
 	}
 
 	public partial class Application : ContextWrapper

@@ -24,8 +24,6 @@ namespace Android.OS
 					Values[kv.Key] = kv.Value;
 		}
 
-		public ICollection<string> KeySet() => Values.Keys;
-
 		public bool ContainsKey(string key) => Values.ContainsKey(key);
 
 		internal T Get<T>(string key, T defaultValue)
@@ -78,8 +76,6 @@ namespace Android.Content
 		public virtual Context ApplicationContext => Application.Context;
 
 		public virtual string PackageName => Host.PackageName;
-
-		public virtual Java.IO.File FilesDir => new Java.IO.File(Host.DataDir);
 	}
 
 	public partial class ContextWrapper : Context
@@ -171,12 +167,6 @@ namespace Android.Content
 		public Intent PutExtra(string name, long value) => Put(name, value);
 		public Intent PutExtra(string name, byte[] value) => Put(name, value);
 		public Intent PutExtra(string name, string[] value) => Put(name, value);
-		public Intent PutExtras(Bundle bundle)
-		{
-			foreach (var kv in bundle.Values)
-				extras.Values[kv.Key] = kv.Value;
-			return this;
-		}
 
 		Intent Put(string name, object value)
 		{
@@ -188,7 +178,6 @@ namespace Android.Content
 		public bool GetBooleanExtra(string name, bool defaultValue) => extras.Get(name, defaultValue);
 		public int GetIntExtra(string name, int defaultValue) => extras.Get(name, defaultValue);
 		public byte[] GetByteArrayExtra(string name) => extras.Get<byte[]>(name, null);
-		public bool HasExtra(string name) => extras.Values.ContainsKey(name);
 
 		public override string ToString() => "Intent { " + (Action != null ? "act=" + Action + " " : "") + (ComponentType != null ? "cmp=" + ComponentType.Name + " " : "") + string.Join(" ", extras.Values.Select(kv => kv.Key + "=" + kv.Value)) + " }";
 	}
@@ -312,7 +301,6 @@ namespace Android.Content
 	public partial class ContentResolver
 	{
 		public const string SchemeContent = "content";
-		public const string SchemeFile = "file";
 	}
 
 	public abstract partial class Context

@@ -23,16 +23,6 @@ namespace Android.App
 					opened.Add(intent.Action + " " + intent.Data + (intent.Type != null ? " (" + intent.Type + ")" : ""));
 		}
 
-		/// <summary>The intents other apps were opened with (viewers, share targets), oldest first.</summary>
-		public static IReadOnlyList<string> Opened
-		{
-			get
-			{
-				lock (opened)
-					return opened.ToList();
-			}
-		}
-
 		/// <summary>Answers the pending camera, gallery or file request with the file at path (the camera "takes" that picture).</summary>
 		public static void Pick(string path)
 		{

@@ -34,8 +34,6 @@ namespace Android.Widget
 		public virtual bool IsEnabled(int position) => true;
 
 		public virtual void NotifyDataSetChanged() => Changed?.Invoke();
-
-		public void NotifyDataSetInvalidated() => Changed?.Invoke();
 	}
 
 	public abstract partial class BaseAdapter<T> : BaseAdapter
@@ -197,19 +195,6 @@ namespace Android.Widget
 
 		public ChoiceMode ChoiceMode { get; set; }
 
-		public int CheckedItemCount => checkedItems.Count;
-
-		public SparseBooleanArray CheckedItemPositions
-		{
-			get
-			{
-				var a = new SparseBooleanArray();
-				foreach (var i in checkedItems)
-					a.Put(i, true);
-				return a;
-			}
-		}
-
 		public void SetItemChecked(int position, bool value)
 		{
 			if (value)
@@ -224,8 +209,6 @@ namespace Android.Widget
 
 		public bool IsItemChecked(int position) => checkedItems.Contains(position);
 
-		public void ClearChoices() => checkedItems.Clear();
-
 		public override bool PerformItemClick(int position)
 		{
 			if (ChoiceMode == ChoiceMode.Single || ChoiceMode == ChoiceMode.Multiple)
@@ -234,10 +217,6 @@ namespace Android.Widget
 		}
 
 		public void SetSelection(int position)
-		{
-		}
-
-		public void SmoothScrollToPosition(int position)
 		{
 		}
 	}

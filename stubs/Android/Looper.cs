@@ -26,8 +26,6 @@ namespace Android.OS
 			}
 		}
 
-		public static Looper MyLooper() => Thread.CurrentThread == MainLooper.thread ? MainLooper : null;
-
 		public bool IsCurrentThread => Thread.CurrentThread == thread;
 
 		Looper()

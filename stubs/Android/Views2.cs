@@ -66,7 +66,6 @@ namespace Android.Views
 			public int LeftMargin { get; set; }
 			public int TopMargin { get; set; }
 			public int RightMargin { get; set; }
-			public int BottomMargin { get; set; }
 		}
 	}
 
@@ -275,7 +274,6 @@ namespace Android.Util
 	public partial class DisplayMetrics : Java.Lang.Object
 	{
 		public int WidthPixels { get; set; } = 720;
-		public int HeightPixels { get; set; } = 1280;
 		public float Density { get; set; } = 2f;
 	}
 

@@ -55,8 +55,6 @@ namespace Android.Widget
 		/// <summary>The cursor: at the start after the code sets the text, at the end after the user typed (Host.Type).</summary>
 		public int SelectionStart => Math.Min(selection, Text.Length);
 
-		public int SelectionEnd => SelectionStart;
-
 		public void SetSelection(int index) => selection = index;
 	}
 

@@ -128,8 +128,6 @@ namespace Android.Widget
 
 		public int Max { get; set; } = 100;
 
-		public bool Indeterminate { get; set; }
-
 		internal override string Describe() => Progress + "/" + Max;
 	}
 
@@ -199,8 +197,6 @@ namespace Android.Widget
 
 		public bool OutsideTouchable { get; set; }
 
-		public void ShowAtLocation(View parent, GravityFlags gravity, int x, int y) { IsShowing = true; Attach(parent); }
-
 		public void ShowAsDropDown(View anchor) { IsShowing = true; Attach(anchor); }
 
 		public void Dismiss() { IsShowing = false; Detach(); }
@@ -217,14 +213,6 @@ namespace Android.Widget
 
 namespace Android.Views
 {
-	public enum GravityFlags
-	{
-		NoGravity = 0,
-		Center = 17,
-		Bottom = 80,
-		Top = 48
-	}
-
 	[Flags]
 	public enum WindowManagerFlags
 	{
@@ -253,7 +241,6 @@ namespace Android.Views
 
 	public partial class KeyEvent : Java.Lang.Object
 	{
-		public Keycode KeyCode { get; set; }
 	}
 
 	public partial class MotionEvent : Java.Lang.Object
@@ -311,8 +298,6 @@ namespace Android.Views
 		public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) => Flags = (Flags & ~mask) | (flags & mask);
 
 		public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
-
-		public void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
 
 		public View CurrentFocus { get; internal set; }
 	}

@@ -21,16 +21,6 @@ namespace AndroidHUD
 
 		public static AndHUD Shared => shared;
 
-		/// <summary>The status text shown now, or null when nothing is shown.</summary>
-		public string CurrentStatus
-		{
-			get
-			{
-				lock (token)
-					return current?.Status;
-			}
-		}
-
 		public void Show(Context context, string status = null, int progress = -1, MaskType maskType = MaskType.Black, TimeSpan? timeout = null, Action clickCallback = null, bool centered = true, Action cancelCallback = null)
 			=> Open(context, (status ?? "") + (progress >= 0 ? " " + progress + "%" : ""), timeout, clickCallback, cancelCallback);
 

@@ -70,10 +70,6 @@ namespace Android.Gms.Gcm
 		{
 		}
 
-		public virtual void OnDeletedMessages()
-		{
-		}
-
 		/// <summary>A push message arrives (the launcher's `push KEY=VALUE ...`): the app's GcmListenerService is created and gets it on a worker thread, as GCM does. Returns when the service is done; false if the app has no such service.</summary>
 		public static bool Push(IDictionary<string, string> values, string from = "gcm")
 		{

@@ -75,8 +75,6 @@ namespace Android.Gms.Maps
 
 		public UiSettings UiSettings { get; } = new UiSettings();
 
-		public IReadOnlyList<MarkerOptions> Markers => markers;
-
 		public bool SetIndoorEnabled(bool enabled)
 		{
 			IndoorEnabled = enabled;

@@ -38,9 +38,5 @@ namespace Xamarin.Media
 
 		/// <summary>The host answers camera requests with a file (the launcher's `pick PATH`), so a camera is always there.</summary>
 		public bool IsCameraAvailable => true;
-
-		public bool PhotosSupported => true;
-
-		public bool VideosSupported => true;
 	}
 }

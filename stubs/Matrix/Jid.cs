@@ -46,8 +46,6 @@ namespace Matrix
 		/// <summary>The plain bare address "user@server".</summary>
 		public string Bare => User == null ? Server : User + "@" + Server;
 
-		public Jid BareJid => new Jid(User, Server, null);
-
 		/// <summary>The plain form, which the string constructor reads back.</summary>
 		public override string ToString() => Resource == null ? Bare : Bare + "/" + Resource;
 

@@ -485,12 +485,6 @@ namespace Matrix.Xmpp.Client
 			return message;
 		}
 
-		/// <summary>A XEP-0085 chat state notification (no body).</summary>
-		public void SendChatstate(Jid to, Matrix.Xmpp.Chatstates.Chatstate state, MessageType type = MessageType.Chat)
-		{
-			Send(new Message(to, type, null) { Id = NewId(), Chatstate = state });
-		}
-
 		/// <summary>XEP-0012 last activity of a contact (bare JID): the answer comes on the reader thread.</summary>
 		public void RequestLastActivity(Jid jid, Action<LastActivityEventArgs> onAnswer)
 		{

@@ -33,11 +33,6 @@ namespace RALMERIO.TelephonyEx.Voip.IAX
 
 		public event OnIAXEventDelegate EventReceived;
 
-		/// <summary>The sound the app asked to play (there is no audio device here).</summary>
-		public string PlayingSound => playing;
-
-		public int MuteMode => muted;
-
 		#region configuration
 		public int Initialize(int calls, int sampRate, int bufferSize)
 		{

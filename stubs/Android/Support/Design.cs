@@ -27,8 +27,6 @@ namespace Android.Support.Design.Widget
 
 		public event EventHandler<TabUnselectedEventArgs> TabUnselected;
 
-		public int TabCount => tabs.Count;
-
 		public int SelectedTabPosition => selected?.Position ?? -1;
 
 		public Tab NewTab() => new Tab(this);
@@ -109,8 +107,6 @@ namespace Android.Support.Design.Widget
 
 			public Java.Lang.Object Tag { get; private set; }
 
-			public bool IsSelected => parent.selected == this;
-
 			public Tab SetText(string text)
 			{
 				Text = text;
@@ -174,10 +170,6 @@ namespace Android.Support.Design.Widget
 		}
 
 		public event EventHandler<NavigationItemSelectedEventArgs> NavigationItemSelected;
-
-		public View GetHeaderView(int index) => index == 0 ? header : null;
-
-		public int HeaderCount => header == null ? 0 : 1;
 
 		View header;
 

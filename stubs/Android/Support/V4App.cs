@@ -35,10 +35,6 @@ namespace Android.Support.V4.App
 
 		public string Tag { get; internal set; }
 
-		public bool IsAdded => manager != null;
-
-		public bool IsResumed => resumed;
-
 		public bool IsVisible => View != null && View.Shown;
 
 		public Android.Content.Res.Resources Resources => Activity.Resources;
@@ -46,8 +42,6 @@ namespace Android.Support.V4.App
 		public FragmentManager FragmentManager => manager;
 
 		public FragmentManager ChildFragmentManager => child ?? (child = new FragmentManager(manager?.activity, this));
-
-		public Fragment ParentFragment => manager?.parent;
 
 		/// <summary>The fragment's Java class (Class.SimpleName is the C# class name).</summary>
 		public Java.Lang.Class Class => new Java.Lang.Class(GetType());
@@ -209,11 +203,7 @@ namespace Android.Support.V4.App
 
 		public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
 
-		public IList<Fragment> Fragments => added.ToList();
-
 		public Fragment FindFragmentById(int id) => added.LastOrDefault(f => f.containerId == id);
-
-		public Fragment FindFragmentByTag(string tag) => added.LastOrDefault(f => f.Tag == tag);
 
 		/// <summary>Runs the committed transactions now instead of on the next turn of the main looper.</summary>
 		public bool ExecutePendingTransactions()
@@ -229,11 +219,6 @@ namespace Android.Support.V4.App
 		}
 
 		readonly List<FragmentTransaction> pending = new List<FragmentTransaction>();
-
-		public void PopBackStack()
-		{
-			Looper.MainLooper.Post(() => PopBackStackImmediate());
-		}
 
 		public bool PopBackStackImmediate()
 		{
@@ -419,8 +404,6 @@ namespace Android.Support.V4.App
 			manager.Commit(this);
 			return 0;
 		}
-
-		public int CommitAllowingStateLoss() => Commit();
 	}
 
 	/// <summary>A pager adapter whose pages are fragments, added to the manager as the pager shows them.</summary>

@@ -150,11 +150,7 @@ namespace Android.Support.V4.Widget
 		{
 		}
 
-		public bool IsDrawerOpen(int gravity) => open;
-
 		public void OpenDrawer(int gravity) => Set(true);
-
-		public void CloseDrawer(int gravity) => Set(false);
 
 		public void CloseDrawers() => Set(false);
 

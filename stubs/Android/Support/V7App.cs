@@ -149,13 +149,6 @@ namespace Android.Support.V7.App
 				return this;
 			}
 
-			public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler)
-			{
-				dialog.items = items;
-				dialog.itemClicked = handler;
-				return this;
-			}
-
 			public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(-1, text, handler);
 
 			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(-2, text, handler);

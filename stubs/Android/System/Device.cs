@@ -25,8 +25,6 @@ namespace Android.OS
 		public static string DirectoryPictures => "Pictures";
 		public static string DirectoryDownloads => "Download";
 
-		public static string ExternalStorageState => MediaMounted;
-
 		public static Java.IO.File ExternalStorageDirectory
 		{
 			get
@@ -230,7 +228,6 @@ namespace Android.Locations
 	public partial class LocationManager : Java.Lang.Object
 	{
 		public const string NetworkProvider = "network";
-		public const string GpsProvider = "gps";
 
 		public bool IsProviderEnabled(string provider) => Host.Location != null;
 

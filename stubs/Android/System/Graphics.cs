@@ -69,8 +69,6 @@ namespace Android.Graphics
 
 		public int Height => Sk.Height;
 
-		public bool IsRecycled => Sk == null;
-
 		public void Recycle()
 		{
 			Sk?.Dispose();
@@ -159,8 +157,6 @@ namespace Android.Graphics
 			}
 		}
 
-		public Task<bool> CompressAsync(CompressFormat format, int quality, Stream stream) => Task.Run(() => Compress(format, quality, stream));
-
 		public sealed partial class Config : Java.Lang.Object
 		{
 			Config()
@@ -168,7 +164,6 @@ namespace Android.Graphics
 			}
 
 			public static readonly Config Argb8888 = new Config();
-			public static readonly Config Rgb565 = new Config();
 		}
 
 		public sealed partial class CompressFormat : Java.Lang.Object
@@ -192,28 +187,9 @@ namespace Android.Graphics
 		{
 			public bool InJustDecodeBounds { get; set; }
 			public int InSampleSize { get; set; }
-			public Bitmap.Config InPreferredConfig { get; set; }
-			public bool InPurgeable { get; set; }
 			public int OutWidth { get; set; }
 			public int OutHeight { get; set; }
 			public string OutMimeType { get; set; }
-		}
-
-		/// <summary>Decodes an encoded image (PNG, JPEG, BMP, GIF, WEBP...); null when it is not one.</summary>
-		public static Bitmap DecodeStream(Stream stream, Options opts = null)
-		{
-			if (stream == null)
-				return null;
-			var ms = new MemoryStream();
-			stream.CopyTo(ms);
-			return Decode(ms.ToArray(), opts);
-		}
-
-		public static Bitmap DecodeByteArray(byte[] data, int offset, int length, Options opts = null)
-		{
-			var bytes = new byte[length];
-			Array.Copy(data, offset, bytes, 0, length);
-			return Decode(bytes, opts);
 		}
 
 		public static Bitmap DecodeFile(string pathName, Options opts = null)
@@ -291,18 +267,6 @@ namespace Android.Graphics
 		public bool PostRotate(float degrees, float px, float py)
 		{
 			Sk = Sk.PostConcat(SKMatrix.CreateRotationDegrees(degrees, px, py));
-			return true;
-		}
-
-		public bool PostScale(float sx, float sy)
-		{
-			Sk = Sk.PostConcat(SKMatrix.CreateScale(sx, sy));
-			return true;
-		}
-
-		public bool PostTranslate(float dx, float dy)
-		{
-			Sk = Sk.PostConcat(SKMatrix.CreateTranslation(dx, dy));
 			return true;
 		}
 

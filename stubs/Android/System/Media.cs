@@ -220,8 +220,6 @@ namespace Android.Media
 		public Mode Mode { get; set; } = Mode.Normal;
 
 		public bool SpeakerphoneOn { get; set; }
-
-		public bool MicrophoneMute { get; set; }
 	}
 
 	public enum RingtoneType

@@ -80,10 +80,6 @@ namespace Android.Net
 
 		public bool IsConnected { get; }
 
-		public bool IsConnectedOrConnecting => IsConnected;
-
-		public bool IsAvailable => IsConnected;
-
 		public State GetState() => IsConnected ? State.Connected : State.Disconnected;
 	}
 
@@ -123,31 +119,10 @@ namespace Android.Webkit
 
 		public static MimeTypeMap Singleton => single;
 
-		/// <summary>The part after the last dot of the url's last path segment ("" when there is none).</summary>
-		public static string GetFileExtensionFromUrl(string url)
-		{
-			if (string.IsNullOrEmpty(url))
-				return "";
-			var end = url.IndexOfAny(new[] { '?', '#' });
-			if (end >= 0)
-				url = url.Substring(0, end);
-			var name = url.Substring(url.LastIndexOf('/') + 1);
-			var dot = name.LastIndexOf('.');
-			return dot < 0 ? "" : name.Substring(dot + 1);
-		}
-
 		public string GetMimeTypeFromExtension(string extension)
 		{
 			string mime;
 			return extension != null && types.TryGetValue(extension, out mime) ? mime : null;
-		}
-
-		public string GetExtensionFromMimeType(string mimeType)
-		{
-			foreach (var kv in types)
-				if (string.Equals(kv.Value, mimeType, StringComparison.OrdinalIgnoreCase))
-					return kv.Key;
-			return null;
 		}
 
 	}
@@ -157,10 +132,8 @@ namespace Android.Telephony
 {
 	public partial class TelephonyManager : Java.Lang.Object
 	{
-		public const string ActionPhoneStateChanged = "android.intent.action.PHONE_STATE";
 		public const string ExtraState = "state";
 		public const string ExtraStateIdle = "IDLE";
-		public const string ExtraStateRinging = "RINGING";
 		public const string ExtraStateOffhook = "OFFHOOK";
 	}
 }

@@ -27,8 +27,6 @@ namespace Android.App
 		}
 
 		public string[] Actions { get; }
-		public string[] Categories { get; set; }
-		public string DataMimeType { get; set; }
 		public int Priority { get; set; }
 	}
 
@@ -67,12 +65,6 @@ namespace Android.App
 		public Application Application => (Application)Application.Context;
 
 		public void StartForeground(int id, Notification notification) => Host.Post(this, id, null, notification);
-
-		public void StopForeground(bool removeNotification)
-		{
-			if (removeNotification)
-				Host.CancelNotifications(this);
-		}
 
 		public void StopSelf() => Host.StopService(GetType());
 
@@ -183,8 +175,6 @@ namespace Android.App
 
 		public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(Kind.Broadcast, context, requestCode, intent, flags);
 
-		public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(Kind.Service, context, requestCode, intent, flags);
-
 		public void Send()
 		{
 			if ((flags & PendingIntentFlags.OneShot) != 0)
@@ -275,15 +265,6 @@ namespace Android.App
 		Default = 0,
 		High = 1,
 		Max = 2
-	}
-
-	[Flags]
-	public enum NotificationDefaults
-	{
-		Sound = 1,
-		Vibrate = 2,
-		Lights = 4,
-		All = -1
 	}
 
 	public partial class Notification : Java.Lang.Object
@@ -383,12 +364,6 @@ namespace Android.App
 		{
 			lock (notifications)
 				notifications.RemoveAll(p => id == null || (p.Id == id && p.Tag == tag));
-		}
-
-		internal static void CancelNotifications(object owner)
-		{
-			lock (notifications)
-				notifications.RemoveAll(p => p.Owner == owner);
 		}
 
 		/// <summary>A tap on a shown notification: sends its content intent and takes it away when it auto-cancels.</summary>
@@ -531,8 +506,6 @@ namespace Android.Content
 			actions.Add(action);
 		}
 
-		public void AddAction(string action) => actions.Add(action);
-
 		internal bool Matches(Intent intent) => intent.Action != null && actions.Contains(intent.Action);
 	}
 
@@ -624,7 +597,6 @@ namespace Android.Support.V4.App
 
 			public Builder SetContentTitle(string title) { n.ContentTitle = title; return this; }
 			public Builder SetContentText(string text) { n.ContentText = text; return this; }
-			public Builder SetTicker(string tickerText) { n.TickerText = tickerText; return this; }
 			public Builder SetSmallIcon(int icon) { n.Icon = icon; return this; }
 			public Builder SetSmallIcon(int icon, int level) { n.Icon = icon; n.IconLevel = level; return this; }
 			public Builder SetLargeIcon(Android.Graphics.Bitmap icon) { n.LargeIcon = icon; return this; }
@@ -634,7 +606,6 @@ namespace Android.Support.V4.App
 			public Builder SetNumber(int number) { n.Number = number; return this; }
 			public Builder SetDefaults(int defaults) { n.Defaults = defaults; return this; }
 			public Builder SetContentIntent(PendingIntent intent) { n.ContentIntent = intent; return this; }
-			public Builder SetWhen(long when) { n.When = when; return this; }
 
 			public Notification Build()
 			{

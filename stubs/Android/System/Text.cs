@@ -125,8 +125,6 @@ namespace Android.Views
 			Animation = animation;
 			animation.Started = true;
 		}
-
-		public void ClearAnimation() => Animation = null;
 	}
 }
 
@@ -142,8 +140,6 @@ namespace Android.Views.Animations
 		public int ResourceId { get; }
 
 		internal bool Started { get; set; }
-
-		public bool HasStarted => Started;
 
 		public void Reset() => Started = false;
 	}
