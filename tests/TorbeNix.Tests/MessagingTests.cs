@@ -162,6 +162,19 @@ namespace TorbeNix.Tests
 			Host.Tap("ivsend");
 			foreach (var p in peers)
 				Assert.True(((MsgFormat)int.Parse(p.NextChat().Body.Split(',').Last())).HasFlag(MsgFormat.Broadcast));
+
+			// broadcast info → Edit → a tap removes the second member → SAVE: the next message reaches only the first
+			Host.Tap("broadcastinfolayout");
+			Host.Tap("btn_bcEdit");
+			var members = (BaseAdapter<DistributionMember>)((ListView)Host.Find("broadcast_list")).Adapter;
+			Host.Item("broadcast_list", Enumerable.Range(0, members.Count).First(i => members[i].UserName == peers[1].Email));
+			Host.Tap("btn_save");
+			Assert.Equal(new[] { peers[0].Email }, DataAccess.GetDistributionMembers(list).Select(m => m.UserName));
+			Open(list);
+			Host.Type("edmessage", "only one now");
+			Host.Tap("ivsend");
+			peers[0].NextChat();
+			Assert.Throws<TimeoutException>(() => peers[1].NextChat());
 		}
 	}
 }
