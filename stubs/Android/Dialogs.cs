@@ -131,8 +131,6 @@ namespace Android.App
 
 			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button("negative", text, handler);
 
-			public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button("neutral", text, handler);
-
 			Builder Button(string which, string text, EventHandler<DialogClickEventArgs> handler)
 			{
 				dialog.Buttons[which] = (text, handler);

@@ -1,4 +1,4 @@
-// Stand-in for Android.Support.V7.App (appcompat v7): the activity's ActionBar (SupportActionBar, SetSupportActionBar) and AlertDialog with its Builder, shown through the host's dialogs.
+// Stand-in for Android.Support.V7.App (appcompat v7): the activity's ActionBar (SupportActionBar, SetSupportActionBar) and the AlertDialog type.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +19,13 @@ namespace Android.Support.V7.App
 
 		/// <summary>Makes the toolbar (a view of the layout) the action bar: the title shows on it.</summary>
 		public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar) => SupportActionBar.toolbar = toolbar;
+
+		/// <summary>Back first pops the fragment back stack, as FragmentActivity does; with nothing to pop, the activity finishes.</summary>
+		public override void OnBackPressed()
+		{
+			if (!SupportFragmentManager.PopBackStackImmediate())
+				base.OnBackPressed();
+		}
 	}
 
 	public partial class ActionBar : Java.Lang.Object
@@ -82,92 +89,11 @@ namespace Android.Support.V7.App
 		public string Describe() => !IsShowing ? null : (HomeAsUp ? "[up] " : "") + (ShowTitle && toolbar == null ? "\"" + title + "\"" : "");
 	}
 
-	/// <summary>appcompat's AlertDialog: a Dialog of the host (Host.OpenDialog shows and answers it); items are answered by their index ("0", "1"...).</summary>
+	/// <summary>The support library's alert dialog; the app only declares a field of it.</summary>
 	public partial class AlertDialog : Android.App.Dialog
 	{
-		readonly Dictionary<string, (string text, EventHandler<DialogClickEventArgs> handler)> buttons = new Dictionary<string, (string, EventHandler<DialogClickEventArgs>)>();
-		string message;
-		string[] items;
-		EventHandler<DialogClickEventArgs> itemClicked;
-
-		protected internal AlertDialog(Context context) : base(context)
+		public AlertDialog(Context context) : base(context)
 		{
-		}
-
-		public void SetMessage(string message) => this.message = message;
-
-		public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => buttons[whichButton == -1 ? "positive" : whichButton == -2 ? "negative" : "neutral"] = (text, handler);
-
-		internal override string Describe() => base.Describe() + (message != null ? " \"" + message + "\"" : "")
-			+ (items != null ? " items [" + string.Join(", ", items) + "]" : "") + string.Concat(buttons.Select(b => " [" + b.Key + ": " + b.Value.text + "]"));
-
-		internal override bool Answer(string which)
-		{
-			int item;
-			if (items != null && int.TryParse(which, out item) && item >= 0 && item < items.Length)
-			{
-				Dismiss();
-				itemClicked?.Invoke(this, new DialogClickEventArgs(item));
-				return true;
-			}
-			(string text, EventHandler<DialogClickEventArgs> handler) button;
-			if (!buttons.TryGetValue(which, out button))
-				return false;
-			Dismiss();
-			button.handler?.Invoke(this, new DialogClickEventArgs(which == "positive" ? -1 : which == "negative" ? -2 : -3));
-			return true;
-		}
-
-		public partial class Builder : Java.Lang.Object
-		{
-			readonly AlertDialog dialog;
-
-			public Builder(Context context)
-			{
-				dialog = new AlertDialog(context);
-			}
-
-			public Builder(Context context, int themeResId) : this(context)
-			{
-			}
-
-			public Builder SetTitle(string title)
-			{
-				dialog.SetTitle(title);
-				return this;
-			}
-
-			public Builder SetMessage(string message)
-			{
-				dialog.message = message;
-				return this;
-			}
-
-			public Builder SetCancelable(bool cancelable)
-			{
-				dialog.SetCancelable(cancelable);
-				return this;
-			}
-
-			public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(-1, text, handler);
-
-			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(-2, text, handler);
-
-			public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(-3, text, handler);
-
-			Builder Button(int which, string text, EventHandler<DialogClickEventArgs> handler)
-			{
-				dialog.SetButton(which, text, handler);
-				return this;
-			}
-
-			public AlertDialog Create() => dialog;
-
-			public AlertDialog Show()
-			{
-				dialog.Show();
-				return dialog;
-			}
 		}
 	}
 }

@@ -20,8 +20,6 @@ namespace Android.OS
 	/// <summary>External storage is the folder "sdcard" inside the host's data directory.</summary>
 	public static partial class Environment
 	{
-		public const string MediaMounted = "mounted";
-
 		public static string DirectoryPictures => "Pictures";
 		public static string DirectoryDownloads => "Download";
 
