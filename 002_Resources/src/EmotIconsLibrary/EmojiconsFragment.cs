@@ -50,11 +50,11 @@ namespace com.welnevex.emojicon
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
 			var panel = new LinearLayout(Activity);
-			var grid = new GridView(Activity);
+			var grid = new GridView(Activity) { Id = Resource.Id.Emoji_GridView };
 			var emojicons = Emojicons;
 			grid.Adapter = new EmojiAdapter(Activity, emojicons);
 			grid.ItemClick += (sender, e) => EmojiClicked?.Invoke(emojicons[e.Position]);
-			var backspace = new ImageButton(Activity);
+			var backspace = new ImageButton(Activity) { Id = Resource.Id.emojis_backspace };
 			backspace.Click += (sender, e) => EmojiconBackspaceClicked?.Invoke(backspace);
 			panel.AddView(grid);
 			panel.AddView(backspace);

@@ -248,6 +248,7 @@ namespace TorbeNix.Droid
                     };
                 }
                 emojilayout = FindViewById<RelativeLayout>(Resource.Id.emojicons);
+                SupportFragmentManager.BeginTransaction().Replace(Resource.Id.emojicons, new EmojiconsFragment()).Commit();
                 recordlayout = FindViewById<RelativeLayout>(Resource.Id.recorditems);               
 
                 if (_selectedName.Length > 20)
