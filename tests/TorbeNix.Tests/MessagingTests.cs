@@ -140,6 +140,18 @@ namespace TorbeNix.Tests
 		}
 
 		[Fact]
+		public void EmojiPickedFromThePanelGoesIntoTheInput()
+		{
+			Open(users.Value.Item3.Email);
+			Host.Tap("emoji");
+			Host.Item("Emoji_GridView", 18);
+			Assert.Equal("\U0001F44D", Input);
+			Host.Tap("emojis_backspace");
+			Assert.Equal("", Input);
+			Host.Back();
+		}
+
+		[Fact]
 		public void BroadcastListOfTwoReachesBoth()
 		{
 			var peers = new[] { users.Value.Item2, users.Value.Item3 };
