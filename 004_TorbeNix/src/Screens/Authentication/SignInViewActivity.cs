@@ -192,15 +192,6 @@ namespace TorbeNix.Droid
             Finish();
         }
 
-        protected void ShowError(string message)
-        {
-            RunOnUiThread(() =>
-            {
-                AndHUD.Shared.ShowErrorWithStatus(this, message, MaskType.Clear, null, () =>
-                {
-                    AndHUD.Shared.Dismiss();
-                });
-            });
-        }
+        protected void ShowError(string message) => Utils.ShowError(this, message);
     }
 }

@@ -1,8 +1,10 @@
 using System;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using Android.App;
 using Android.Content;
 using Android.Widget;
+using AndroidHUD;
 using Newtonsoft.Json;
 
 namespace TorbeNix.Droid
@@ -41,6 +43,20 @@ namespace TorbeNix.Droid
         public static Task<bool> CheckNetworkConnection()
         {
             return Task.Run(() => Util.IsNetworkAvailable);
+        }
+
+        /// <summary>
+        /// Shows an error of a registration screen until the user taps it away.
+        /// </summary>
+        public static void ShowError(Activity activity, string message)
+        {
+            activity.RunOnUiThread(() =>
+            {
+                AndHUD.Shared.ShowErrorWithStatus(activity, message, MaskType.Clear, null, () =>
+                {
+                    AndHUD.Shared.Dismiss();
+                });
+            });
         }
 
         public static T ParseJsonToObject<T>(string json)

@@ -75,15 +75,6 @@ namespace TorbeNix.Droid
 			}
 		}
 
-		void ShowError(string message)
-		{
-			RunOnUiThread(() =>
-			{
-				AndHUD.Shared.ShowErrorWithStatus(this, message, MaskType.Clear, null, () =>
-				{
-					AndHUD.Shared.Dismiss();
-				});
-			});
-		}
+		void ShowError(string message) => Utils.ShowError(this, message);
 	}
 }
