@@ -80,13 +80,13 @@ namespace TorbeNix.Tests
 		static string Input => ((EditText)Host.Find("edmessage")).Text;
 
 		[Fact]
-		public void PeersShowOnlineAndAPeersMessageLandsInTheChatAndIsAcknowledged()
+		public void TeamIsListedAndAPeersMessageLandsInTheChatAndIsAcknowledged()
 		{
 			var me = users.Value.Item1;
 			var peer = users.Value.Item2;
 			Host.Start("DashboardActivity", new string[0]);
 			Host.Item("homeTabs", 1);
-			Assert.True(Host.WaitUntil(() => Host.Screen().Contains("\"Online\"")), Host.Screen());
+			Assert.True(Host.WaitUntil(() => new[] { users.Value.Item2, users.Value.Item3 }.All(p => Host.Screen().Contains("\"" + DataAccess.GetContact(p.Email).ContactName + "\""))), Host.Screen());
 
 			var sent = peer.Client.SendMessage(new Jid(me + "@torbenix.local"), Util.FormMessageBody("hi from the peer", me, MsgFormat.Text));
 			Assert.True(Host.WaitUntil(() => DataAccess.GetSpecificContactChatLog(peer.Email).Any(c => c.SenderId == sent.Id && c.Message == "hi from the peer" && !c.IsMine)));

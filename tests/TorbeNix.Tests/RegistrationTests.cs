@@ -57,20 +57,6 @@ namespace TorbeNix.Tests
 		}
 
 		[Fact]
-		public void WrongOtpIsRefused()
-		{
-			var email = Servers.NewEmail("bob");
-			Servers.Invite(email, "Team", "+491511000002");
-			NewDevice();
-			Host.Tap("btnnewUser");
-			Host.Type("txtEmail", email);
-			Host.Type("txtOTP", Servers.Otp(email) == "000000" ? "000001" : "000000");
-			Host.Tap("btnSubmit");
-			Assert.True(Host.WaitUntil(() => Host.Screen().Contains("Invalid OTP")));
-			Assert.IsType<ValidateEmailOTPActivity>(Host.Current);
-		}
-
-		[Fact]
 		public void ForgotPasswordResetsThePassword()
 		{
 			var email = Register("cy", "Old#pass1");

@@ -24,9 +24,7 @@ namespace TorbeNix.Droid
 
 		const string ShareName = "landatro";
 		const string Container = "landatro";
-		//The storage account and its key come from the settings (string resources)
-		static string Account { get { return Application.Context.GetString(Resource.String.azure_blob_account); } }
-		static string AccountKey { get { return Application.Context.GetString(Resource.String.azure_blob_key); } }
+		const string AccountKey = "<storage-account-key>";
 		static AzureBlobStorage mystorage;
 		static CancellationTokenSource cts;
 
@@ -54,8 +52,7 @@ namespace TorbeNix.Droid
 		{
 			get
 			{
-				AzureBlobStorage.Endpoint = Application.Context.GetString(Resource.String.azure_blob_endpoint);
-				return new AzureBlobStorage(Account, AccountKey);
+				return new AzureBlobStorage(Container, AccountKey);
 			}
 		}
 

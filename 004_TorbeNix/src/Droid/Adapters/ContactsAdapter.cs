@@ -362,8 +362,6 @@ namespace TorbeNix.Droid
                     }
                    
                     var v = _contacts[position].StatusMessage;
-                    //Presence from the roster: Online, Away or Busy while available
-                    holder.City.Text = _contacts[position].Type != Matrix.Xmpp.PresenceType.Available ? string.Empty : _contacts[position].Show == Matrix.Xmpp.Show.Dnd ? "Busy" : _contacts[position].Show == Matrix.Xmpp.Show.Away || _contacts[position].Show == Matrix.Xmpp.Show.XA ? "Away" : "Online";
                     if (!_addContacts)
                     {
                         if (v != null)

@@ -29,7 +29,7 @@ namespace TorbeNix.Droid
                 {
                     InstanceID instanceID = InstanceID.GetInstance(this);
                     gcm = GoogleCloudMessaging.GetInstance(this);
-                    SenderId = GetString(Resource.String.gcm_sender_id);
+                    SenderId = "YOUR_GCM_SENDER_ID";
 
                     //the sender id can be fetched from your app settings on Google API.
                     string token = instanceID.GetToken(SenderId, GoogleCloudMessaging.InstanceIdScope, null);

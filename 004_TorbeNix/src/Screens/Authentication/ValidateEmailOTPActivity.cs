@@ -120,10 +120,6 @@ namespace TorbeNix.Droid
                             {
                                 RunOnUiThread(ShowInternalServerErrorMsg);
                             }
-                            else if (response.StatusCode == HttpStatusCode.Unauthorized)
-                            {
-                                RunOnUiThread(ShowInvalidOTPErrorMsg);
-                            }
                         }
                     }
                     catch (HttpRequestException)
@@ -269,14 +265,6 @@ namespace TorbeNix.Droid
         void ShowRequestTimeoutErrorMsg()
         {
             AndHUD.Shared.ShowErrorWithStatus(this, "Request Timedout!!Error:Unable to connect to server,Please try again", MaskType.Clear, null, () =>
-            {
-                AndHUD.Shared.Dismiss();
-            });
-        }
-
-        void ShowInvalidOTPErrorMsg()
-        {
-            AndHUD.Shared.ShowErrorWithStatus(this, "Invalid OTP", MaskType.Clear, null, () =>
             {
                 AndHUD.Shared.Dismiss();
             });

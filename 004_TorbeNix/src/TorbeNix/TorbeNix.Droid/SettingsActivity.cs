@@ -257,13 +257,13 @@ namespace TorbeNix.Droid
             {
                 case Resource.Id.speexCodec:
                     SharedPrefs.CodecSelected = (int)AudioFormat.afIAXC_FORMAT_SPEEX;
-                    Manager.iaxc?.PreferredFormat = AudioFormat.afIAXC_FORMAT_SPEEX;
-                    Manager.iaxc?.AllowedFormats = AudioFormat.afIAXC_FORMAT_SPEEX;
+                    Manager.iaxc.PreferredFormat = AudioFormat.afIAXC_FORMAT_SPEEX;
+                    Manager.iaxc.AllowedFormats = AudioFormat.afIAXC_FORMAT_SPEEX;
                     break;
                 case Resource.Id.opusCodec:
                     SharedPrefs.CodecSelected = (int)AudioFormat.afIAXC_FORMAT_OPUS;
-                    Manager.iaxc?.PreferredFormat = AudioFormat.afIAXC_FORMAT_OPUS;
-                    Manager.iaxc?.AllowedFormats = AudioFormat.afIAXC_FORMAT_OPUS;
+                    Manager.iaxc.PreferredFormat = AudioFormat.afIAXC_FORMAT_OPUS;
+                    Manager.iaxc.AllowedFormats = AudioFormat.afIAXC_FORMAT_OPUS;
                     break;
             }
         }

@@ -440,7 +440,7 @@ namespace TorbeNix.Droid
         {
             return Task.Run(async () =>
             {
-                int TenSecondCounter = 20000;
+                int TenSecondCounter = 500000;
 
                 while (isNetworkConnected == false)
                 {

@@ -1018,19 +1018,7 @@ namespace TorbeNix.Droid
 			public const int rest_base_address = 2131558400;
 
 			/// <summary>File: Resources/values/strings.xml</summary>
-			public const int azure_blob_endpoint = 2137063424;
-
-			/// <summary>File: Resources/values/strings.xml</summary>
-			public const int azure_blob_account = 2137063425;
-
-			/// <summary>File: Resources/values/strings.xml</summary>
-			public const int azure_blob_key = 2137063426;
-
-			/// <summary>File: Resources/values/strings.xml</summary>
 			public const int xmpp_domain = 2131558401;
-
-			/// <summary>File: Resources/values/strings.xml</summary>
-			public const int gcm_sender_id = 2141192192;
 			
 			/// <summary>File: Resources/values/appstrings.xml
 			/// Resource ID: 2131230772</summary>

@@ -122,7 +122,7 @@ namespace TorbeNix.Droid
             if (SharedPrefs.Domain != null)
             {
                 Util.Domain = SharedPrefs.Domain;
-                Util.Hostname = SharedPrefs.TeamDomain;
+                Util.Hostname = "203.0.113.10";
             }
 
 
@@ -161,7 +161,7 @@ namespace TorbeNix.Droid
                     {
                         StartService(new Intent(this, typeof(RegistrationIntentService)));
                     }
-                    if (Manager.iaxc != null && Manager.iaxc.RegisterationId == 0 && SharedPrefs.VoiceUserName != null && !string.IsNullOrEmpty(SharedPrefs.VoicePassword))
+                    if (Manager.iaxc != null && Manager.iaxc.RegisterationId == 0 && SharedPrefs.VoiceUserName != null && !string.IsNullOrEmpty(SharedPrefs.Password))
                     {
                         Manager.iaxc.CallerIdName = SharedPrefs.VoiceUserName;
                         Manager.iaxc.Register(SharedPrefs.VoiceUserName, SharedPrefs.VoicePassword, SharedPrefs.VoiceDomain);
@@ -192,7 +192,7 @@ namespace TorbeNix.Droid
             else if (ninfo.GetState() == NetworkInfo.State.Connected)
             {
                 Android.Util.Log.Info("Connection", "Connection in Service");
-                if (Manager.iaxc != null && Manager.iaxc.RegisterationId == 0 && SharedPrefs.VoiceUserName != null && !string.IsNullOrEmpty(SharedPrefs.VoicePassword))
+                if (Manager.iaxc != null && Manager.iaxc.RegisterationId == 0 && SharedPrefs.VoiceUserName != null && !string.IsNullOrEmpty(SharedPrefs.Password))
                 {
                     Manager.iaxc.Register(SharedPrefs.VoiceUserName, SharedPrefs.VoicePassword, SharedPrefs.VoiceDomain);
                 }

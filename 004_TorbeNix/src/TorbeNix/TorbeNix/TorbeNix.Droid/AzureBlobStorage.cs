@@ -20,9 +20,6 @@ namespace AlleNia.Azure.Blob
 		public readonly string account;
 		HttpClient client;
 
-		//The blob service address, {0} being the account (an emulator's is path-style: http://host:port/{0}/)
-		public static string Endpoint = "https://{0}.blob.core.windows.net/";
-
 		#region Factories
 		public AzureBlobStorage(string account, string accessKey) : 
 			this(account, accessKey, TimeSpan.FromMinutes(20), null) { }
@@ -35,7 +32,7 @@ namespace AlleNia.Azure.Blob
 			client = new HttpClient();
 			this.accessKey = accessKey;
 			this.account = account;
-			try { new Uri(string.Format (Endpoint, account));} 
+			try { new Uri(string.Format ("https://{0}.blob.core.windows.net/", account));} 
 			catch (UriFormatException) { throw new AzureException ("400", "Invalid account format");}
 			if (proxy != null) {
 				HttpClientHandler hdler = new HttpClientHandler () { Proxy = proxy, UseProxy = true };
@@ -65,7 +62,7 @@ namespace AlleNia.Azure.Blob
 
 			// build request
 			HttpRequestMessage request = new HttpRequestMessage (HttpMethod.Put, 
-				string.Format (Endpoint + "{1}?restype=container&comp=acl",
+				string.Format ("https://{0}.blob.core.windows.net/{1}?restype=container&comp=acl",
 					this.account, bucketName));
 			request.Headers.Add ("x-ms-date", dateStamp);
 			request.Headers.Add ("x-ms-version", "2014-02-14");
@@ -123,7 +120,7 @@ namespace AlleNia.Azure.Blob
 
 			// build request
 			HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Delete, 
-				string.Format(Endpoint + "{1}/{2}",
+				string.Format("https://{0}.blob.core.windows.net/{1}/{2}",
 					account, bucket, name));
 			request.Headers.Add("x-ms-date", dateStamp);
 
@@ -149,7 +146,7 @@ namespace AlleNia.Azure.Blob
 
 			// build request
 			HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Delete, 
-				string.Format(Endpoint + "{1}?restype=container", account, name));
+				string.Format("https://{0}.blob.core.windows.net/{1}?restype=container", account, name));
 			request.Headers.Add("x-ms-date", dateStamp);
 
 			// build authorization header
@@ -173,7 +170,7 @@ namespace AlleNia.Azure.Blob
 
 			// build request
 			HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Head, 
-				string.Format(Endpoint + "{1}?restype=container", account, name));
+				string.Format("https://{0}.blob.core.windows.net/{1}?restype=container", account, name));
 			request.Headers.Add("x-ms-date", dateStamp);
 
 			// build authorization header
@@ -217,7 +214,7 @@ namespace AlleNia.Azure.Blob
 
 			// build request
 			HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Head, 
-				string.Format(Endpoint + "{1}/{2}",
+				string.Format("https://{0}.blob.core.windows.net/{1}/{2}",
 					this.account, bucket, name));
 			request.Headers.Add("x-ms-date", dateStamp);
 
@@ -322,7 +319,7 @@ namespace AlleNia.Azure.Blob
 			// get list
 			string date = AzureBlobStorage.GetAmzDate ();
 			HttpRequestMessage request = new HttpRequestMessage (HttpMethod.Get, 
-				string.Format (Endpoint + "?comp=list", account));
+				string.Format ("https://{0}.blob.core.windows.net/?comp=list", account));
 			request.Headers.Add("x-ms-date", date);
 
 			// build authorization header
@@ -368,7 +365,7 @@ namespace AlleNia.Azure.Blob
 
 			// build request
 			HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Put, 
-				string.Format(Endpoint + "{1}?restype=container", account, name));
+				string.Format("https://{0}.blob.core.windows.net/{1}?restype=container", account, name));
 			request.Headers.Add("x-ms-date", dateStamp);
 			request.Headers.Add("x-ms-version", "2014-02-14");
 			string headers = string.Empty;
@@ -402,15 +399,15 @@ namespace AlleNia.Azure.Blob
 			// build signature info
 			string resource = "c";
 			string identifier = policyId ?? string.Empty;
-			string version = "2015-04-05";
+			string version = "2014-02-14";
 
 			// sign
-			string toSign = string.Format("\n\n\n/blob/{0}/{1}\n{2}\n\n\n{3}\n\n\n\n\n", account, bucketName, identifier, version);
+			string toSign = string.Format("\n\n\n/{0}/{1}\n{2}\n{3}\n\n\n\n\n", account, bucketName, identifier, version);
 			HMACSHA256 encryptor = new HMACSHA256(Convert.FromBase64String(accessKey));
 			string signature = Convert.ToBase64String(encryptor.ComputeHash(Encoding.UTF8.GetBytes(toSign)));
 
 			// return signed url
-			return string.Format(Endpoint + "{1}?sv={2}&sr={3}&sig={4}&si={5}",
+			return string.Format("https://{0}.blob.core.windows.net/{1}?sv={2}&sr={3}&sig={4}&si={5}",
 				account, bucketName, version, resource, WebUtility.UrlEncode(signature), policyId);
 		}
 		/// <summary>
@@ -434,7 +431,7 @@ namespace AlleNia.Azure.Blob
 			string signature = Convert.ToBase64String(encryptor.ComputeHash(Encoding.UTF8.GetBytes(toSign)));
 
 			// return signed url
-			return string.Format(Endpoint + "{1}/{2}?sv={3}&sr={4}&sig={5}&si={6}",
+			return string.Format("https://{0}.blob.core.windows.net/{1}/{2}?sv={3}&sr={4}&sig={5}&si={6}",
 				account, bucketName, objectName, version, resource, WebUtility.UrlEncode(signature), policyId);
 		}
 		/// <summary>
@@ -472,7 +469,7 @@ namespace AlleNia.Azure.Blob
 			string signature = Convert.ToBase64String(encryptor.ComputeHash(Encoding.UTF8.GetBytes(toSign)));
 
 			// return signed url
-			return string.Format(Endpoint + "{1}?sv={2}&sr={3}&sig={4}&st={5}&se={6}&sp={7}",
+			return string.Format("https://{0}.blob.core.windows.net/{1}?sv={2}&sr={3}&sig={4}&st={5}&se={6}&sp={7}",
 				account, bucketName, version, resource, WebUtility.UrlEncode(signature),
 				WebUtility.UrlEncode(startTime), WebUtility.UrlEncode(endTime), perm);
 		}
@@ -510,7 +507,7 @@ namespace AlleNia.Azure.Blob
 			string signature = Convert.ToBase64String(encryptor.ComputeHash(Encoding.UTF8.GetBytes(toSign)));
 
 			// return signed url
-			return string.Format(Endpoint + "{1}/{2}?sv={3}&sr={4}&sig={5}&st={6}&se={7}&sp={8}",
+			return string.Format("https://{0}.blob.core.windows.net/{1}/{2}?sv={3}&sr={4}&sig={5}&st={6}&se={7}&sp={8}",
 				account, bucketName, objectName, version, resource, WebUtility.UrlEncode(signature),
 				WebUtility.UrlEncode(startTime), WebUtility.UrlEncode(endTime), perm);
 		}
@@ -522,7 +519,7 @@ namespace AlleNia.Azure.Blob
 		/// <param name="name">Object name.</param>
 		public string GetUrl(string bucket, string name)
 		{
-			return string.Format(Endpoint + "{1}/{2}", account, bucket, name);
+			return string.Format("https://{0}.blob.core.windows.net/{1}/{2}", account, bucket, name);
 		}
 		#endregion
 
@@ -634,7 +631,7 @@ namespace AlleNia.Azure.Blob
 
 						// build request
 						HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Put, 
-							string.Format(Endpoint + "{1}/{2}?comp=block&blockid={3}",
+							string.Format("https://{0}.blob.core.windows.net/{1}/{2}?comp=block&blockid={3}",
 								this.account, bucket, name, Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes(count.ToString("D5"))))));
 						request.Headers.Add("x-ms-date", dateStamp);
 						string headers = string.Empty;
@@ -711,7 +708,7 @@ namespace AlleNia.Azure.Blob
 
 			// build request
 			HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Put, 
-				string.Format(Endpoint + "{1}/{2}?comp=blocklist",
+				string.Format("https://{0}.blob.core.windows.net/{1}/{2}?comp=blocklist",
 					this.account, bucket, name));
 			request.Headers.Add("x-ms-date", dateStamp);
 			request.Headers.Add("x-ms-version", "2014-02-14");
@@ -756,9 +753,7 @@ namespace AlleNia.Azure.Blob
 		{
 			try
 			{
-				//the canonicalized resource is the account and the request's path, which holds the account too on a path-style endpoint
-				string accountPath = new Uri(string.Format(Endpoint, account)).AbsolutePath.TrimEnd('/');
-				request.Headers.Add("Authorization", GetAuthorization (toSign.Replace("\n/" + account + "/", "\n/" + account + accountPath + "/")));
+				request.Headers.Add("Authorization", GetAuthorization (toSign));
 			}
 			catch (FormatException)
 			{
@@ -770,7 +765,7 @@ namespace AlleNia.Azure.Blob
 			// get list
 			string date = AzureBlobStorage.GetAmzDate ();
 			HttpRequestMessage request = new HttpRequestMessage (HttpMethod.Get, 
-				string.Format (Endpoint + "{1}?restype=container&comp=list", account, bucket));
+				string.Format ("https://{0}.blob.core.windows.net/{1}?restype=container&comp=list", account, bucket));
 			request.Headers.Add("x-ms-date", date);
 
 			// build authorization header
@@ -821,7 +816,7 @@ namespace AlleNia.Azure.Blob
 
 			// build request
 			HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, 
-											string.Format(Endpoint + "{1}/{2}", account, bucket, name));
+											string.Format("https://{0}.blob.core.windows.net/{1}/{2}", account, bucket, name));
 			request.Headers.Add("x-ms-date", dateStamp);
 
 			// build authorization header
