@@ -67,7 +67,7 @@ namespace TorbeNix.Droid
 		//Time stamp for the names of new files
 		public static string GetDateFileFormat
 		{
-			get { return DateTime.Now.ToString("yyyyMMdd_HHmmssfff"); }
+			get { return DateTime.Now.ToString("yyyyMMddHHmmssfff"); }
 		}
 		#endregion
 
