@@ -155,6 +155,7 @@ namespace TorbeNix.Droid
                 Intent myIntent = new Intent(this, typeof(SignaturePadActivity));
                 // set the new task and clear flags
                 myIntent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
+                myIntent.PutExtra("Navigate From", navigationFrom);
                 StartActivity(myIntent);
 
             };

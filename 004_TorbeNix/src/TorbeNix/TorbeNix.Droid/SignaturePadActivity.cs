@@ -86,6 +86,7 @@ namespace TorbeNix.Droid
             var intent = new Intent(this, typeof(SharesCreationActivity));
             intent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
             intent.PutExtra("signedBitmap", signature);
+            intent.PutExtra("Navigate From", Intent.GetStringExtra("Navigate From"));
             StartActivity(intent);
             Finish();
         }
