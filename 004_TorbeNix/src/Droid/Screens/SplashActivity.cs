@@ -27,6 +27,13 @@ namespace TorbeNix.Droid
 			{
 				StartActivity(typeof(DashboardActivity));
 			}
+			else if (!string.IsNullOrEmpty(SharedPrefs.Email))
+			{
+				//Signed out: sign in again, as after the PIN (CheckPinActivity)
+				var signInIntent = new Intent(this, typeof(SignInViewActivity));
+				signInIntent.PutExtra("CalledFrom", "Sign out");
+				StartActivity(signInIntent);
+			}
 			else
 			{
 				StartActivity(typeof(WelcomeActivity));
