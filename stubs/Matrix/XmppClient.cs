@@ -476,11 +476,9 @@ namespace Matrix.Xmpp.Client
 		}
 
 		/// <summary>A chat message; <paramref name="id"/> may be null (one is made). Returns the message sent.</summary>
-		public Message SendMessage(Jid to, string body, string id = null, MessageType type = MessageType.Chat, bool requestReceipt = true)
+		public Message SendMessage(Jid to, string body, string id = null)
 		{
-			var message = new Message(to, type, body) { Id = id ?? NewId() };
-			if (requestReceipt)
-				message.RequestReceipt = true;
+			var message = new Message(to, MessageType.Chat, body) { Id = id ?? NewId(), RequestReceipt = true };
 			Send(message);
 			return message;
 		}

@@ -248,7 +248,7 @@ namespace TorbeNix.Droid
         public static void SendCommands(string toJid, string command)
         {
             if (ConnectionStatus == XmppConnectionStatus.Connected)
-                xmppCon.SendMessage(new Jid(toJid), command, null, MessageType.Normal, false);
+                xmppCon.Send(new Message(new Jid(toJid), MessageType.Normal, command) { Chatstate = command == "Composing" ? Matrix.Xmpp.Chatstates.Chatstate.Composing : Matrix.Xmpp.Chatstates.Chatstate.Paused });
         }
 
         public static void SendMissedCallNotificationMessage(Conversation vm)
