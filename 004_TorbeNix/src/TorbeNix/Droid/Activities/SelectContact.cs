@@ -6,6 +6,7 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using Newtonsoft.Json;
 
 namespace TorbeNix.Droid
 {
@@ -76,6 +77,13 @@ namespace TorbeNix.Droid
         /// <summary>Opens the chat with the picked contact, which sends the forwarded messages.</summary>
         void Forward(string username)
         {
+            // the chat sends each file from the picked contact's folder: a forwarded file is put there
+            foreach (var msg in JsonConvert.DeserializeObject<List<Conversation>>(_forwardMsgList))
+            {
+                var from = Util.LocalFileDirectory(msg.OpponentName, msg.Message);
+                if (!msg.MessageType.HasFlag(MsgFormat.Text) && msg.OpponentName != username && System.IO.File.Exists(from))
+                    System.IO.File.Copy(from, Util.LocalFileDirectory(username, msg.Message), true);
+            }
             var intent = new Intent(this, typeof(ConversationActivity));
             intent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
             intent.PutExtra("ViewOpenedFrom", "SelectContact");
