@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using Android.App;
@@ -123,7 +122,7 @@ namespace TorbeNix.Droid
         }
 
         /// <summary>
-        /// Stores the session the backend answered and goes on to the shares screen, or the dashboard once shares exist.
+        /// Stores who signed in and hands on to the end of the e-mail OTP sign-in: the session, then the shares screen or the dashboard.
         /// </summary>
         protected void SignInComplete(EmailOTPResult resp, string teamname)
         {
@@ -135,61 +134,7 @@ namespace TorbeNix.Droid
                 SharedPrefs.Role = SharedPrefs.ServiceToken.GetClaimValue().Role;
             }
             SharedPrefs.MobileNumber = resp.Mobile.VerifyExtensionNumber();
-            SharedPrefs.IsMobilenoValidated = true;
-            SharedPrefs.IsMobileOtpValidated = true;
-            Util.Hostname = EndPointMapper.Api.ToString();
-            Util.Domain = Util.Hostname;
-            SharedPrefs.Password = password;
-            SharedPrefs.Domain = resp.XmppIPAddress;
-            SharedPrefs.TeamToken = resp.TeamToken;
-            SharedPrefs.DisplayName = emailId;
-            SharedPrefs.TeamDomain = Util.Domain;
-            SharedPrefs.Email = emailId;
-            SharedPrefs.VoiceUserName = resp.VoiceUserName;
-            SharedPrefs.VoicePassword = resp.VoicePassword;
-            SharedPrefs.VoiceDomain = resp.VoiceDomain;
-
-            List<UserStatus> statuslist = SMDatabase.DataAccess.GetStatusList();
-            if (statuslist.Count == 0)
-            {
-                statuslist.Add(new UserStatus() { StatusMsg = "At Work", ModifiedDate = DateTime.Now });
-                statuslist.Add(new UserStatus() { StatusMsg = "Available", ModifiedDate = DateTime.Now });
-                statuslist.Add(new UserStatus() { StatusMsg = "Sleeping", ModifiedDate = DateTime.Now });
-                statuslist.Add(new UserStatus() { StatusMsg = "Busy", ModifiedDate = DateTime.Now });
-                statuslist.Add(new UserStatus() { StatusMsg = "Travelling", ModifiedDate = DateTime.Now });
-                SMDatabase.DataAccess.SaveUserStatus(statuslist);
-            }
-            if (SharedPrefs.SharesGenerated)
-            {
-                if (!BackgroundService.IsReady)
-                {
-                    StartService(new Intent("android.intent.action.MAIN").SetClass(this, typeof(BackgroundService)));
-                }
-                else
-                {
-                    if (Manager.iaxc == null)
-                    {
-                        Manager.Initilize(this);
-                    }
-                    if (Manager.iaxc != null && Manager.iaxc.RegisterationId == 0 && SharedPrefs.Email != null)
-                    {
-                        Manager.iaxc.CallerIdName = SharedPrefs.Email;
-                        Manager.iaxc.Register(Manager.iaxc.GetExtensionNumber(), SharedPrefs.VoicePassword, SharedPrefs.VoiceDomain);
-                    }
-                    Manager.ResetXmppClient();
-                    Manager.XmppOpen();
-                }
-                var intent = new Intent(this, typeof(DashboardActivity));
-                intent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
-                StartActivity(intent);
-            }
-            else
-            {
-                var intentShares = new Intent(this, typeof(SharesCreationActivity));
-                intentShares.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
-                StartActivity(intentShares);
-            }
-            Finish();
+            ValidateEmailOTPActivity.SignInComplete(this, resp, emailId, password);
         }
 
         protected void ShowError(string message) => Utils.ShowError(this, message);

@@ -157,60 +157,7 @@ namespace TorbeNix.Droid
                 switch (resp.RequestFrom)
                 {
                     case OTPRequestFrom.ForgotPassword:
-                        SharedPrefs.IsMobilenoValidated = true;
-                        SharedPrefs.IsMobileOtpValidated = true;
-                        Util.Hostname = EndPointMapper.Api.ToString();
-                        Util.Domain = Util.Hostname;
-                        SharedPrefs.Password = otp;
-                    SharedPrefs.Domain = resp.XmppIPAddress;
-                    SharedPrefs.TeamToken = resp.TeamToken;
-                    SharedPrefs.DisplayName = emailId;
-                        SharedPrefs.TeamDomain = Util.Domain;
-                        SharedPrefs.Email = emailId;
-                        SharedPrefs.VoiceUserName = resp.VoiceUserName;
-                        SharedPrefs.VoicePassword = resp.VoicePassword;
-                        SharedPrefs.VoiceDomain = resp.VoiceDomain;
-                                              
-
-                    List<UserStatus> statuslist = SMDatabase.DataAccess.GetStatusList();
-                        if (statuslist.Count == 0)
-                        {
-                            statuslist.Add(new UserStatus() { StatusMsg = "At Work", ModifiedDate = DateTime.Now });
-                            statuslist.Add(new UserStatus() { StatusMsg = "Available", ModifiedDate = DateTime.Now });
-                            statuslist.Add(new UserStatus() { StatusMsg = "Sleeping", ModifiedDate = DateTime.Now });
-                            statuslist.Add(new UserStatus() { StatusMsg = "Busy", ModifiedDate = DateTime.Now });
-                            statuslist.Add(new UserStatus() { StatusMsg = "Travelling", ModifiedDate = DateTime.Now });
-                            SMDatabase.DataAccess.SaveUserStatus(statuslist);
-                        }
-                    if (SharedPrefs.SharesGenerated)
-                    {
-                        if (!BackgroundService.IsReady)
-                        {
-                            StartService(new Intent("android.intent.action.MAIN").SetClass(this, typeof(BackgroundService)));
-                        }
-                        else
-                        {
-                            if (Manager.iaxc == null)
-                            {
-                                Manager.Initilize(this);
-                            }
-                            if (Manager.iaxc!=null && Manager.iaxc.RegisterationId == 0 && SharedPrefs.Email != null)
-                            {
-                                Manager.iaxc.CallerIdName = SharedPrefs.Email;
-                                Manager.iaxc.Register(Manager.iaxc.GetExtensionNumber(), SharedPrefs.VoicePassword, SharedPrefs.VoiceDomain);
-                            }
-                            Manager.ResetXmppClient();
-                            Manager.XmppOpen();
-                        }
-                        StartActivity(typeof(DashboardActivity));
-                    }
-                    else
-                    {
-                        var intentStatus = new Intent(this, typeof(SharesCreationActivity));
-                        intentStatus.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
-                        StartActivity(intentStatus);
-                    }
-                        Finish();
+                        SignInComplete(this, resp, emailId, otp);
                         break;
                     case OTPRequestFrom.SignIn:
                         SharedPrefs.RequestFrom = (int)resp.RequestFrom;
@@ -268,6 +215,65 @@ namespace TorbeNix.Droid
             {
                 AndHUD.Shared.Dismiss();
             });
+        }
+
+        //The user is signed in: stores the session the backend answered and goes on to the dashboard, or to the shares screen until shares exist (also the end of the sign-in screen)
+        internal static void SignInComplete(Activity activity, EmailOTPResult resp, string emailId, string otp)
+        {
+                        SharedPrefs.IsMobilenoValidated = true;
+                        SharedPrefs.IsMobileOtpValidated = true;
+                        Util.Hostname = EndPointMapper.Api.ToString();
+                        Util.Domain = Util.Hostname;
+                        SharedPrefs.Password = otp;
+                    SharedPrefs.Domain = resp.XmppIPAddress;
+                    SharedPrefs.TeamToken = resp.TeamToken;
+                    SharedPrefs.DisplayName = emailId;
+                        SharedPrefs.TeamDomain = Util.Domain;
+                        SharedPrefs.Email = emailId;
+                        SharedPrefs.VoiceUserName = resp.VoiceUserName;
+                        SharedPrefs.VoicePassword = resp.VoicePassword;
+                        SharedPrefs.VoiceDomain = resp.VoiceDomain;
+                                              
+
+                    List<UserStatus> statuslist = SMDatabase.DataAccess.GetStatusList();
+                        if (statuslist.Count == 0)
+                        {
+                            statuslist.Add(new UserStatus() { StatusMsg = "At Work", ModifiedDate = DateTime.Now });
+                            statuslist.Add(new UserStatus() { StatusMsg = "Available", ModifiedDate = DateTime.Now });
+                            statuslist.Add(new UserStatus() { StatusMsg = "Sleeping", ModifiedDate = DateTime.Now });
+                            statuslist.Add(new UserStatus() { StatusMsg = "Busy", ModifiedDate = DateTime.Now });
+                            statuslist.Add(new UserStatus() { StatusMsg = "Travelling", ModifiedDate = DateTime.Now });
+                            SMDatabase.DataAccess.SaveUserStatus(statuslist);
+                        }
+                    if (SharedPrefs.SharesGenerated)
+                    {
+                        if (!BackgroundService.IsReady)
+                        {
+                            activity.StartService(new Intent("android.intent.action.MAIN").SetClass(activity, typeof(BackgroundService)));
+                        }
+                        else
+                        {
+                            if (Manager.iaxc == null)
+                            {
+                                Manager.Initilize(activity);
+                            }
+                            if (Manager.iaxc!=null && Manager.iaxc.RegisterationId == 0 && SharedPrefs.Email != null)
+                            {
+                                Manager.iaxc.CallerIdName = SharedPrefs.Email;
+                                Manager.iaxc.Register(Manager.iaxc.GetExtensionNumber(), SharedPrefs.VoicePassword, SharedPrefs.VoiceDomain);
+                            }
+                            Manager.ResetXmppClient();
+                            Manager.XmppOpen();
+                        }
+                        activity.StartActivity(typeof(DashboardActivity));
+                    }
+                    else
+                    {
+                        var intentStatus = new Intent(activity, typeof(SharesCreationActivity));
+                        intentStatus.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
+                        activity.StartActivity(intentStatus);
+                    }
+                        activity.Finish();
         }
 
         void ShowInternalServerErrorMsg()
