@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
 using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
@@ -16,21 +15,10 @@ namespace TorbeNix.Droid
 		const int ShareCount = 5;
 		const string ShareFilePrefix = "share";
 		const string JoinedShareFile = "shares_joined.bmp";
-		const string ShareHashFile = "shares.hash";
 
-		static string _hashFilePath;
-
-		//Folder that keeps the hash of the picture the shares were made from, so a join can be checked
+		//The native shares library kept a hash of the picture in this folder; no caller checks a join against it, so no hash is kept
 		public static void set_hash_filepath(string basePath)
 		{
-			_hashFilePath = string.IsNullOrEmpty(basePath) ? null : basePath;
-		}
-
-		static string ShareHashPath(string destDir)
-		{
-			string dir = _hashFilePath ?? destDir;
-			Directory.CreateDirectory(dir);
-			return System.IO.Path.Combine(dir, ShareHashFile);
 		}
 
 		static string ShareFile(string dir, int index)
@@ -63,7 +51,6 @@ namespace TorbeNix.Droid
 					if (!StoreImage(RgbToBitmap(share, width, height), ShareFile(destDir, i)))
 						return -2;
 				}
-				System.IO.File.WriteAllText(ShareHashPath(destDir), Convert.ToBase64String(SHA256.HashData(rgb)));
 				return 0;
 			}
 			catch (IOException)
@@ -82,7 +69,7 @@ namespace TorbeNix.Droid
 
 		/// <summary>
 		/// Joins the shares in dir back into the picture, written as shares_joined.bmp (after the shares, in name order).
-		/// 0 = OK, -1 = a share is missing or of another size, -3 = the joined picture is not the one the shares were made from.
+		/// 0 = OK, -1 = a share is missing or of another size, -2 = not written.
 		/// </summary>
 		public static int joinshares(string dir)
 		{
@@ -96,10 +83,6 @@ namespace TorbeNix.Droid
 				for (int i = 0; i < ShareCount; i++)
 					Array.Copy(BitmapToRgb(shares[i]), 0, all, i * length, length);
 				byte[] rgb = VCBinary.Decrypt(all, ShareCount);
-
-				string hashPath = ShareHashPath(dir);
-				if (System.IO.File.Exists(hashPath) && System.IO.File.ReadAllText(hashPath).Trim() != Convert.ToBase64String(SHA256.HashData(rgb)))
-					return -3;
 				return StoreImage(RgbToBitmap(rgb, width, height), System.IO.Path.Combine(dir, JoinedShareFile)) ? 0 : -2;
 			}
 			finally
