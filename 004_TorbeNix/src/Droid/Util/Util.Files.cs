@@ -150,18 +150,10 @@ namespace TorbeNix.Droid
 		{
 			try
 			{
-				using (var aes = Aes.Create())
-				{
-					aes.Key = FileKey;
-					aes.GenerateIV();
-					using (var input = File.OpenRead(src))
-					using (var output = File.Create(dst))
-					{
-						output.Write(aes.IV, 0, aes.IV.Length);
-						using (var crypto = new CryptoStream(output, aes.CreateEncryptor(), CryptoStreamMode.Write))
-							input.CopyTo(crypto);
-					}
-				}
+				var cipher = Crypto.EncryptData(File.ReadAllBytes(src), FileKey).Result;
+				if (string.IsNullOrEmpty(cipher))
+					return 0;
+				File.WriteAllBytes(dst, Convert.FromBase64String(cipher));
 				return 1;
 			}
 			catch (Exception)
@@ -175,18 +167,10 @@ namespace TorbeNix.Droid
 		{
 			try
 			{
-				using (var aes = Aes.Create())
-				using (var input = File.OpenRead(src))
-				{
-					var iv = new byte[16];
-					if (input.Read(iv, 0, iv.Length) != iv.Length)
-						return 0;
-					aes.Key = FileKey;
-					aes.IV = iv;
-					using (var crypto = new CryptoStream(input, aes.CreateDecryptor(), CryptoStreamMode.Read))
-					using (var output = File.Create(dst))
-						crypto.CopyTo(output);
-				}
+				var plain = Crypto.DecryptedData(File.ReadAllBytes(src), FileKey).Result;
+				if (plain == null)
+					return 0;
+				File.WriteAllBytes(dst, plain);
 				return 1;
 			}
 			catch (Exception)

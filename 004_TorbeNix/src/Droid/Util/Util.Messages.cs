@@ -74,13 +74,7 @@ namespace TorbeNix.Droid
 		//The chat body sent to toUser: "<encrypted text>,<format>"; the receiver splits it at the last ','
 		public static string FormMessageBody(string text, string toUser, MsgFormat format)
 		{
-			using (var aes = Aes.Create())
-			{
-				aes.Key = MessageKey(toUser);
-				aes.GenerateIV();
-				var cipher = aes.EncryptCbc(Encoding.UTF8.GetBytes(text), aes.IV);
-				return Convert.ToBase64String(aes.IV.Concat(cipher).ToArray()) + "," + (int)format;
-			}
+			return Crypto.EncryptData(Encoding.UTF8.GetBytes(text), MessageKey(toUser)).Result + "," + (int)format;
 		}
 
 		//The text of an encrypted body sent to this user, null when it does not open
@@ -88,13 +82,8 @@ namespace TorbeNix.Droid
 		{
 			try
 			{
-				var data = Convert.FromBase64String(body);
-				using (var aes = Aes.Create())
-				{
-					aes.Key = MessageKey(SharedPrefs.UserName);
-					var plain = aes.DecryptCbc(new ReadOnlySpan<byte>(data, 16, data.Length - 16), new ReadOnlySpan<byte>(data, 0, 16));
-					return Encoding.UTF8.GetString(plain);
-				}
+				var plain = Crypto.DecryptedData(Convert.FromBase64String(body), MessageKey(SharedPrefs.UserName)).Result;
+				return plain == null ? null : Encoding.UTF8.GetString(plain);
 			}
 			catch (Exception)
 			{
