@@ -26,13 +26,19 @@ namespace Android.App
 			WaitIdle();
 		}
 
-		/// <summary>The app picked from the recent apps: the screen it left on top comes back.</summary>
+		/// <summary>The app picked from the recent apps: the screen it left on top comes back; when back closed its last screen, it starts afresh.</summary>
 		public static void Return()
 		{
+			var top = OnMain(() => stack.LastOrDefault(a => !a.IsFinishing));
+			if (top == null)
+			{
+				Launch();
+				return;
+			}
 			OnMain(() =>
 			{
-				var top = stack.LastOrDefault(a => !a.IsFinishing);
-				if (top != null && !top.resumed)
+				inBackground = false;
+				if (!top.resumed)
 				{
 					top.Restart();
 					top.Start();

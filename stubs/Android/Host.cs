@@ -21,6 +21,8 @@ namespace Android.App
 		static readonly List<string> toasts = new List<string>();
 		static readonly object gate = new object();
 		static Assembly app;
+		// the home screen is up: a screen that finishes leaves the app in the background
+		static bool inBackground;
 		static StreamWriter log;
 
 		public static string DataDir { get; private set; }
@@ -116,8 +118,10 @@ namespace Android.App
 					var top = stack.LastOrDefault(a => a.resumed);
 					if (top != null)
 						Hide(top);
+					inBackground = true;
 					return;
 				}
+				inBackground = false;
 				// the activity on screen is paused first, even when it is finishing
 				var previous = stack.LastOrDefault(a => a.resumed) ?? stack.LastOrDefault(a => !a.IsFinishing);
 				if ((intent.Flags & ActivityFlags.ClearTask) != 0)
@@ -179,7 +183,7 @@ namespace Android.App
 				if (activity.caller != null && !activity.caller.IsFinishing)
 					activity.caller.DeliverResult(activity.requestCode, activity.resultCode, activity.resultData);
 				var below = stack.LastOrDefault(a => !a.IsFinishing);
-				if (wasTop && below != null && !below.resumed)
+				if (wasTop && below != null && !below.resumed && !inBackground)
 				{
 					below.Restart();
 					below.Start();
@@ -349,12 +353,13 @@ namespace Android.App
 				sb.AppendLine(indent + (name ?? "-") + " " + v.GetType().Name + (state != null ? " " + state : "") + (v.Enabled ? "" : " [disabled]"));
 				indent += "  ";
 			}
-			if (list != null)
+			var rows = list?.Rows ?? (v as AutoCompleteTextView)?.Suggestions;
+			if (rows != null)
 			{
-				for (int i = 0; i < list.Rows.Count; i++)
+				for (int i = 0; i < rows.Count; i++)
 				{
 					var row = new StringBuilder();
-					Describe(list.Rows[i], "", row);
+					Describe(rows[i], "", row);
 					sb.AppendLine(indent + "[" + i + "] " + row.ToString().Replace(System.Environment.NewLine, " | ").TrimEnd(' ', '|'));
 				}
 			}

@@ -273,6 +273,12 @@ namespace Android.App
 				WaitIdle();
 				return;
 			}
+			if (Find(idName) is AutoCompleteTextView search)
+			{
+				OnMain(() => { search.PerformCompletion(n); return 0; });
+				WaitIdle();
+				return;
+			}
 			var list = List(idName);
 			OnMain(() => list.PerformItemClick(n));
 			WaitIdle();

@@ -147,9 +147,8 @@ namespace Android.Widget
 
 	public partial class ImageView
 	{
-		public Drawable ImageDrawable { get; private set; }
-
-		public void SetImageDrawable(Drawable drawable) => ImageDrawable = drawable;
+		/// <summary>Shows the drawable in place of the earlier picture: its drawable resource, as SetImageResource does.</summary>
+		public void SetImageDrawable(Drawable drawable) => SetImageResource(drawable?.ResourceId ?? 0);
 
 		public void SetImageURI(Android.Net.Uri uri) => SetImageBitmap(BitmapFactory.DecodeFile(uri.Path));
 	}
@@ -195,11 +194,6 @@ namespace Android.Widget
 		public bool Touchable { get; set; }
 
 		public int AnimationStyle { get; set; }
-	}
-
-	public partial class AutoCompleteTextView
-	{
-		public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
 	}
 
 	public partial class VideoView

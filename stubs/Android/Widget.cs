@@ -34,7 +34,7 @@ namespace Android.Widget
 
 		public event EventHandler<Android.Text.TextChangedEventArgs> TextChanged;
 
-		internal override string Describe() => "\"" + Text + "\"" + (Text.Length == 0 && Hint != null ? " (hint \"" + Hint + "\")" : "");
+		internal override string Describe() => "\"" + Text + "\"" + (Text.Length == 0 && Hint != null ? " (hint \"" + Hint + "\")" : "") + (Error != null ? " (error \"" + Error + "\")" : "");
 
 		internal override void Apply(XElement e, Resources res)
 		{

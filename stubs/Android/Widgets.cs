@@ -1,5 +1,7 @@
 // Stand-in for more of Android.Widget and Android.Views: check boxes and switches, seek and progress bars, scroll views, popups, key and touch events, windows.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Linq;
 using Android.Content;
 using Android.Content.Res;
@@ -175,11 +177,36 @@ namespace Android.Widget
 
 	public partial class AutoCompleteTextView : EditText
 	{
+		// suggestions come from the second character typed, as Android's default threshold
+		const int Threshold = 2;
+
 		public AutoCompleteTextView(Context context) : base(context)
 		{
+			TextChanged += (sender, e) =>
+			{
+				DropDownShown = Text.Length >= Threshold && Adapter is IFilterable;
+				if (DropDownShown)
+					((IFilterable)Adapter).Filter.InvokeFilter(Text);
+			};
 		}
 
 		public IListAdapter Adapter { get; set; }
+
+		public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
+
+		internal bool DropDownShown { get; private set; }
+
+		/// <summary>The suggestions shown under the field: the adapter's rows, filtered by the text; null when none are shown.</summary>
+		internal IReadOnlyList<View> Suggestions => DropDownShown ? Enumerable.Range(0, Adapter.Count).Select(i => Adapter.GetView(i, null, null)).ToList() : null;
+
+		/// <summary>A tap on suggestion n: the drop-down closes and the item listener hears it.</summary>
+		internal void PerformCompletion(int n)
+		{
+			if (!DropDownShown || n < 0 || n >= Adapter.Count)
+				throw new ArgumentException("no suggestion " + n);
+			DropDownShown = false;
+			ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, null, n, Adapter.GetItemId(n)));
+		}
 	}
 
 	public partial class PopupWindow : Java.Lang.Object

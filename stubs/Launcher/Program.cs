@@ -8,7 +8,7 @@ namespace Launcher
 {
 	static class Program
 	{
-		const string Help = "commands: screen | tap ID | longtap ID | type ID TEXT | item ID N | longitem ID N | menu ID | dialog positive|negative|neutral|N | back | pick PATH | push KEY=VALUE ... | broadcast ACTION | notification N | start ACTIVITY [KEY=VALUE ...] | tab ID N | home | return | wait MS | quit";
+		const string Help = "commands: screen | tap ID | longtap ID | type ID TEXT | item ID N | longitem ID N | menu ID | dialog positive|negative|neutral|N | back | pick PATH | push KEY=VALUE ... | broadcast ACTION [KEY=VALUE ...] | notification N | start ACTIVITY [KEY=VALUE ...] | tab ID N | home | return | wait MS | quit";
 
 		static System.Collections.Generic.Dictionary<string, string> Pairs(string[] pairs)
 		{
@@ -85,7 +85,7 @@ namespace Launcher
 							Host.WaitIdle();
 							break;
 						case "broadcast":
-							Host.Broadcast(arg);
+							Host.Broadcast(arg, Pairs(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries)));
 							Host.WaitIdle();
 							break;
 						case "notification":
