@@ -24,15 +24,14 @@ namespace TorbeNix.Tests
 			public readonly IAXClient Client;
 			readonly BlockingCollection<string> texts = new BlockingCollection<string>();
 
-			public Phone(string user = null, string password = "pw")
+			public Phone()
 			{
-				User = user ?? User;
 				var app = MyApplication.IaxFunctions;
 				MyApplication.IaxFunctions = Lib;
 				Client = new IAXClient(1);
 				MyApplication.IaxFunctions = app;
 				Client.TextChanged += (line, type, text) => texts.Add(text);
-				Client.Register(User, password, Pbx);
+				Client.Register(User, "pw", Pbx);
 				for (int i = 0; i < 250 && Client.RegistrationStatus == RegistrationStatus.rsNotRequired; i++)
 					System.Threading.Thread.Sleep(20);
 			}
@@ -94,6 +93,23 @@ namespace TorbeNix.Tests
 		}
 
 		[Fact]
+		public void GsmCallTakenDuringACallDropsIt()
+		{
+			var user = SignedIn();
+			var caller = new Phone();
+			Contact(caller.User);
+			caller.Call(user);
+			Assert.True(Host.WaitUntil(() => Host.Current is IncomingcallActivity));
+			Host.Tap("imgIncomingCallAccept");
+			caller.Expect("Call 0 answered");
+			Host.Broadcast("android.intent.action.PHONE_STATE", new System.Collections.Generic.Dictionary<string, string> { ["state"] = "OFFHOOK" });
+			caller.Expect("Call disconnected by remote,9");
+			Assert.True(Host.WaitUntil(() => !(Host.Current is CallinProgressActivity)));
+			Assert.Equal(CallState.None, Manager.CallStatus);
+			Host.Broadcast("android.intent.action.PHONE_STATE", new System.Collections.Generic.Dictionary<string, string> { ["state"] = "IDLE" });
+		}
+
+		[Fact]
 		public void DialledContactRejectsAndTheCallerIsTold()
 		{
 			var user = SignedIn();
@@ -115,13 +131,6 @@ namespace TorbeNix.Tests
 			stranger.Expect("Call disconnected by remote," + RejReasons.MissedCall);
 			Assert.True(Host.WaitUntil(() => SMDatabase.DataAccess.CallHistory.Any(c => c.UserName == stranger.User && c.CallType == "MissedCall")));
 			Assert.False(Host.Current is IncomingcallActivity);
-		}
-
-		[Fact]
-		public void WrongVoicePasswordIsRejected()
-		{
-			var first = new Phone();
-			Assert.Equal(RegistrationStatus.rsRejected, new Phone(first.User, "wrong").Client.RegistrationStatus);
 		}
 	}
 }

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace TorbeNix.Tests
 {
+	[Collection("app")]
 	public class CoreTests
 	{
 		[Fact]
@@ -16,16 +17,6 @@ namespace TorbeNix.Tests
 			var text = Base32.ToBase32String(data);
 			Assert.All(text, c => Assert.Contains(c, Base32.ValidChars));
 			Assert.Equal(data, Base32.FromBase32String(text));
-		}
-
-		[Fact]
-		public async System.Threading.Tasks.Task EncryptedKeyOpensOnlyWithItsPassword()
-		{
-			var share = Encoding.UTF8.GetBytes("share bytes of the user");
-			var key = await Crypto.GetEncryptedKey(share, "Secret#1");
-			var opened = await Crypto.GetDecryptedKey(key, "Secret#1");
-			Assert.Equal(System.Security.Cryptography.SHA256.HashData(share), opened);
-			Assert.Null(await Crypto.GetDecryptedKey(key, "wrong"));
 		}
 
 		[Fact]

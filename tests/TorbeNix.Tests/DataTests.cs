@@ -7,6 +7,7 @@ using Xunit;
 
 namespace TorbeNix.Tests
 {
+	[Collection("app")]
 	public class DataTests
 	{
 		static readonly SMDatabase db;
@@ -25,39 +26,11 @@ namespace TorbeNix.Tests
 		}
 
 		[Fact]
-		public void EvaporatingMessageIsDeletedWhenItsTimeIsUp()
-		{
-			var msg = AddMessage("evapeer", MsgFormat.Text | MsgFormat.Evaporate);
-			var evaporated = new TaskCompletionSource<bool>();
-			OnMessageEvaporated handler = id => { if (id == msg.Id) evaporated.TrySetResult(true); };
-			db.MessageEvaporated += handler;
-			db.ChangeMessageStatus(msg.SenderId, MessageStatus.Delivered);
-			Assert.NotEmpty(db.GetSpecificContactChatLog("evapeer"));
-			Assert.True(evaporated.Task.Wait(TimeSpan.FromSeconds(75)), "not evaporated");
-			db.MessageEvaporated -= handler;
-			Assert.Empty(db.GetSpecificContactChatLog("evapeer"));
-		}
-
-		[Fact]
 		public void DuplicateMessageIsRecognised()
 		{
 			var msg = AddMessage("duppeer", MsgFormat.Text);
 			Assert.True(db.IsDuplicateMessage(new Conversation { OpponentName = "duppeer", SenderId = msg.SenderId }));
 			Assert.False(db.IsDuplicateMessage(new Conversation { OpponentName = "duppeer", SenderId = Util.GetMessageSenderId() }));
-		}
-
-		[Fact]
-		public void BroadcastMembersAreAddedFoundAndRemoved()
-		{
-			var guid = Guid.NewGuid().ToString("N");
-			var list = db.AddDistribution("Team " + guid, guid);
-			list.AddMember(guid, "alice", false);
-			Assert.True(list.IsMember("alice"));
-			Assert.False(list.IsMember("bob"));
-			db.DeleteMember(guid, "alice");
-			Assert.False(list.IsMember("alice"));
-			list.Delete();
-			Assert.Null(db.GetDistributionDetails(guid));
 		}
 
 		[Fact]

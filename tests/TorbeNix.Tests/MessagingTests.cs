@@ -52,6 +52,9 @@ namespace TorbeNix.Tests
 			}
 
 			public Message NextChat() => Next(m => m.Type == MessageType.Chat && m.Body != null);
+
+			/// <summary>The next chat message of this format (a flag of the body's ",format" end).</summary>
+			public Message NextOf(MsgFormat flag) => Next(m => m.Type == MessageType.Chat && m.Body != null && ((MsgFormat)int.Parse(m.Body.Split(',').Last())).HasFlag(flag));
 		}
 
 		static readonly Lazy<Tuple<string, Peer, Peer>> users = new Lazy<Tuple<string, Peer, Peer>>(() =>
@@ -114,13 +117,58 @@ namespace TorbeNix.Tests
 		}
 
 		[Fact]
+		public void TypingIsToldToThePeerAsComposing()
+		{
+			var peer = users.Value.Item2;
+			Open(peer.Email);
+			Host.Type("edmessage", "typ");
+			Assert.Equal(Matrix.Xmpp.Chatstates.Chatstate.Composing, peer.Next(m => m.Type == MessageType.Normal && m.Body == "Composing").Chatstate);
+			Host.Type("edmessage", "");
+		}
+
+		[Fact]
+		public void ForwardedFileReachesTheOtherPeer()
+		{
+			var from = users.Value.Item2;
+			var to = users.Value.Item3;
+			var path = System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory("forward").FullName, "plan.pdf");
+			System.IO.File.WriteAllBytes(path, new byte[] { 1, 2, 3, 4 });
+			Open(from.Email);
+			Host.Menu("attachfile");
+			Host.Item("fileoptions", 4);
+			Host.Pick(path);
+			Assert.True(Host.WaitUntil(() => DataAccess.GetSpecificContactChatLog(from.Email).LastOrDefault()?.FileDownloadStatus == FileDownloadStatus.Completed, 20000), Host.Screen());
+			from.NextOf(MsgFormat.File);
+
+			Host.LongItem("msglistview", DataAccess.GetSpecificContactChatLog(from.Email).Count() - 1);
+			Host.Menu("menu_forward");
+			var picker = (ContactsAdapter)((ListView)Host.Find("lvSelectContacts")).Adapter;
+			Host.Item("lvSelectContacts", Enumerable.Range(0, picker.Count).First(i => picker[i].Username == to.Email));
+			Assert.True(Host.WaitUntil(() => DataAccess.GetSpecificContactChatLog(to.Email).LastOrDefault()?.FileDownloadStatus == FileDownloadStatus.Completed, 20000), Host.Screen());
+			to.NextOf(MsgFormat.File);
+		}
+
+		[Fact]
+		public void SentLocationOpensTheMapAtItsCoordinates()
+		{
+			var peer = users.Value.Item3;
+			Host.Location = (52.52, 13.405);
+			Host.Start("LocationActivity", new[] { "ConversationContact=" + peer.Email });
+			Host.Tap("btnSendLocation");
+			Host.Tap("sendImgButton");
+			Assert.True(Host.WaitUntil(() => Host.Current is ConversationActivity), Host.Screen());
+			Host.Item("msglistview", DataAccess.GetSpecificContactChatLog(peer.Email).Count() - 1);
+			Assert.Contains("maps?q=loc:52.52,13.405(", Host.Screen());
+		}
+
+		[Fact]
 		public void EvaporatingMessageGoesAfterItsTime()
 		{
 			var peer = users.Value.Item2;
 			Open(peer.Email);
 			Host.Type("edmessage", "gone soon");
 			Host.LongTap("ivsend");
-			Assert.True((MsgFormat)int.Parse(peer.NextChat().Body.Split(',').Last()) == (MsgFormat.Text | MsgFormat.Evaporate));
+			Assert.Equal(MsgFormat.Text | MsgFormat.Evaporate, (MsgFormat)int.Parse(peer.NextOf(MsgFormat.Evaporate).Body.Split(',').Last()));
 			Assert.Contains(DataAccess.GetSpecificContactChatLog(peer.Email), c => c.Message == "gone soon");
 			Assert.True(Host.WaitUntil(() => !DataAccess.GetSpecificContactChatLog(peer.Email).Any(c => c.Message == "gone soon"), 75000));
 			Assert.True(Host.WaitUntil(() => !Host.Screen().Contains("gone soon")));
@@ -162,9 +210,13 @@ namespace TorbeNix.Tests
 			Host.Tap("btn_next");
 			Host.Tap("button_add_contacts");
 			var picker = (ContactsAdapter)((ListView)Host.Find("lvSelectContacts")).Adapter;
-			foreach (var p in peers)
-				Host.Item("lvSelectContacts", Enumerable.Range(0, picker.Count).First(i => picker[i].Username == p.Email));
+			Host.Item("lvSelectContacts", Enumerable.Range(0, picker.Count).First(i => picker[i].Username == peers[0].Email));
 			Host.Tap("btnSelectDone");
+			// the second member is found by the search box
+			var search = (ContactsAdapter)((AutoCompleteTextView)Host.Find("search_dialer")).Adapter;
+			Host.Type("search_dialer", DataAccess.GetContact(peers[1].Email).ContactName);
+			Assert.True(Host.WaitUntil(() => search.Count == 1 && search[0].Username == peers[1].Email), Host.Screen());
+			Host.Item("search_dialer", 0);
 			Host.Tap("btn_save");
 			Assert.IsType<ConversationActivity>(Host.Current);
 
@@ -173,7 +225,7 @@ namespace TorbeNix.Tests
 			Host.Type("edmessage", "to everyone");
 			Host.Tap("ivsend");
 			foreach (var p in peers)
-				Assert.True(((MsgFormat)int.Parse(p.NextChat().Body.Split(',').Last())).HasFlag(MsgFormat.Broadcast));
+				p.NextOf(MsgFormat.Broadcast);
 
 			// broadcast info → Edit → a tap removes the second member → SAVE: the next message reaches only the first
 			Host.Tap("broadcastinfolayout");
@@ -185,8 +237,8 @@ namespace TorbeNix.Tests
 			Open(list);
 			Host.Type("edmessage", "only one now");
 			Host.Tap("ivsend");
-			peers[0].NextChat();
-			Assert.Throws<TimeoutException>(() => peers[1].NextChat());
+			peers[0].NextOf(MsgFormat.Broadcast);
+			Assert.Throws<TimeoutException>(() => peers[1].NextOf(MsgFormat.Broadcast));
 		}
 	}
 }

@@ -62,17 +62,24 @@ namespace TorbeNix.Tests
 		}
 
 		[Fact]
-		public void PinSetInSettingsIsAskedAtStart()
+		public void PinSetInSettingsIsAskedAtStartAndAWrongOneIsRefused()
 		{
 			SharedPrefs.IsPinEnabled = false;
 			SharedPrefs.AppPin = string.Empty; // as the PIN switch leaves it when turned off
-			Host.Start("SettingsActivity", new string[0]);
+			// Settings opens from the Dashboard of a signed-in user, whose background service has set up the voice client
+			CallsTests.SignedIn();
+			Host.Start("DashboardActivity", new string[0]);
+			Host.Menu("1");
 			Host.Tap("swPin");
 			Host.Type("pin", "2468");
 			Host.Type("repin", "2468");
 			Host.Tap("sumbitpins");
 			Assert.IsType<SettingsActivity>(Host.Current);
 			Host.Launch();
+			Assert.IsType<CheckPinActivity>(Host.Current);
+			foreach (var d in "9999")
+				Host.Tap("txtView" + d);
+			Assert.Equal("Invalid Pin", Host.Toasts.Last());
 			Assert.IsType<CheckPinActivity>(Host.Current);
 			foreach (var d in "2468")
 				Host.Tap("txtView" + d);

@@ -16,6 +16,7 @@ namespace TorbeNix.Tests
 			SharedPrefs.Password = null;
 			SharedPrefs.UserName = null;
 			SharedPrefs.Email = null;
+			SharedPrefs.SharesGenerated = false;
 			Host.Launch();
 		}
 

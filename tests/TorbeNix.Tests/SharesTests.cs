@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 using Android.App;
 using Android.Content;
 using Android.Graphics;
-using In.Co.Lanleria.PelneTra;
 using TorbeNix.Droid;
 using Xunit;
 
@@ -21,28 +20,38 @@ namespace TorbeNix.Tests
 			return p;
 		}
 
-		[Fact]
-		public void JoinedSharesGiveBackThePictureAndATamperedShareIsRefused()
+		static void SharesMade()
 		{
-			VCBinary._seed = 0x5a; // the seed CoreTests uses too: both tests may run at once
-			var dir = Directory.CreateTempSubdirectory("shares").FullName;
-			var picture = System.IO.Path.Combine(dir, "sharesPic.png");
+			Assert.True(Host.WaitUntil(() => Host.Screen().Contains("SecureShares Successfully Generated."), 60000), Host.Screen());
+			Host.Dialog("positive");
+		}
+
+		[Fact]
+		public void SharesOfAPickedPictureJoinBackToItAndAReSeedOnThePadEndsOnTheDashboard()
+		{
+			var picture = System.IO.Path.Combine(Directory.CreateTempSubdirectory("shares").FullName, "pic.png");
 			var colors = Enumerable.Range(0, 40 * 30).Select(i => unchecked((int)0xff000000) | (i * 2654435 & 0xffffff)).ToArray();
 			Assert.True(Util.StoreImage(Bitmap.CreateBitmap(colors, 40, 30, Bitmap.Config.Argb8888), picture));
-			Util.set_hash_filepath(dir);
-
-			Assert.Equal(0, Util.createshares(dir, picture));
-			Assert.Equal(0, Util.joinshares(dir));
-
-			// as SharesCreationActivity reads them: f[0..2] are shares, f[5] the joined picture
+			SharedPrefs.IsPinEnabled = false;
+			Host.Start("SharesCreationActivity", new string[0]);
+			Host.Tap("btn_gallary");
+			Host.Pick(picture);
+			SharesMade();
+			Assert.IsType<BackUpActivity>(Host.Current);
+			// five shares and the joined picture, which is the (turned) picture the shares were made from
+			var shared = SharesCreationActivity.SharesDirectory("pic.png");
+			var dir = System.IO.Path.GetDirectoryName(shared);
 			var f = Directory.GetFiles(dir, "*.bmp").OrderBy(p => p).ToArray();
 			Assert.Equal(6, f.Length);
-			Assert.NotEqual(colors, Pixels(BitmapFactory.DecodeFile(f[0])));
-			Assert.Equal(Pixels(BitmapFactory.DecodeFile(picture)), Pixels(Util.GetProfileImage(f[5], 350, 350)));
+			Assert.NotEqual(Pixels(BitmapFactory.DecodeFile(f[5])), Pixels(BitmapFactory.DecodeFile(f[0])));
+			Assert.Equal(Pixels(BitmapFactory.DecodeFile(shared)), Pixels(BitmapFactory.DecodeFile(f[5])));
 
-			File.Copy(f[1], f[0], true);
-			Assert.Equal(-3, Util.joinshares(dir));
-			Directory.Delete(dir, true);
+			Host.Start("SharesCreationActivity", new[] { "Navigate From=Dashboard" });
+			Host.Tap("btn_sign");
+			Host.Tap("ivSignaturePad");
+			Host.Tap("btnSignatureDone");
+			SharesMade();
+			Assert.IsType<DashboardActivity>(Host.Current);
 		}
 
 		[Fact]

@@ -1,4 +1,3 @@
-using System.Linq;
 using Android.App;
 using TorbeNix.Droid;
 using Xunit;
@@ -8,38 +7,24 @@ namespace TorbeNix.Tests
 	[Collection("app")]
 	public class StartTests
 	{
-		static void SignedOutWithoutPin()
+		[Fact]
+		public void StartShowsWelcomeToANewUserAndSignInAfterSignOut()
 		{
+			var email = SharedPrefs.Email;
 			SharedPrefs.IsPinEnabled = false;
 			SharedPrefs.Password = null;
-		}
-
-		[Fact]
-		public void NewUserGoesFromWelcomeToTheEmailOtpScreen()
-		{
-			SignedOutWithoutPin();
+			SharedPrefs.Email = null;
 			Host.Launch();
 			Assert.IsType<WelcomeActivity>(Host.Current);
 			Host.Tap("btnnewUser");
 			Assert.IsType<ValidateEmailOTPActivity>(Host.Current);
-		}
 
-		[Fact]
-		public void PinIsAskedAtStartAndAWrongOneIsRefused()
-		{
-			SignedOutWithoutPin();
-			SharedPrefs.AppPin = "1234";
-			SharedPrefs.IsPinEnabled = true;
+			// signed out: the password is gone, the e-mail stays
+			SharedPrefs.Email = email ?? "out@example.com";
 			Host.Launch();
-			Assert.IsType<CheckPinActivity>(Host.Current);
-			foreach (var d in "9999")
-				Host.Tap("txtView" + d);
-			Assert.Equal("Invalid Pin", Host.Toasts.Last());
-			Assert.IsType<CheckPinActivity>(Host.Current);
-			foreach (var d in "1234")
-				Host.Tap("txtView" + d);
 			Assert.IsType<SignInViewActivity>(Host.Current);
-			SharedPrefs.IsPinEnabled = false;
+			Assert.Contains("You are signed out", Host.Screen());
+			SharedPrefs.Email = email;
 		}
 	}
 }
