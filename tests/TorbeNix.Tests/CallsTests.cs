@@ -75,8 +75,8 @@ namespace TorbeNix.Tests
 			return user;
 		}
 
-		[Fact]
-		public void ContactsCallIsAnsweredAndHungUpByTheCaller()
+		// A contact calls the signed-in user, who answers on the incoming call screen.
+		static Phone AnsweredCall()
 		{
 			var user = SignedIn();
 			var caller = new Phone();
@@ -85,6 +85,13 @@ namespace TorbeNix.Tests
 			Assert.True(Host.WaitUntil(() => Host.Current is IncomingcallActivity));
 			Host.Tap("imgIncomingCallAccept");
 			caller.Expect("Call 0 answered");
+			return caller;
+		}
+
+		[Fact]
+		public void ContactsCallIsAnsweredAndHungUpByTheCaller()
+		{
+			var caller = AnsweredCall();
 			Assert.IsType<CallinProgressActivity>(Host.Current);
 			Assert.Equal(CallState.Incall, Manager.CallStatus);
 			caller.Lib.Dump_call(16);
@@ -95,13 +102,7 @@ namespace TorbeNix.Tests
 		[Fact]
 		public void GsmCallTakenDuringACallDropsIt()
 		{
-			var user = SignedIn();
-			var caller = new Phone();
-			Contact(caller.User);
-			caller.Call(user);
-			Assert.True(Host.WaitUntil(() => Host.Current is IncomingcallActivity));
-			Host.Tap("imgIncomingCallAccept");
-			caller.Expect("Call 0 answered");
+			var caller = AnsweredCall();
 			Host.Broadcast("android.intent.action.PHONE_STATE", new System.Collections.Generic.Dictionary<string, string> { ["state"] = "OFFHOOK" });
 			caller.Expect("Call disconnected by remote,9");
 			Assert.True(Host.WaitUntil(() => !(Host.Current is CallinProgressActivity)));
