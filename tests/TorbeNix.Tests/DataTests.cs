@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
 using TorbeNix.Droid;
 using Xunit;
 
@@ -10,13 +8,8 @@ namespace TorbeNix.Tests
 	[Collection("app")]
 	public class DataTests
 	{
-		static readonly SMDatabase db;
-
-		static DataTests()
-		{
-			AppFixture.Start();
-			db = SMDatabase.DataAccess;
-		}
+		// the "app" collection's fixture has started the app
+		static SMDatabase db => SMDatabase.DataAccess;
 
 		static Conversation AddMessage(string opponent, MsgFormat format)
 		{
