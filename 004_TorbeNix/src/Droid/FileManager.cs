@@ -60,7 +60,7 @@ namespace TorbeNix.Droid
 		{
 			try
 			{
-				Stream stream = File.OpenRead(filepath);
+				using Stream stream = File.OpenRead(filepath);
 
 				CloudBlobContainer container = new CloudBlobContainer(new Uri(SharedPrefs.TeamToken));
 				CloudBlockBlob blob = container.GetBlockBlobReference("Profile/" + profileName + ".jpg");
@@ -130,6 +130,9 @@ namespace TorbeNix.Droid
 
 		public static async Task<bool> UploadFile(string filepath, string filename, string username, int id)
 		{
+			//each transfer reads the contact's version into its own variables
+			string version, platform;
+			Version userVersion, appVersion;
 			try
 			{
 				string dir = Path.GetFileName(Path.GetDirectoryName(filepath));
@@ -238,6 +241,8 @@ namespace TorbeNix.Droid
 		{
 			return Task.Run(async () =>
 			{
+				string version, platform;
+				Version userVersion, appVersion;
 				try
 				{
 					CloudBlobContainer container = new CloudBlobContainer(new Uri(SharedPrefs.TeamToken));
@@ -411,7 +416,7 @@ namespace TorbeNix.Droid
 			string localPath = Util.LocalFileDirectory(opponentUserName, filename);
 			try
 			{
-				string blobName = string.Format(opponentUserName + "/Sent/" + filename);
+				string blobName = opponentUserName + "/Sent/" + filename;
 				var blob = GetCloudBlob(blobName, BlobType.BlockBlob);
 
 				await blob.FetchAttributesAsync();

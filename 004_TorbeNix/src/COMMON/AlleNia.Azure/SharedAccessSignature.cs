@@ -45,9 +45,11 @@ namespace AlleNia.Azure.Blob
             var result = await response.Content.ReadAsStringAsync();
             ProcessError(result);
             var content = XDocument.Parse(result);
+            var marker = (string)content.Root.Element(XName.Get("NextMarker"));
             return new FileList
             {
-                items = content.Descendants(XName.Get("Blob")).Select(e => e.Element(XName.Get("Name")).Value).ToArray()
+                items = content.Descendants(XName.Get("Blob")).Select(e => e.Element(XName.Get("Name")).Value).ToArray(),
+                nextLink = string.IsNullOrEmpty(marker) ? null : url + "&restype=container&comp=list&marker=" + Uri.EscapeDataString(marker)
             };
         }
 
@@ -239,7 +241,11 @@ namespace AlleNia.Azure.Blob
                     throw new TaskCanceledException();
 
                 if (e.Status == WebExceptionStatus.ProtocolError)
+                {
+                    using (var sr = new StreamReader(e.Response.GetResponseStream()))
+                        ProcessError(sr.ReadToEnd());
                     throw new AzureException("Forbidden", e.Message);
+                }
 
                 throw;
             }
@@ -346,7 +352,11 @@ namespace AlleNia.Azure.Blob
                     throw new TaskCanceledException();
 
                 if (e.Status == WebExceptionStatus.ProtocolError)
+                {
+                    using (var sr = new StreamReader(e.Response.GetResponseStream()))
+                        ProcessError(sr.ReadToEnd());
                     throw new AzureException("Forbidden", e.Message);
+                }
 
                 throw;
             }

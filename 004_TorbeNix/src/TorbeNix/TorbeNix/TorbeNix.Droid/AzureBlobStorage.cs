@@ -66,8 +66,7 @@ namespace AlleNia.Azure.Blob
 					this.account, bucketName));
 			request.Headers.Add ("x-ms-date", dateStamp);
 			request.Headers.Add ("x-ms-version", "2014-02-14");
-			string headers = "x-ms-blob-public-access:container\n";
-			request.Headers.Add ("x-ms-blob-public-access", "container");
+			string headers = string.Empty;
 
 			// build permission list
 			string perm = string.Empty;
@@ -669,6 +668,13 @@ namespace AlleNia.Azure.Blob
 							throw;
 						}
 					}
+					catch (HttpRequestException)
+					{
+						if (maximumRetries-- == 0)
+						{
+							throw;
+						}
+					}
 
 					if (recalculateSignature)
 					{
@@ -691,6 +697,13 @@ namespace AlleNia.Azure.Blob
 				{
 					if (e.Status == WebExceptionStatus.RequestCanceled)
 						throw new TaskCanceledException();
+					if (rmaximumRetries-- == 0)
+					{
+						throw;
+					}
+				}
+				catch (HttpRequestException)
+				{
 					if (rmaximumRetries-- == 0)
 					{
 						throw;
@@ -760,12 +773,12 @@ namespace AlleNia.Azure.Blob
 				throw new Exception("Format - Invalid key format.");
 			}
 		}
-		async Task<FileList> GetFileListAsync(string bucket)
+		async Task<FileList> GetFileListAsync(string bucket, string marker = null)
 		{
 			// get list
 			string date = AzureBlobStorage.GetAmzDate ();
 			HttpRequestMessage request = new HttpRequestMessage (HttpMethod.Get, 
-				string.Format ("https://{0}.blob.core.windows.net/{1}?restype=container&comp=list", account, bucket));
+				string.Format ("https://{0}.blob.core.windows.net/{1}?restype=container&comp=list", account, bucket) + (marker == null ? "" : "&marker=" + Uri.EscapeDataString(marker)));
 			request.Headers.Add("x-ms-date", date);
 
 			// build authorization header
@@ -781,7 +794,9 @@ namespace AlleNia.Azure.Blob
 
 			// return result
 			XDocument document = XDocument.Parse(result);
-			FileList list = new FileList() { items = document.Descendants (XName.Get ("Blob")).Select (e => e.Element (XName.Get ("Name")).Value).ToArray()};
+			string nextMarker = (string)document.Root.Element (XName.Get ("NextMarker"));
+			FileList list = new FileList() { items = document.Descendants (XName.Get ("Blob")).Select (e => e.Element (XName.Get ("Name")).Value).ToArray(),
+				nextLink = string.IsNullOrEmpty (nextMarker) ? null : nextMarker };
 
 			return list;
 		}
@@ -874,7 +889,7 @@ namespace AlleNia.Azure.Blob
 				// and keep loading them togenther but Azure  interface
 				// has been optimized towards web applications)
 				index = 0;
-				FileList ls2 = await drive.GetFileListAsync(list.nextLink);
+				FileList ls2 = await drive.GetFileListAsync(bucket, list.nextLink);
 				list = ls2;
 				return list.items.Length > 0;
 			}
