@@ -37,20 +37,20 @@ namespace RALMERIO.TelephonyEx.Voip.IAX
 		    /** Identity of the remote peer.  This could be an email address,
 		     * SIP URL, Skype ID, or other unique identifier.
 		     */
-		    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)] 
+		    [MarshalAs(UnmanagedType.Struct)] 
 		    public RemoteBuffer remote;
 		    /** Name of the remote peer.  This could be a phone number or
 		     * other alias for the peer.
 		     */
-		    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)] 
+		    [MarshalAs(UnmanagedType.Struct)] 
 		    public RemoteNameBuffer remote_name;
 		    /** Local identifier.
 		     */
-		    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)] 
+		    [MarshalAs(UnmanagedType.Struct)] 
 		    public LocalBuffer local;
 		    /** Local context.
 		     */
-		    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)] 
+		    [MarshalAs(UnmanagedType.Struct)] 
 		    public LocalContextBuffer local_context;
             [System.Runtime.CompilerServices.UnsafeValueType] 
             [StructLayout(LayoutKind.Sequential, Size = 256)] 

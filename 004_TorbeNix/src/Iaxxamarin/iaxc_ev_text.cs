@@ -16,7 +16,7 @@ namespace RALMERIO.TelephonyEx.Voip.IAX
         /**< Associated call. */
         public int callNo;
         /**< Text message associated with the event. */
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+        [MarshalAs(UnmanagedType.Struct)]
         public MessageBuffer message;
 
         [System.Runtime.CompilerServices.UnsafeValueType]

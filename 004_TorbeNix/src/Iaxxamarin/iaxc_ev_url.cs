@@ -13,7 +13,7 @@ namespace RALMERIO.TelephonyEx.Voip.IAX
     {
         public int callNo; /**< Associated call */
         public int type; /**< One of the #iaxc_url_event_type values */
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+        [MarshalAs(UnmanagedType.Struct)]
         public UrlBuffer url; /**< Text of the URL associated with the event. */
 
         [System.Runtime.CompilerServices.UnsafeValueType]

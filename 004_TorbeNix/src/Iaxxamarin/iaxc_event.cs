@@ -21,22 +21,22 @@ namespace RALMERIO.TelephonyEx.Voip.IAX
     {
         [FieldOffset(0)]
         unsafe public iaxc_event* next; /**< Pointer to next event, if any. */
-        [FieldOffset(4)]
+        [FieldOffset(8)]
         public EventType type;  /**< One of @ref iaxc_event_types */
 
-        [FieldOffset(8)]
+        [FieldOffset(16)]
         public iaxc_ev_levels levels; /**< Structure associated with AUDIO_LEVEL events.*/
-        [FieldOffset(8)]
+        [FieldOffset(16)]
         public iaxc_ev_text text; /**< Structure associated with TEXT events. */
-        [FieldOffset(8)]
+        [FieldOffset(16)]
         public iaxc_ev_call_state call; /**< Structure associated with call state events. */
-        [FieldOffset(8)]
+        [FieldOffset(16)]
         public iaxc_ev_netstats netstats; /**< Structure associated with network status events. */
-        [FieldOffset(8)]
+        [FieldOffset(16)]
         public iaxc_ev_url url; /**< Structure associated with URL events. */
-        [FieldOffset(8)]
+        [FieldOffset(16)]
         public iaxc_ev_video video; /**< Structure associated with video events. */
-        [FieldOffset(8)]
+        [FieldOffset(16)]
         public iaxc_ev_registration reg; /**< Structure associated with registration events. */
     }
 
