@@ -137,6 +137,10 @@ namespace TorbeNix.Droid
             _domain = null;
             _username = null;
             _password = null;
+            _displayName = _myProfilepath = _pin = _deviceCurrentPath = _enboxCurrentPath = _sharekey = _selectedDrive = null;
+            _gcmregisterId = _teamToken = _userToken = _voiceDomain = _teamurl = _deviceName = _voiceuserName = _teamdomain = _userStatus = _version = null;
+            _sharesGenerated = _isPinEnabled = _isCallHistoryUpdate = _isChatHistoryUpdate = _shreddedEnabled = _retainFilesEnabled = false;
+            _shreddedTime = 0;
         }
 
         public static bool SharesGenerated
@@ -148,7 +152,7 @@ namespace TorbeNix.Droid
             }
             set
             {
-                if (_sharesGenerated != value)
+                if (SharesGenerated != value)
                 {
                     _sharesGenerated = value;
                     spEditor.PutBoolean("SharesGenerated", value);
@@ -430,7 +434,7 @@ namespace TorbeNix.Droid
                 return _isPinEnabled;
             }
             set {
-                if (_isPinEnabled != value) {
+                if (IsPinEnabled != value) {
                     _isPinEnabled = value;
                     spEditor.PutBoolean ("PinEnabled", value);
                     spEditor.Commit ();
@@ -470,7 +474,7 @@ namespace TorbeNix.Droid
                 return _isCallHistoryUpdate;
             }
             set {
-                if (_isCallHistoryUpdate != value) {
+                if (IsCallHistoryUpated != value) {
                     _isCallHistoryUpdate = value;
                     spEditor.PutBoolean ("IsCallHistoryUpated", value);
                     spEditor.Commit ();
@@ -484,7 +488,7 @@ namespace TorbeNix.Droid
                 return _isChatHistoryUpdate;
             }
             set {
-                if (_isChatHistoryUpdate != value) {
+                if (IsChatHistoryUpated != value) {
                     _isChatHistoryUpdate = value;
                     spEditor.PutBoolean ("IsChatHistoryUpated", value);
                     spEditor.Commit ();
@@ -553,7 +557,7 @@ namespace TorbeNix.Droid
                 return _shreddedEnabled;
             }
             set {
-                if (_shreddedEnabled != value) {
+                if (ShreddedEnabled != value) {
                     _shreddedEnabled = value;
                     spEditor.PutBoolean ("ShreddedEnabled", value);
                     spEditor.Commit ();
@@ -567,7 +571,7 @@ namespace TorbeNix.Droid
                 return _retainFilesEnabled;
             }
             set {
-                if (_retainFilesEnabled != value) {
+                if (RetainFilesEnabled != value) {
                     _retainFilesEnabled = value;
                     spEditor.PutBoolean ("RetainFilesEnabled", value);
                     spEditor.Commit ();
@@ -584,7 +588,7 @@ namespace TorbeNix.Droid
                 return _shreddedTime;
             }
             set {
-                if (_shreddedTime != value) {
+                if (ShreddedTime != value) {
                     _shreddedTime = value;
                     spEditor.PutInt ("ShreddedTime", value);
                     spEditor.Commit ();

@@ -76,7 +76,11 @@ namespace TorbeNix.Droid
            
             spEditor.Clear ();
             spEditor.Commit ();
-          
+            _deviceCurrentPath = _enboxCurrentPath = _username = _domain = _voiceDomain = _voicePassword = _teamName = _teamdomain = _deviceName = _voiceuserName = null;
+            _email = _password = _displayName = _myProfilepath = _pin = _selectedDrive = _sharekey = _gcmregisterId = _teamToken = _userToken = _groupToken = null;
+            _userStatus = _mobilenumber = _selectedCountry = _countryCode = _serviceToken = _role = _firstName = _lastName = _version = _dbversion = _platform = null;
+            _sharesGenerated = _isPinEnabled = _isCallHistoryUpdate = _isChatHistoryUpdate = _shreddedEnabled = _retainFilesEnabled = _isMobilenoValidated = _isMobileOtpValidated = false;
+            _shreddedTime = _requestFrom = 0;
 
         }
         #region SharesGenerated
@@ -89,7 +93,7 @@ namespace TorbeNix.Droid
                 return _sharesGenerated;
             }
             set {
-                if (_sharesGenerated != value) {
+                if (SharesGenerated != value) {
                     _sharesGenerated = value;
                     spEditor.PutString ("SharesGenerated", Util.EncryptBoolSharedPref(value));
                     spEditor.Commit ();
@@ -427,7 +431,7 @@ namespace TorbeNix.Droid
                 return _isPinEnabled;
             }
             set {
-                if (_isPinEnabled != value) {
+                if (IsPinEnabled != value) {
                     _isPinEnabled = value;
                     spEditor.PutString ("PinEnabled", Util.EncryptBoolSharedPref(value));
                     spEditor.Commit ();
@@ -466,7 +470,7 @@ namespace TorbeNix.Droid
                 return _isCallHistoryUpdate;
             }
             set {
-                if (_isCallHistoryUpdate != value) {
+                if (IsCallHistoryUpated != value) {
                     _isCallHistoryUpdate = value;
                     spEditor.PutString ("IsCallHistoryUpated", Util.EncryptBoolSharedPref(value));
                     spEditor.Commit ();
@@ -483,7 +487,7 @@ namespace TorbeNix.Droid
                 return _isChatHistoryUpdate;
             }
             set {
-                if (_isChatHistoryUpdate != value) {
+                if (IsChatHistoryUpated != value) {
                     _isChatHistoryUpdate = value;
                     spEditor.PutString ("IsChatHistoryUpated", Util.EncryptBoolSharedPref(value));
                     spEditor.Commit ();
@@ -564,7 +568,7 @@ namespace TorbeNix.Droid
 
             }
             set {
-                if (_shreddedEnabled != value) {
+                if (ShreddedEnabled != value) {
                     _shreddedEnabled = value;
                     spEditor.PutString ("ShreddedEnabled", Util.EncryptBoolSharedPref(value));
                     spEditor.Commit ();
@@ -584,7 +588,7 @@ namespace TorbeNix.Droid
 
             }
             set {
-                if (_retainFilesEnabled != value) {
+                if (RetainFilesEnabled != value) {
                     _retainFilesEnabled = value;
                     spEditor.PutString ("RetainFilesEnabled", Util.EncryptBoolSharedPref(value));
                     spEditor.Commit ();
@@ -606,7 +610,7 @@ namespace TorbeNix.Droid
                 return _shreddedTime;
             }
             set {
-                if (_shreddedTime != value) {
+                if (ShreddedTime != value) {
                     _shreddedTime = value;
                     spEditor.PutString ("ShreddedTime", Util.EncryptIntSharedPref(value));
                     spEditor.Commit ();
@@ -795,7 +799,7 @@ namespace TorbeNix.Droid
                 return _isMobilenoValidated;
             }
             set {
-                if (_isMobilenoValidated != value) {
+                if (IsMobilenoValidated != value) {
                     _isMobilenoValidated = value;
                     spEditor.PutString ("IsMobilenoValidated", Util.EncryptBoolSharedPref(value));
                     spEditor.Commit ();
@@ -920,7 +924,7 @@ namespace TorbeNix.Droid
                 return _requestFrom;
             }
             set {
-                if (_requestFrom != (int)value) {
+                if (RequestFrom != (int)value) {
                     _requestFrom = (int)value;
                     spEditor.PutString ("RequestFrom", Util.EncryptIntSharedPref(value));
                     spEditor.Commit ();
@@ -940,7 +944,7 @@ namespace TorbeNix.Droid
 
             }
             set {
-                if (_isMobileOtpValidated != value) {
+                if (IsMobileOtpValidated != value) {
                     _isMobileOtpValidated = value;
                     spEditor.PutString ("IsMobileOtpValidated", Util.EncryptBoolSharedPref(value));
                     spEditor.Commit ();
