@@ -106,6 +106,7 @@ namespace TorbeNix.Droid
                 Manager.CallStatus = CallState.None;
                 Manager.DialerUserName = string.Empty;
                 Finish();
+                return;
             }
 
             dialTimer = new System.Timers.Timer();
@@ -147,7 +148,11 @@ namespace TorbeNix.Droid
             }
             catch (Exception)
             {
-
+                Toast.MakeText(this, "Unable to get Selected User Details", ToastLength.Short).Show();
+                Manager.CallStatus = CallState.None;
+                Manager.DialerUserName = string.Empty;
+                Finish();
+                return;
             }
 
             dialTimer.Start();
@@ -247,6 +252,7 @@ namespace TorbeNix.Droid
                     switch (_contact.Platform)
                     {
                         case "1":
+                        default:
                             Manager.SendCallRejectIq(userName + "@"+SharedPrefs.TeamDomain+"/PelneTra", "call disconnected...");
                             break;
                     }
@@ -339,6 +345,7 @@ namespace TorbeNix.Droid
         protected override void OnDestroy()
         {
             Log.Debug("Dailing","OnDestroy");
+            dialTimer?.Dispose();
             Manager.JingleSessionInitiated = false;
             Manager.TextChanged -= Iax_TextChnaged;
             Manager.ConnectivityChanged -= Manager_ConnectivityChanged;

@@ -87,7 +87,7 @@ namespace TorbeNix.Droid
                 Manager.DialerUserName = ringusername;
                 _incomingCallTimer = new System.Timers.Timer(40000);
                 _incomingCallTimer.AutoReset = false;
-                _incomingCallTimer.Elapsed += _incomingCallTimer_Elapsed;
+                _incomingCallTimer.Elapsed += (sender, e) => RunOnUiThread(() => _incomingCallTimer_Elapsed(sender, e));
                 if (!_incomingCallTimer.Enabled)
                 {
                     _incomingCallTimer.Start();
@@ -131,6 +131,8 @@ namespace TorbeNix.Droid
 
         void _incomingCallTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            if (IsFinishing)
+                return;
             if (_incomingCallTimer.Enabled)
             {
                 _incomingCallTimer.Stop();

@@ -169,6 +169,7 @@ namespace TorbeNix.Droid
                 Manager.CallStatus = CallState.None;
                 Manager.DialerUserName = string.Empty;
                 Finish();
+                return;
             }
 
             // event handler //
@@ -565,7 +566,7 @@ namespace TorbeNix.Droid
         {
             Android.Util.Log.Debug("Incall", "OnDestroy");
 
-            callTimer.Stop();
+            callTimer?.Stop();
             mWakeLock.Release();
             if (amanager != null && amanager.SpeakerphoneOn)
             {
@@ -576,6 +577,7 @@ namespace TorbeNix.Droid
             Manager.TextChanged -= Handle_Text_Changed;
             Manager.JingleSessionTerminate -= Manager_JingleSessionTerminate;
             Manager.ConnectivityChanged -= Manager_ConnectivityChanged;
+            BroadcastReceivers.GSMCallStateChanged -= GSMState_Changed;
 
             base.OnDestroy();
         }

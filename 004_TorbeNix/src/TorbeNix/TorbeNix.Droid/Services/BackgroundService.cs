@@ -499,6 +499,10 @@ namespace TorbeNix.Droid
         {
             Android.Util.Log.Debug("Service", "OnDestroy");
             _instance = null;
+            Manager.MessageReceived -= Manager_MessageReceived;
+            Manager.ConnectivityChanged -= Manager_ConnectivityChanged;
+            Manager.RegistrationStateChanged -= Manager_RegistrationStateChanged;
+            Manager.TextChanged -= Manager_TextChanged;
             notificationManager.CancelAll();
             if (Manager.iaxc != null)
                 Manager.iaxc.ShutDown();
