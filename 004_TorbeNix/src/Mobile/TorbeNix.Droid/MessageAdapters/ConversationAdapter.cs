@@ -269,11 +269,14 @@ namespace TorbeNix.Droid
 						fileTime.Text = Util.DateTimeToString (_messageList [position].MessageTime);
 						btnretry.Tag = Java.Lang.Integer.ParseInt (position.ToString ());
 						btnretry.Click += Btnretry_Click;
+						var rowProgress = imglayoutpgBar;
+						var rowCancel = btncancel;
+						var rowRetry = btnretry;
 						btncancel.Click+=(object sender, EventArgs e) =>
 						{
-							imglayoutpgBar.Visibility=ViewStates.Gone;
-							btncancel.Visibility=ViewStates.Gone;
-							btnretry.Visibility=ViewStates.Visible;
+							rowProgress.Visibility=ViewStates.Gone;
+							rowCancel.Visibility=ViewStates.Gone;
+							rowRetry.Visibility=ViewStates.Visible;
 						};
 					}
 
@@ -394,6 +397,7 @@ namespace TorbeNix.Droid
 							progressDrawable.Start ();
 						}
 						videolayoutpgBar.Click += VideolayoutpgBar_Click;
+						btnplay.Tag = Java.Lang.Integer.ParseInt (position.ToString ());
 						btnplay.Click+=Btnplay_Click;
 						btnretry.Tag = Java.Lang.Integer.ParseInt (position.ToString ());
 						btnretry.Click += Btnretry_Click;
@@ -493,7 +497,7 @@ namespace TorbeNix.Droid
 											filetypepath = Util.LocalFileDirectory (_messageList [position].OpponentName, _messageList [position].Message);
 
 											_messageList [position].FileDownloadStatus = FileDownloadStatus.Completed;
-											FileDisplay (filetypepath);
+											context.RunOnUiThread (NotifyDataSetChanged);
 										}
 									});
 								});
@@ -711,12 +715,12 @@ namespace TorbeNix.Droid
 						}
 						};
 
-						player = new MediaPlayer ();
+						var durationPlayer = new MediaPlayer ();
 						if (_messageList [position].IsMine) {
 							try {
-								player.SetDataSource (audioPath);
-								player.Prepare ();
-								length = player.Duration;
+								durationPlayer.SetDataSource (audioPath);
+								durationPlayer.Prepare ();
+								length = durationPlayer.Duration;
 								TimeSpan t = TimeSpan.FromMilliseconds (length);
 								string durationValue = t.ToString (@"mm\:ss");
 								playChronometer.Text = durationValue;
@@ -726,9 +730,9 @@ namespace TorbeNix.Droid
 							}
 						} else if (_messageList[position].FileDownloadStatus==FileDownloadStatus.Completed) {
 							try {
-								player.SetDataSource (audioPath);
-								player.Prepare ();
-								length = player.Duration;
+								durationPlayer.SetDataSource (audioPath);
+								durationPlayer.Prepare ();
+								length = durationPlayer.Duration;
 								TimeSpan t = TimeSpan.FromMilliseconds (length);
 								string durationValue = t.ToString (@"mm\:ss");
 								playChronometer.Text = durationValue;
@@ -739,6 +743,7 @@ namespace TorbeNix.Droid
 							catch (Exception) {
 							}
 						}
+						durationPlayer.Release ();
 
 
 						ivPlay.Tag = Java.Lang.Integer.ParseInt (position.ToString ());
@@ -906,11 +911,14 @@ namespace TorbeNix.Droid
 						locTime.Text = Util.DateTimeToString (_messageList [position].MessageTime);
 						btnretry.Tag = Java.Lang.Integer.ParseInt (position.ToString ());
 						btnretry.Click += Btnretry_Click;
+						var rowProgress = imglayoutpgBar;
+						var rowCancel = btncancel;
+						var rowRetry = btnretry;
 						btncancel.Click += (object sender, EventArgs e) =>
 						{
-							imglayoutpgBar.Visibility=ViewStates.Gone;
-							btncancel.Visibility=ViewStates.Gone;
-							btnretry.Visibility=ViewStates.Visible;
+							rowProgress.Visibility=ViewStates.Gone;
+							rowCancel.Visibility=ViewStates.Gone;
+							rowRetry.Visibility=ViewStates.Visible;
 						};
 					}
 					break;
@@ -1116,7 +1124,7 @@ namespace TorbeNix.Droid
 
 		void Btnplay_Click (object sender, EventArgs e)
 		{
-			int position =GetItemPositionByMsgId(videoid);
+			int position = (int)((ImageButton)sender).Tag;
 			Intent savefileactivity = new Intent(context, typeof(FileFullViewActivity));
 			savefileactivity.PutExtra("filename", _messageList [position].Message);
 			savefileactivity.PutExtra ("selcontactname", _messageList [position].OpponentName);
@@ -1177,6 +1185,8 @@ namespace TorbeNix.Droid
 
 			if (path != null && System.IO.File.Exists (path))
 			{
+				if (player != null)
+					player.Release ();
 				player = new MediaPlayer ();
 				if (duration == 0) {
 					player.SetDataSource (path);

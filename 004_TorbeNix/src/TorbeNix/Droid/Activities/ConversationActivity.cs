@@ -105,6 +105,11 @@ namespace TorbeNix.Droid
         int recordDuration;
         IParcelable mListViewState;
         bool IsFileUploaded;
+        OnContactsChanged contactsChanged;
+        OnMessageEvaporated messageEvaporated;
+        OnFileDownloadStatusChanged fileDownloadStatusChanged;
+        Action<Emojicon> emojiClicked;
+        Action<View> emojiconBackspaceClicked;
         bool IsFileEvaporateEnabled;
         static System.Version TargetVersion;
         string _fileDuration = string.Empty;
@@ -291,7 +296,7 @@ namespace TorbeNix.Droid
                 Manager.GetLastActivity(userName);
 
                 UpdateUserStatus();
-                DataAccess.ContactsChanged += delegate
+                DataAccess.ContactsChanged += contactsChanged = delegate
                 {
                     this.RunOnUiThread(() =>
                    {
@@ -319,12 +324,12 @@ namespace TorbeNix.Droid
                 ivsend.LongClick += Ivsend_LongClick;
                 _emojiView.Click += _emoji_Click;
 
-                EmojiconsFragment.EmojiClicked += (e) =>
+                EmojiconsFragment.EmojiClicked += emojiClicked = (e) =>
                 {
                     EmojiconsFragment.Input(edmessage, e);
                 };
 
-                EmojiconsFragment.EmojiconBackspaceClicked += (v) =>
+                EmojiconsFragment.EmojiconBackspaceClicked += emojiconBackspaceClicked = (v) =>
                 {
                     EmojiconsFragment.Backspace(edmessage);
                 };
@@ -349,7 +354,7 @@ namespace TorbeNix.Droid
                 Manager.MessageReceived += Manager_MessageReceived;
                 DataAccess.MessageStatusChanged -= DataAccess_MessageStatusChanged;
                 DataAccess.MessageStatusChanged += DataAccess_MessageStatusChanged;
-                DataAccess.MessageEvaporated += (int id) =>
+                DataAccess.MessageEvaporated += messageEvaporated = (int id) =>
                {
                    var msg = selectedUserChat.Where(v => v.Id == id).FirstOrDefault();
                    selectedUserChat.Remove(msg);
@@ -359,7 +364,7 @@ namespace TorbeNix.Droid
                         conversationadapter.NotifyDataSetChanged();
                     });
                };
-                DataAccess.FileDownloadStatusChanged += (int id, FileDownloadStatus fileStatus) =>
+                DataAccess.FileDownloadStatusChanged += fileDownloadStatusChanged = (int id, FileDownloadStatus fileStatus) =>
                {
                    var msg = selectedUserChat.Where(v => v.Id == id).SingleOrDefault();
                    if (msg != null)
@@ -694,7 +699,7 @@ namespace TorbeNix.Droid
                     }
                     catch (System.IO.IOException)
                     {
-
+                        return;
                     }
                     catch (System.Exception)
                     {
@@ -899,7 +904,7 @@ namespace TorbeNix.Droid
                 }
 
                 totalDataLen = bWriter.BaseStream.Position - 8L;
-                totalAudioLen = totalDataLen - 44L;
+                totalAudioLen = totalDataLen - 36L;
                 UpdateWaveFileHeader(bWriter, totalAudioLen, totalDataLen,
                             longSampleRate, channels, byteRate);
 
@@ -1243,6 +1248,7 @@ namespace TorbeNix.Droid
 
                 conversationadapter.NotifyDataSetChanged();
                 msglistView.SetSelection(conversationadapter.Count - 1);
+                IsFileUploaded = false;
             if (format == MsgFormat.Image || format==(MsgFormat.Evaporate|MsgFormat.Image))                    
                 {
                     cmsg.FileDownloadStatus = FileDownloadStatus.Started;
@@ -1613,6 +1619,16 @@ namespace TorbeNix.Droid
 
             // Mark all messages as seen
             DataAccess.UpdateMessageSeenStatus(userName, _selectedName);
+            DataAccess.ContactsChanged -= contactsChanged;
+            DataAccess.MessageEvaporated -= messageEvaporated;
+            DataAccess.FileDownloadStatusChanged -= fileDownloadStatusChanged;
+            DataAccess.MessageStatusChanged -= DataAccess_MessageStatusChanged;
+            EmojiconsFragment.EmojiClicked -= emojiClicked;
+            EmojiconsFragment.EmojiconBackspaceClicked -= emojiconBackspaceClicked;
+            Manager.UserPresenceChanged -= Manager_UserPresenceChanged;
+            Manager.MessageReceived -= Manager_MessageReceived;
+            FileManager.FileProgressChanged -= FileManager_FileProgressChanged;
+            BroadcastReceivers.GSMCallStateChanged -= GSMState_Changed;
 
             global::Android.Util.Log.Debug("ConversationView", "OnDestroy");
             base.OnDestroy();
@@ -2485,7 +2501,7 @@ namespace TorbeNix.Droid
                 bool ifexists = System.IO.File.Exists(actualpath);
                 if (ifexists)
                 {
-                    string extn = actualpath.Substring(actualpath.LastIndexOf("."));
+                    string extn = System.IO.Path.GetExtension(actualpath);
 
                     if (actualpath != string.Empty)
                     {
