@@ -75,7 +75,7 @@ namespace Android.Graphics
 			Sk = null;
 		}
 
-		public override void Dispose() => Recycle();
+		protected override void Dispose(bool disposing) => Recycle();
 
 		public int GetPixel(int x, int y) => (int)(uint)Sk.GetPixel(x, y);
 

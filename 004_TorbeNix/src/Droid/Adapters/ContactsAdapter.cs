@@ -48,6 +48,8 @@ namespace TorbeNix.Droid
 
         public static List<string> _broadcastselectednames;
         private string username;
+        OnContactsChanged contactsChanged;
+        System.Collections.Specialized.NotifyCollectionChangedEventHandler contactsCollectionChanged;
 
 		public ContactsAdapter(Activity context, bool showimages, bool addcontact,bool addcontacts)
 		{
@@ -66,7 +68,7 @@ namespace TorbeNix.Droid
                     }
                 }
 
-                SMDatabase.DataAccess.ContactsChanged += () =>
+                SMDatabase.DataAccess.ContactsChanged += contactsChanged = () =>
 				{
                     context.RunOnUiThread(() =>
 					{
@@ -105,7 +107,7 @@ namespace TorbeNix.Droid
 
                 // when data in our data store changes, notify the adapter and update the UI navigation state correctly
 
-                SMDatabase.DataAccess.Contacts.CollectionChanged += (sender, e) =>
+                SMDatabase.DataAccess.Contacts.CollectionChanged += contactsCollectionChanged = (sender, e) =>
 				 {
 					switch (e.Action)
 					{
@@ -125,7 +127,7 @@ namespace TorbeNix.Droid
 							{
 								foreach (object item in e.OldItems)
 								{
-									_contacts.Remove(_contacts.Where(v => v.ContactName == ((Contact)item).ContactName).Single());
+									_contacts.Remove(_contacts.FirstOrDefault(v => v.Username == ((Contact)item).Username));
 									DoSort(_contacts);
 									context.RunOnUiThread(() =>
 									{
@@ -220,6 +222,8 @@ namespace TorbeNix.Droid
 		private int[] GetSectionIndices()
 		{
 			List<int> sectionIndices = new List<int>();
+			if (m_names.Length == 0)
+				return new int[0];
 			char lastChar = m_names[0][0];
 			sectionIndices.Add(0);
 			for (int i = 1; i < m_names.Length; i++)
@@ -282,6 +286,7 @@ namespace TorbeNix.Droid
                 try
                 {
                     holder.cb_check.Tag = position;
+                    holder.cb_check.CheckedChange -= Holder_cb_check_CheckedChange;
                     holder.cb_check.CheckedChange += Holder_cb_check_CheckedChange;
 
                     holder.tvstatusMsg.Tag = position;
@@ -297,7 +302,7 @@ namespace TorbeNix.Droid
                     {
                         
 
-                        var ischecked = _broadcastselectednames.Exists(p => p.Contains(username));
+                        var ischecked = _broadcastselectednames.Exists(p => p == username);
                         appversion = Util.IsAppVersionUpdatedByUser(username);
                         if (appversion)
                         {
@@ -529,7 +534,7 @@ namespace TorbeNix.Droid
                     {
 
 
-                        if (!_broadcastselectednames.Any(p => p.Contains(username)))
+                        if (!_broadcastselectednames.Contains(username))
                         {
                             _broadcastselectednames.Add(username);
 
@@ -538,7 +543,7 @@ namespace TorbeNix.Droid
                     }
                     else
                     {
-                        if (_broadcastselectednames.Any(p => p.Contains(username)))
+                        if (_broadcastselectednames.Contains(username))
                         {
                            
                             _broadcastselectednames.Remove(username);
@@ -779,6 +784,14 @@ namespace TorbeNix.Droid
 		public override void NotifyDataSetChanged()
 		{
 			base.NotifyDataSetChanged();
+		}
+
+		//The screen is gone: the store's events no longer reach this adapter
+		protected override void Dispose(bool disposing)
+		{
+			SMDatabase.DataAccess.ContactsChanged -= contactsChanged;
+			SMDatabase.DataAccess.Contacts.CollectionChanged -= contactsCollectionChanged;
+			base.Dispose(disposing);
 		}
 
         private class ContactsHolder : Java.Lang.Object

@@ -43,6 +43,7 @@ namespace TorbeNix.Droid
 		public override void OnDestroyView()
 		{
 			SMDatabase.DataAccess.ContactsChanged -= DataAccess_ContactsChanged;
+			m_Adapter.Dispose();
 			base.OnDestroyView();
 		}
 

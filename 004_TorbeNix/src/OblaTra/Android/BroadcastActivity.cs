@@ -343,7 +343,9 @@ namespace TorbeNix.Droid
             }
             catch (Exception)
             {
-
+                btn_create.Enabled = true;
+                _addcontacts.Enabled = true;
+                Toast.MakeText(this, "Unable to save the broadcast", ToastLength.Short).Show();
             }
         }
         public override bool OnOptionsItemSelected(IMenuItem item)
@@ -363,6 +365,12 @@ namespace TorbeNix.Droid
         public override void OnBackPressed()
         {
             BackPressedEvent();
+        }
+
+        protected override void OnDestroy()
+        {
+            cadapter?.Dispose();
+            base.OnDestroy();
         }
 
         private void OpenConversationView()
@@ -489,7 +497,8 @@ namespace TorbeNix.Droid
                     dialog.SetMessage(message);
                     dialog.SetPositiveButton("Yes", (s, ex) =>
                     {
-                        DeleteBroadcast();
+                        if (distributionposition != null)
+                            DeleteBroadcast();
                         SMDatabase.DataAccess.DeleteChatThread(userName);
                         SMDatabase.DataAccess.DeleteDistribution(userName);
                         dialog.Dispose();
@@ -534,6 +543,7 @@ namespace TorbeNix.Droid
 
         private void RefreshContacts()
         {
+                cadapter.Dispose();
                 cadapter = new ContactsAdapter(this, false, true, false);
             _searchuser.Adapter = cadapter;
            

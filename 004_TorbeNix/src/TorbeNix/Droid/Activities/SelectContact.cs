@@ -110,6 +110,12 @@ namespace TorbeNix.Droid
             Finish();
         }
 
+        protected override void OnDestroy()
+        {
+            adapter.Dispose();
+            base.OnDestroy();
+        }
+
         public override void OnBackPressed()
         {
             if (_forBroadcast)
