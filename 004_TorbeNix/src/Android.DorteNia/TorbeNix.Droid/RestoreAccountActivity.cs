@@ -44,6 +44,7 @@ namespace TorbeNix.Droid
             base.OnCreate(savedInstanceState);
              SetContentView(Resource.Layout.restore_account);
              restoreAccountlayout = FindViewById<ScrollView>(Resource.Id.restoreAccountlayout);
+             restoreAccountlayout.ViewTreeObserver.AddOnGlobalLayoutListener(this);
              edpassword = FindViewById<EditText>(Resource.Id.edpassword);
              btnscan = FindViewById<Button>(Resource.Id.btnscan);
              btnbrowse = FindViewById<Button>(Resource.Id.btnbrowse);

@@ -66,6 +66,11 @@ namespace TorbeNix.Droid
                 AndHUD.Shared.Dismiss();
                 ShowError("Request Timedout!!Error:Unable to connect to server,Please try again");
             }
+            catch (Exception)
+            {
+                AndHUD.Shared.Dismiss();
+                ShowError("Internal Server Error");
+            }
         }
 
         void ShowError(string message) => Utils.ShowError(this, message);

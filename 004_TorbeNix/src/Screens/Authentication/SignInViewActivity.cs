@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using System.Net;
 using System.Net.Http;
 using Android.App;
@@ -93,7 +94,7 @@ namespace TorbeNix.Droid
                     IsForgotPassword = false,
                     TeamName = string.IsNullOrEmpty(SharedPrefs.TeamName) ? "exampleteam" : SharedPrefs.TeamName,
                 };
-                var response = serv.Login(req);
+                var response = await Task.Run(() => serv.Login(req));
                 AndHUD.Shared.Dismiss();
                 if (response.StatusCode == HttpStatusCode.OK)
                 {

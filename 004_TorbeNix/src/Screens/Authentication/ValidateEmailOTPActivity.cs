@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Support.V7.App;
@@ -107,7 +108,7 @@ namespace TorbeNix.Droid
                                 AndHUD.Shared.Dismiss();
                                 return;
                             }
-                            var response = serv.Login(req);
+                            var response = await Task.Run(() => serv.Login(req));
                             AndHUD.Shared.Dismiss();
                             if (response.StatusCode == HttpStatusCode.OK)
                             {
@@ -127,10 +128,15 @@ namespace TorbeNix.Droid
                         AndHUD.Shared.Dismiss();
                         RunOnUiThread(ShowRequestTimeoutErrorMsg);
                     }
-                    catch (System.Exception ex)
+                    catch (TaskCanceledException)
                     {
                         AndHUD.Shared.Dismiss();
                         RunOnUiThread(ShowRequestTimeoutErrorMsg);
+                    }
+                    catch (System.Exception ex)
+                    {
+                        AndHUD.Shared.Dismiss();
+                        RunOnUiThread(ShowInternalServerErrorMsg);
                     }
             }
             
