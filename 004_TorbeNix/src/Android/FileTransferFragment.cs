@@ -55,7 +55,7 @@ namespace TorbeNix.Droid
             List<FileItem> filesitems = _adapter.files.ToList();
             foreach (var f in filesitems)
             {
-                if (f.IsDirectory && Directory.GetFiles(f.FilePath).Length == 0)
+                if (f.IsDirectory && Directory.GetFiles(f.FilePath, "*", SearchOption.AllDirectories).Length == 0)
                 {
                     _adapter.DeleteDirectory(new Java.IO.File(f.FilePath));
                     _adapter.CurrentDrive = "device";
@@ -132,6 +132,7 @@ namespace TorbeNix.Droid
                 }
                 catch (System.Exception)
                 {
+                    Android.Widget.Toast.MakeText(Activity, "Unable to open the file", ToastLength.Short).Show();
                 }
             }
             else

@@ -52,6 +52,8 @@ namespace TorbeNix.Droid
 			}
 
 			TransferList.Adapter = _adapter = new TransferAdapter (this, FileTransferType);
+			fileTransferList = _adapter.fileTransferList.ToList ();
+			fileTransferList.ForEach (t => t.File = SMDatabase.DataAccess.GetFileitems (t.FileId).FirstOrDefault ());
 
 		}
 
@@ -145,6 +147,7 @@ namespace TorbeNix.Droid
 
 		public void _AdapterRefresh()
 		{
+			_adapter.fileTransferList = fileTransferList;
 			_adapter.NotifyDataSetChanged ();
 			dialog.Dismiss ();
 		}

@@ -28,7 +28,7 @@ namespace TorbeNix.Droid
 		TransferAdapter(){
 		}
 
-		IEnumerable<TransferHistory> fileTransferList;
+		internal IEnumerable<TransferHistory> fileTransferList;
 
 		public  TransferAdapter(Activity context ,string type)
 		{

@@ -126,10 +126,10 @@ namespace TorbeNix.Droid
 									LastModifiedTime = fileInfo.LastWriteTime,
 									FileSize = (fileInfo as FileInfo)?.Length ?? 0,
 									FilePath = fileInfo.FullName,
-									IsDirectory = ((fileSysInfo.Attributes & FileAttributes.Directory) == FileAttributes.Directory)
+									IsDirectory = ((fileInfo.Attributes & FileAttributes.Directory) == FileAttributes.Directory)
 								};
 
-								if (newfile.IsDirectory)
+								if (!newfile.IsDirectory)
 								{
 									newfile.IsDirectory = false;
 									//get the uploaded date of the file from database and populate it.

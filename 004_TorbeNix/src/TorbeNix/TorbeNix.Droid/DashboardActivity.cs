@@ -176,6 +176,7 @@ namespace TorbeNix.Droid
         {
             layoutInflater = (LayoutInflater)GetSystemService(Context.LayoutInflaterService);
             menuView = layoutInflater.Inflate(Resource.Layout.SideMenulayoutformessages, null);
+            navigationMenuLayout.RemoveAllViews();
             navigationMenuLayout.AddView(menuView);
             btnuploads = menuView.FindViewById<Button>(Resource.Id.btnuploads);
             btndownloads = menuView.FindViewById<Button>(Resource.Id.btndownloads);
@@ -188,6 +189,7 @@ namespace TorbeNix.Droid
         {
             layoutInflater = (LayoutInflater)GetSystemService(Context.LayoutInflaterService);
             menuView = layoutInflater.Inflate(Resource.Layout.SideMenuLayoutForNotes, null);
+            navigationMenuLayout.RemoveAllViews();
             navigationMenuLayout.AddView(menuView);
         }
 
@@ -195,6 +197,7 @@ namespace TorbeNix.Droid
         {
             layoutInflater = (LayoutInflater)GetSystemService(Context.LayoutInflaterService);
             menuView = layoutInflater.Inflate(Resource.Layout.SideMenuLayoutForFiles, null);
+            navigationMenuLayout.RemoveAllViews();
             navigationMenuLayout.AddView(menuView);
         }
 
@@ -243,7 +246,7 @@ namespace TorbeNix.Droid
                     InvalidateOptionsMenu();
                     tab = headerTabLayout.GetTabAt(0);
                     break;
-                case "FilesFragment":
+                case "FileHomeFragment":
                     fragName = "Files";
                     SupportActionBar.Title = fragName;
                     tab = headerTabLayout.GetTabAt(1);

@@ -203,7 +203,7 @@ namespace TorbeNix.Droid
                             {
                                 if (files[i].IsDirectory)
                                 {
-                                    DeleteDirectory(files[i]);
+                                    await DeleteDirectory(files[i]);
                                 }
                                 else
                                 {

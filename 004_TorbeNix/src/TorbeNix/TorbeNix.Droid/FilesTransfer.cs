@@ -68,7 +68,7 @@ namespace TorbeNix.Droid
                 }
                 catch (Exception)
                 {
-
+                    Toast.MakeText(Activity, "Unable to open the file", ToastLength.Short).Show();
                 }
             }
             else
