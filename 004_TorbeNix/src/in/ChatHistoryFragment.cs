@@ -25,6 +25,8 @@ namespace TorbeNix.Droid
 		ActionMode _actionMode;
 		String userName;
 		bool selectallChanged = true;
+		OnChatHistoryChanged chatHistoryChanged;
+		OnContactsChanged contactsChanged;
 
 		public ChatHistoryFragment ( )
 		{
@@ -57,7 +59,7 @@ namespace TorbeNix.Droid
 			chathistorylist.Adapter = m_Adapter;
 			this.m_Adapter.NotifyDataSetChanged ( );
 
-			DataAccess.ChatHistoryChanged += ( ) =>
+			DataAccess.ChatHistoryChanged += chatHistoryChanged = ( ) =>
 			{
 				if ( this.Activity != null )
 				{
@@ -82,7 +84,7 @@ namespace TorbeNix.Droid
 				}
 			};
 
-			DataAccess.ContactsChanged += ( ) =>
+			DataAccess.ContactsChanged += contactsChanged = ( ) =>
 			{
 				if ( this.Activity != null )
 				{
@@ -236,7 +238,7 @@ namespace TorbeNix.Droid
 			var ext = Android.OS.Environment.GetExternalStoragePublicDirectory ( Android.OS.Environment.DirectoryDownloads );
 			var filepath = System.IO.Path.Combine ( ext.Path , "ChatConversations.txt" );
 
-			StreamWriter archive = File.CreateText ( filepath );
+			using StreamWriter archive = File.CreateText ( filepath );
 			List<Conversation> specificChat = DataAccess.GetSpecificContactChatLog ( username ).ToList ( );
 			for ( int j = 0 ; j < specificChat.Count ; j++ )
 			{
@@ -424,6 +426,14 @@ namespace TorbeNix.Droid
 		}
 
 
+
+		public override void OnDestroyView ( )
+		{
+			DataAccess.ChatHistoryChanged -= chatHistoryChanged;
+			DataAccess.ContactsChanged -= contactsChanged;
+			Manager.MessageReceived -= Manager_MessageReceived;
+			base.OnDestroyView ( );
+		}
 
 		public override void OnResume ( )
 		{

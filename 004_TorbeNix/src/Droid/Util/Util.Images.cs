@@ -48,7 +48,10 @@ namespace TorbeNix.Droid
 				{
 					byte[] share = new byte[rgb.Length];
 					Array.Copy(shares, i * rgb.Length, share, 0, rgb.Length);
-					if (!StoreImage(RgbToBitmap(share, width, height), ShareFile(destDir, i)))
+					Bitmap shareBitmap = RgbToBitmap(share, width, height);
+					bool stored = StoreImage(shareBitmap, ShareFile(destDir, i));
+					shareBitmap.Recycle();
+					if (!stored)
 						return -2;
 				}
 				return 0;
@@ -83,7 +86,10 @@ namespace TorbeNix.Droid
 				for (int i = 0; i < ShareCount; i++)
 					Array.Copy(BitmapToRgb(shares[i]), 0, all, i * length, length);
 				byte[] rgb = VCBinary.Decrypt(all, ShareCount);
-				return StoreImage(RgbToBitmap(rgb, width, height), System.IO.Path.Combine(dir, JoinedShareFile)) ? 0 : -2;
+				Bitmap joined = RgbToBitmap(rgb, width, height);
+				bool stored = StoreImage(joined, System.IO.Path.Combine(dir, JoinedShareFile));
+				joined.Recycle();
+				return stored ? 0 : -2;
 			}
 			finally
 			{
@@ -239,9 +245,10 @@ namespace TorbeNix.Droid
 		{
 			var resources = Android.App.Application.Context.Resources;
 			string ext = (extension ?? string.Empty).TrimStart('.').ToLowerInvariant();
-			int id = ext == "dir" ? resources.GetIdentifier("folder", "drawable", null) : resources.GetIdentifier("file_extension_" + ext, "drawable", null);
+			string package = Android.App.Application.Context.PackageName;
+			int id = ext == "dir" ? resources.GetIdentifier("folder", "drawable", package) : resources.GetIdentifier("file_extension_" + ext, "drawable", package);
 			if (id == 0)
-				id = resources.GetIdentifier("file", "drawable", null);
+				id = resources.GetIdentifier("file", "drawable", package);
 			return id == 0 ? null : resources.GetDrawable(id);
 		}
 		#endregion

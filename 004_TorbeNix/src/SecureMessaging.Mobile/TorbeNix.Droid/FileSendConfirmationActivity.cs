@@ -172,6 +172,7 @@ namespace TorbeNix.Droid
 							}
 							catch (Exception ex)
 							{
+								Toast.MakeText(this, "Unable to play the video with selected path", ToastLength.Short).Show();
 							}
 						}
 						else

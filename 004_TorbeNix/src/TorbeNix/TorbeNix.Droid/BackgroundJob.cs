@@ -13,6 +13,7 @@ namespace TorbeNix.Droid
         private ProgressDialog progressDialog;
         private System.Action job;
         private Handler handler;
+        private bool done;
 
         public BackgroundJob(MonitoredActivity activity, System.Action job, ProgressDialog progressDialog, Handler handler)
         {
@@ -33,7 +34,8 @@ namespace TorbeNix.Droid
 
             activity.Starting += (sender, e) =>
             {
-                progressDialog.Show();
+                if (!done)
+                    progressDialog.Show();
             };
         }
         public static void StartBackgroundJob(MonitoredActivity activity, String title, String message, System.Action job, Handler handler)
@@ -59,6 +61,7 @@ namespace TorbeNix.Droid
 
         void cleanUp()
         {
+            done = true;
             if (progressDialog.Window != null)
             {
                 progressDialog.Dismiss();

@@ -52,8 +52,8 @@ namespace TorbeNix.Droid
 		/// </summary>
 		public static T Cast<T>(this Java.Lang.Object obj) where T : class
         {
-            var propInfo = obj.GetType().GetProperty("Instance");
-            return propInfo == null ? null : propInfo.GetValue(obj, null) as T;
+            var propInfo = obj.GetType().GetField("Instance");
+            return propInfo == null ? null : propInfo.GetValue(obj) as T;
         }
     }
 }

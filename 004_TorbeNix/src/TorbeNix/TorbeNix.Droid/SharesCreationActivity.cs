@@ -315,6 +315,13 @@ namespace TorbeNix.Droid
 
                     await Wait(2000);
                     int shareRes = TorbeNix.Droid.Util.createshares(DestPath, capImagePath);
+                    if (shareRes != 0)
+                    {
+                        AndroidHUD.AndHUD.Shared.ShowErrorWithStatus(this, "Unable to generate SecureShares", MaskType.Clear, TimeSpan.FromSeconds(2));
+                        snapLayout.Visibility = ViewStates.Gone;
+                        camLayout.Visibility = ViewStates.Visible;
+                        return;
+                    }
 
                     if (shareRes == 0)
                     {
@@ -362,6 +369,13 @@ namespace TorbeNix.Droid
                                 AndroidHUD.AndHUD.Shared.Dismiss(this);
                             });
                         };
+                    }
+                    else
+                    {
+                        AndroidHUD.AndHUD.Shared.ShowErrorWithStatus(this, "Unable to join SecureShares", MaskType.Clear, TimeSpan.FromSeconds(2));
+                        snapLayout.Visibility = ViewStates.Gone;
+                        camLayout.Visibility = ViewStates.Visible;
+                        return;
                     }
 
                     AndroidHUD.AndHUD.Shared.ShowSuccessWithStatus(this, "SecureShares Successfully Generated.", MaskType.Clear, null, () =>

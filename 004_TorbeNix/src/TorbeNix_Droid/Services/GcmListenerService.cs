@@ -103,7 +103,7 @@ namespace TorbeNix.Droid
                 }
                 MessageBody = Util.DecryptMessage (msg.Body);
             }
-            if (MessageBody == null)
+            if (string.IsNullOrEmpty(MessageBody))
                 return;
             var parseMsg = Manager.GetParseMessageBody(MessageBody, groupType, oppUserId);
 

@@ -97,10 +97,11 @@ namespace TorbeNix.Droid
                 }
 
                 location = locationManager.GetLastKnownLocation(LocationManager.NetworkProvider);
-                if (location != null)
+                if (googleMap != null)
                 {
-                    latitude = location.Latitude;
-                    longitude = location.Longitude;
+                    //without a last known location the map opens at (0,0), where the user picks a spot
+                    latitude = location != null ? location.Latitude : latitude;
+                    longitude = location != null ? location.Longitude : longitude;
                     map = googleMap;
                     map.MyLocationEnabled = true;
                     map.TrafficEnabled = false;
@@ -146,7 +147,7 @@ namespace TorbeNix.Droid
             }
             catch (Exception ex)
             {
-
+                Toast.MakeText(this, "Sorry unable to retrieve the Locatiopn", ToastLength.Short).Show();
             }
         }
 
@@ -252,7 +253,7 @@ namespace TorbeNix.Droid
             imagesnapshot = snapshot;
             if (imagesnapshot != null)
             {
-                string locFileName = latitude + "_" + longitude;
+                string locFileName = marker.Position.Latitude + "_" + marker.Position.Longitude;
 
                 string strTimeStamp = string.Format("LOCIMG_SM{0}", Util.GetDateFileFormat);
 

@@ -812,7 +812,7 @@ namespace TorbeNix.Droid
 					var messages = db.Query<Conversation>("select * from Conversation where Message = ?", fileName);
 					if (messages != null && messages.Count > 0)
 					{
-						var lastid = GetLastposition();
+						var lastid = db.Query<Conversation>("select * from Conversation where OpponentName = ? order by Id desc limit 1", messages[0].OpponentName)[0].Id;
 						db.Delete(messages[0]);
 						if (messages[0].Id == lastid)
 						{
@@ -946,9 +946,9 @@ namespace TorbeNix.Droid
 									hist.LastMessage = m.Message;
 									hist.LastSentTime = m.MessageTime;
 									hist.MessageType = m.MessageType;
-									DataAccess.AddNewChatHistoryLog (hist, false);
+									AddNewChatHistoryLog (hist, false);
 								} else {
-									DataAccess.DeleteChatThread (hist.UserName);
+									DeleteChatThread (hist.UserName);
 								}
 								UpdateChatHistoryLog ();
 								if (ChatHistoryChanged != null) {
@@ -1274,6 +1274,7 @@ namespace TorbeNix.Droid
             }
             else
             {
+                item.Id = isexists.Id;
                 db.Update(item);
             }
             return isexists.Id;
