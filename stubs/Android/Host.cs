@@ -316,7 +316,11 @@ namespace Android.App
 						sb.AppendLine(m);
 				var dialog = OpenDialog;
 				if (dialog != null)
+				{
 					sb.AppendLine("  dialog: " + dialog.GetType().Name + " " + dialog.Describe());
+					if (dialog.content != null)
+						Describe(dialog.content, "    ", sb);
+				}
 				var request = DescribeRequest();
 				if (request != null)
 					sb.AppendLine(request);

@@ -1,4 +1,4 @@
-// Stand-in for Android's PopupWindow on the screen (a shown popup's view joins its window's view tree until dismissed) and the host's finding of the shown view of an id.
+// Stand-in for Android's PopupWindow on the screen (a shown popup's view joins its window's view tree until dismissed) and the host's finding of the shown view of an id (in an open dialog first).
 using Android.App;
 using Android.Content.Res;
 using Android.Views;
@@ -36,7 +36,7 @@ namespace Android.App
 		static View FindShown(string idName)
 		{
 			var id = Resources.App.IdOf("Id", idName);
-			return OnMain(() => id == 0 ? null : Current?.content?.Find(v => v.Id == id && v.Shown) ?? TitleView(Current)?.Find(v => v.Id == id && v.Shown));
+			return OnMain(() => id == 0 ? null : OpenDialog?.content?.Find(v => v.Id == id && v.Shown) ?? Current?.content?.Find(v => v.Id == id && v.Shown) ?? TitleView(Current)?.Find(v => v.Id == id && v.Shown));
 		}
 	}
 }

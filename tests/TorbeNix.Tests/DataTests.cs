@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using TorbeNix.Droid;
 using Xunit;
 
@@ -40,6 +41,28 @@ namespace TorbeNix.Tests
 			db.MessageStatusChanged -= handler;
 			Assert.Equal(MessageStatus.Delivered, raised);
 			Assert.Equal(MessageStatus.Delivered, db.GetSpecificContactChatLog("statuspeer").Single(m => m.SenderId == msg.SenderId).MessageStatus);
+		}
+
+		[Fact]
+		public async Task DeletedLastFileOfAChatUpdatesItsSummaryThoughAnotherChatIsNewer()
+		{
+			var peer = "summary" + Guid.NewGuid().ToString("N");
+			var file = "doc" + Guid.NewGuid().ToString("N") + ".txt";
+			AddMessage(peer, MsgFormat.Text);
+			db.AddNewChatConversation(new Conversation { OpponentName = peer, Message = file, MessageType = MsgFormat.File, IsMine = true, MessageTime = DateTime.Now, SenderId = Util.GetMessageSenderId() });
+			db.AddNewChatHistoryLog(new ChatHistory { UserName = peer, LastMessage = file, LastSentTime = DateTime.Now }, false);
+			AddMessage("newer" + peer, MsgFormat.Text);
+			await db.DeleteChatRecordFile(file);
+			Assert.Equal("hello", db.ChatHistory.Single(h => h.UserName == peer).LastMessage);
+		}
+
+		[Fact]
+		public void FileItemAddedAgainUpdatesItsStoredRow()
+		{
+			var parent = "/items/" + Guid.NewGuid().ToString("N");
+			var id = db.AddFileItem(new FileItem { Name = "a.txt", Parent = parent, FileSize = 1 });
+			Assert.Equal(id, db.AddFileItem(new FileItem { Name = "a.txt", Parent = parent, FileSize = 2 }));
+			Assert.Equal(2, db.GetFileitems(id).Single().FileSize);
 		}
 
 		[Fact]

@@ -97,6 +97,56 @@ namespace TorbeNix.Tests
 		}
 
 		[Fact]
+		public void TransfersSortByName()
+		{
+			var peer = users.Value.Item2;
+			var first = sent.Value.Message;
+			var path = Path.Combine(Directory.CreateTempSubdirectory("files").FullName, "later.pdf");
+			File.WriteAllBytes(path, content);
+			AttachFile(peer, path);
+			var second = DataAccess.GetSpecificContactChatLog(peer).Last().Message;
+			Assert.True(Host.WaitUntil(() => DataAccess.UploadsCache.Any(t => DataAccess.GetFileitems(t.FileId).Single().Name == second), 20000));
+			Host.Start("TransferActivity", new[] { "TransferMode=Uploads" });
+			foreach (var (tick, earlier) in new[] { ("imgTickDSE_name", second), ("imgTickASE_name", first) })
+			{
+				Host.Menu("sort");
+				Host.Tap(tick);
+				var screen = Host.Screen();
+				Assert.True(screen.IndexOf("\"" + earlier + "\"") < screen.IndexOf("\"" + (earlier == first ? second : first) + "\""), screen);
+			}
+		}
+
+		[Fact]
+		public void UserFolderWithFilesOnlyInASubfolderIsKeptListedAndDeletedWhole()
+		{
+			var deep = Path.Combine(Path.GetDirectoryName(Util.LocalFileDirectory("nested" + Guid.NewGuid().ToString("N"), "x")), "inner", "deep.txt");
+			Directory.CreateDirectory(Path.GetDirectoryName(deep));
+			File.WriteAllText(deep, "kept");
+			Host.Start("DashboardActivity", new string[0]);
+			Host.Tab("header_tabs", 1);
+			Assert.False(Host.WaitUntil(() => !File.Exists(deep), 1000));
+			Assert.DoesNotContain("FATAL", Host.Screen());
+			// the user deletes the folder: its subfolder goes with it
+			var folders = (FileManagerAdapter)((ListView)Host.Find("fileslistviewid")).Adapter;
+			var folder = Path.GetDirectoryName(Path.GetDirectoryName(deep));
+			Host.LongItem("fileslistviewid", Enumerable.Range(0, folders.Count).First(i => folders[i].FilePath == folder));
+			Host.Menu("selectAll");
+			Assert.True(Host.WaitUntil(() => !Directory.Exists(folder)), Host.Screen());
+		}
+
+		[Fact]
+		public void DrawerHoldsTheMenuOfTheTabLastChosen()
+		{
+			Host.Start("DashboardActivity", new string[0]);
+			foreach (var tab in new[] { 1, 2, 1 })
+				Host.Tab("header_tabs", tab);
+			Host.Menu("home");
+			var screen = Host.Screen();
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(screen, "btnuploads"));
+			Assert.DoesNotContain("TextView \"Notes\"", screen);
+		}
+
+		[Fact]
 		public void FileOverThe64MbLimitIsRefused()
 		{
 			var peer = users.Value.Item2;

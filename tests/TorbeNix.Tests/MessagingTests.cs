@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 using Android.App;
+using Android.Gms.Maps;
+using Android.Gms.Maps.Model;
 using Android.Widget;
 using Matrix;
 using Matrix.Xmpp;
@@ -98,6 +101,27 @@ namespace TorbeNix.Tests
 		}
 
 		[Fact]
+		public void DeletedContactLeavesTheListThoughAnotherHasItsName()
+		{
+			var name = "Twin " + Guid.NewGuid().ToString("N").Substring(0, 6);
+			var twins = new[] { "twin1", "twin2" }.Select(u => new Contact { Username = u + Guid.NewGuid().ToString("N") + "@torbenix.local", ContactName = name + u }).ToArray();
+			Host.Start("DashboardActivity", new string[0]);
+			Host.Tab("homeTabs", 1);
+			var contacts = (ContactsAdapter)((ListView)Host.Find("ContactsList")).Adapter;
+			Func<int> shown = () => Enumerable.Range(0, contacts.Count).Count(i => contacts[i].ContactName == name);
+			foreach (var twin in twins)
+			{
+				DataAccess.AddContact(twin);
+				// the roster renames it: both contacts now have the same name
+				DataAccess.AddContact(new Contact { Username = twin.Username, ContactName = name });
+			}
+			Assert.True(Host.WaitUntil(() => shown() == 2));
+			DataAccess.DeleteContact(twins[0]);
+			Assert.True(Host.WaitUntil(() => shown() == 1), Host.Screen());
+			DataAccess.DeleteContact(twins[1]);
+		}
+
+		[Fact]
 		public void TextSentFromTheScreenReachesThePeerIsDeliveredAndCopiesIntoTheInput()
 		{
 			var me = users.Value.Item1;
@@ -159,6 +183,25 @@ namespace TorbeNix.Tests
 			Assert.True(Host.WaitUntil(() => Host.Current is ConversationActivity), Host.Screen());
 			Host.Item("msglistview", DataAccess.GetSpecificContactChatLog(peer.Email).Count() - 1);
 			Assert.Contains("maps?q=loc:52.52,13.405(", Host.Screen());
+		}
+
+		[Fact]
+		public void SpotPickedOnTheMapIsSentWhenThePhoneKnowsNoPosition()
+		{
+			var peer = users.Value.Item3;
+			Host.Location = null;
+			Host.AwaitingFix = true;
+			Host.Start("LocationActivity", new[] { "ConversationContact=" + peer.Email });
+			Host.AwaitingFix = false;
+			// the user taps a place on the map
+			var map = (GoogleMap)typeof(LocationActivity).GetField("map", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Host.Current);
+			map.PerformClick(new LatLng(48.1, 11.5));
+			Host.WaitIdle();
+			Host.Tap("btnSendLocation");
+			Host.Tap("sendImgButton");
+			Assert.True(Host.WaitUntil(() => Host.Current is ConversationActivity), Host.Screen());
+			Host.Item("msglistview", DataAccess.GetSpecificContactChatLog(peer.Email).Count() - 1);
+			Assert.Contains("maps?q=loc:48.1,11.5(", Host.Screen());
 		}
 
 		[Fact]

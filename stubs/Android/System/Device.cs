@@ -227,7 +227,7 @@ namespace Android.Locations
 	{
 		public const string NetworkProvider = "network";
 
-		public bool IsProviderEnabled(string provider) => Host.Location != null;
+		public bool IsProviderEnabled(string provider) => Host.Location != null || Host.AwaitingFix;
 
 		public Location GetLastKnownLocation(string provider)
 		{
@@ -268,6 +268,9 @@ namespace Android.App
 			get { return location; }
 			set { location = value; }
 		}
+
+		/// <summary>Location is on, but the device has no position yet (TORBENIX_LOCATION=on at start).</summary>
+		public static bool AwaitingFix { get; set; } = System.Environment.GetEnvironmentVariable("TORBENIX_LOCATION") == "on";
 
 		static (double, double)? ParseLocation(string s)
 		{
