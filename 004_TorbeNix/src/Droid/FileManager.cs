@@ -28,12 +28,8 @@ namespace TorbeNix.Droid
 		static AzureBlobStorage mystorage;
 		static CancellationTokenSource cts;
 
-		static Version userVersion,appVersion;
-
 		static string andVersionName = "2.0.3";
 		static string iosVersionName = "1.2.3";
-
-		static string version, platform;
 
 		#endregion
 
@@ -130,7 +126,6 @@ namespace TorbeNix.Droid
 
 		public static async Task<bool> UploadFile(string filepath, string filename, string username, int id)
 		{
-			//each transfer reads the contact's version into its own variables
 			string version, platform;
 			Version userVersion, appVersion;
 			try
