@@ -1,5 +1,3 @@
-using System.Text;
-
 namespace System.Text
 {
     public static class Base32
@@ -33,7 +31,7 @@ namespace System.Text
                     val = (byte)((byte)(bytes[j] << 8 - i) >> 3);
                     i += 5;
                 }
-                str.Append(ValidChars[(int)val]);
+                str.Append(ValidChars[val]);
             }
             return str.ToString();
         }
