@@ -40,7 +40,7 @@ namespace TorbeNix.Droid
         private Android.Support.V7.App.ActionBar _actionbar;
         private StringBuilder deviceAddress;
         private Android.App.AlertDialog dialog;
-        private static bool flag;
+        private static bool openedLocationSettings;
         Android.Animation.AnimatorSet animatorSet;
 
         protected override void OnCreate(Bundle savedInstanceState)
@@ -76,14 +76,14 @@ namespace TorbeNix.Droid
                         dialog = new Android.App.AlertDialog.Builder(this).
                            SetPositiveButton("Ok", (senderAlert, args) =>
                            {
-                               flag = true;
+                               openedLocationSettings = true;
                                Intent intent = new Intent(Android.Provider.Settings.ActionLocationSourceSettings);
                                intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearWhenTaskReset);
                                StartActivity(intent);
                            })
                             .SetNegativeButton("Cancel", (senderAlert, args) =>
                             {
-                                flag = false;
+                                openedLocationSettings = false;
                                 Intent intent = new Intent(this, typeof(ConversationActivity));
                                 intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearWhenTaskReset);
                                 intent.PutExtra("ConversationContact", userName);
@@ -257,9 +257,9 @@ namespace TorbeNix.Droid
 
                 string strTimeStamp = string.Format("LOCIMG_SM{0}", Util.GetDateFileFormat);
 
-                string fileformat = strTimeStamp + "@" + locFileName;
+                string fileName = strTimeStamp + "@" + locFileName;
 
-                var file = new File(Util.LocalFileDirectory(userName, fileformat));
+                var file = new File(Util.LocalFileDirectory(userName, fileName));
 
                 Util.StoreImage(imagesnapshot, file.AbsolutePath);
 
@@ -302,13 +302,13 @@ namespace TorbeNix.Droid
         }
         protected override void OnResume()
         {
-            if (flag)
+            if (openedLocationSettings)
             {
                 if (locationManager.IsProviderEnabled(LocationManager.NetworkProvider))
                 {
                     MapFragment mapFrag = (MapFragment)FragmentManager.FindFragmentById(Resource.Id.LocationMap);
                     mapFrag.GetMapAsync(this);
-                    flag = false;
+                    openedLocationSettings = false;
                 }
                 else
                 {
@@ -316,7 +316,7 @@ namespace TorbeNix.Droid
                     intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearWhenTaskReset);
                     intent.PutExtra("ConversationContact", userName);
                     StartActivity(intent);
-                    flag = false;
+                    openedLocationSettings = false;
                 }
             }
             base.OnResume();
