@@ -343,13 +343,13 @@ namespace TorbeNix.Droid
                 if (source.Width > source.Height)
                 {
                     targetWidth = this.maxWidth;
-                    aspectRatio = (double)source.Height / (double)source.Width;
+                    aspectRatio = (double)source.Height / source.Width;
                     targetHeight = (int)(targetWidth * aspectRatio);
                 }
                 else
                 {
                     targetHeight = this.maxHeight;
-                    aspectRatio = (double)source.Width / (double)source.Height;
+                    aspectRatio = (double)source.Width / source.Height;
                     targetWidth = (int)(targetHeight * aspectRatio);
                 }
 
