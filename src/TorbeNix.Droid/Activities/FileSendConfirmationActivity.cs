@@ -43,7 +43,7 @@ namespace TorbeNix.Droid
 
 			this.selectedname = this.Intent.GetStringExtra("ChatSelectedName") ?? "default";
 			this.username = this.Intent.GetStringExtra("ConversationContact") ?? "default";
-			string imagepath = this.Intent.GetStringExtra("MsgType") ?? "default";
+			string msgType = this.Intent.GetStringExtra("MsgType") ?? "default";
 			this.fileFrom = this.Intent.GetStringExtra("FileFrom") ?? "default";
 			Bitmap Bitmapimage = (Bitmap)this.Intent.GetParcelableExtra("MapImage");
 			this.messagesendtype = this.Intent.GetStringExtra("MessageType") ?? "default";
@@ -87,9 +87,9 @@ namespace TorbeNix.Droid
 				{
 
 					var exif = new ExifInterface(filepath);
-					var rotationx = exif.GetAttributeInt(ExifInterface.TagOrientation, 1);
+					var orientation = exif.GetAttributeInt(ExifInterface.TagOrientation, 1);
 
-					switch (rotationx)
+					switch (orientation)
 					{
 						case 6:
 							rotation = 90;
@@ -207,30 +207,30 @@ namespace TorbeNix.Droid
 			{
 				var userName = this.username;
 
-				Intent intentturnr = new Intent(this, typeof(ConversationActivity));
-				intentturnr.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTop);
-				intentturnr.PutExtra("ConversationContact", userName);
-				intentturnr.PutExtra("FileName", fileName);
-				intentturnr.PutExtra("FilePath", this.filepath);
-				intentturnr.PutExtra("MsgFormat", MsgFormat.None.ToString());
+				Intent conversationIntent = new Intent(this, typeof(ConversationActivity));
+				conversationIntent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTop);
+				conversationIntent.PutExtra("ConversationContact", userName);
+				conversationIntent.PutExtra("FileName", fileName);
+				conversationIntent.PutExtra("FilePath", this.filepath);
+				conversationIntent.PutExtra("MsgFormat", MsgFormat.None.ToString());
 				if (messagesendtype.Equals("Image"))
 				{
-					intentturnr.PutExtra("FileType", MsgFormat.Image.ToString());
+					conversationIntent.PutExtra("FileType", MsgFormat.Image.ToString());
 				}
 				else if (messagesendtype.Equals("Video"))
 				{
-					intentturnr.PutExtra("FileType", MsgFormat.Video.ToString());
+					conversationIntent.PutExtra("FileType", MsgFormat.Video.ToString());
 				}
 				else if (messagesendtype.Equals("CameraImg"))
 				{
-					intentturnr.PutExtra("FileType", MsgFormat.Image.ToString());
+					conversationIntent.PutExtra("FileType", MsgFormat.Image.ToString());
 				}
 				else if (messagesendtype.Equals("Location"))
 				{
-					intentturnr.PutExtra("FileType", MsgFormat.Location.ToString());
+					conversationIntent.PutExtra("FileType", MsgFormat.Location.ToString());
 				}
 
-				StartActivity(intentturnr);
+				StartActivity(conversationIntent);
 				Finish();
 			};
 
@@ -253,26 +253,26 @@ namespace TorbeNix.Droid
 				userName = this.username;
 			}
 
-			Intent intentturnr = new Intent(this, typeof(ConversationActivity));
-			intentturnr.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTop);
-			intentturnr.PutExtra("ConversationContact", userName);
-			intentturnr.PutExtra("FileName", fileName);
+			Intent conversationIntent = new Intent(this, typeof(ConversationActivity));
+			conversationIntent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTop);
+			conversationIntent.PutExtra("ConversationContact", userName);
+			conversationIntent.PutExtra("FileName", fileName);
 
 			if (messagesendtype.Equals("Image"))
 			{
-				intentturnr.PutExtra("FileType", MsgFormat.Image.ToString());
+				conversationIntent.PutExtra("FileType", MsgFormat.Image.ToString());
 			}
 			else if (messagesendtype.Equals("Video"))
 			{
-				intentturnr.PutExtra("FileType", MsgFormat.Video.ToString());
+				conversationIntent.PutExtra("FileType", MsgFormat.Video.ToString());
 			}
 			else if (messagesendtype.Equals("Location"))
 			{
-				intentturnr.PutExtra("FileType", MsgFormat.Location.ToString());
+				conversationIntent.PutExtra("FileType", MsgFormat.Location.ToString());
 			}
 
-			intentturnr.PutExtra("MsgFormat", MsgFormat.Evaporate.ToString());
-			StartActivity(intentturnr);
+			conversationIntent.PutExtra("MsgFormat", MsgFormat.Evaporate.ToString());
+			StartActivity(conversationIntent);
 		}
 
 		public override bool OnOptionsItemSelected(IMenuItem item)
