@@ -87,17 +87,17 @@ namespace TorbeNix.Droid
 				{
 
 					var exif = new ExifInterface(filepath);
-					var orientation = exif.GetAttributeInt(ExifInterface.TagOrientation, 1);
+					var orientation = exif.GetAttributeInt(ExifInterface.TagOrientation, (int)Android.Media.Orientation.Normal);
 
 					switch (orientation)
 					{
-						case 6:
+						case (int)Android.Media.Orientation.Rotate90:
 							rotation = 90;
 							break;
-						case 3:
+						case (int)Android.Media.Orientation.Rotate180:
 							rotation = 180;
 							break;
-						case 8:
+						case (int)Android.Media.Orientation.Rotate270:
 							rotation = 270;
 							break;
 					}
