@@ -292,7 +292,7 @@ namespace TorbeNix.Droid
 						btnretry = view.FindViewById<Button> (Resource.Id.filerecbtnRetry);
 						btncancel = view.FindViewById<ImageButton> (Resource.Id.fileBtnCancel);
 						var VideoLayout = view.FindViewById<RelativeLayout> (Resource.Id.videolayout);
-						var imginsentbrd = view.FindViewById<ImageView> (Resource.Id.imageRecvStatus);
+						var sentStatus = view.FindViewById<ImageView> (Resource.Id.imageRecvStatus);
 						var imgbrd = view.FindViewById<ImageView> (Resource.Id.imgBroadcast);
 						videoduration = view.FindViewById<TextView> (Resource.Id.videoDuration);
 						btnplay = view.FindViewById<ImageButton> (Resource.Id.btnplay);
@@ -332,7 +332,7 @@ namespace TorbeNix.Droid
 
 						} else {
 							videoDefaultprogress.Visibility = ViewStates.Gone;
-							imginsentbrd.Visibility = ViewStates.Gone;
+							sentStatus.Visibility = ViewStates.Gone;
 							videolayoutpgBar.Visibility = ViewStates.Gone;
 							btncancel.Visibility = ViewStates.Gone;
 							lparameters.AddRule (LayoutRules.AlignParentLeft);
@@ -419,7 +419,7 @@ namespace TorbeNix.Droid
 						imageretry=view.FindViewById<ImageView>(Resource.Id.filerecbtnRetry);
 						btncancel=view.FindViewById<ImageButton>(Resource.Id.fileBtnCancel);
 						var imgbrd = view.FindViewById<ImageView> (Resource.Id.imgBroadcast);
-						var imginsbrd=view.FindViewById<ImageView>(Resource.Id.imageRecvStatus);
+						var sentStatus=view.FindViewById<ImageView>(Resource.Id.imageRecvStatus);
 
 						RelativeLayout.LayoutParams lparameters = new RelativeLayout.LayoutParams (RelativeLayout.LayoutParams.WrapContent, RelativeLayout.LayoutParams.WrapContent);
 						btncancel.Visibility=ViewStates.Gone;
@@ -468,7 +468,7 @@ namespace TorbeNix.Droid
 							}
 
 						} else {
-							imginsbrd.Visibility=ViewStates.Gone;
+							sentStatus.Visibility=ViewStates.Gone;
 							btncancel.Visibility = ViewStates.Gone;
 							filesize.Visibility = ViewStates.Gone;
 							lparameters.AddRule (LayoutRules.AlignParentLeft);
@@ -981,17 +981,17 @@ namespace TorbeNix.Droid
 
 		async void Imageretry_Click (object sender, EventArgs e)
 		{
-			var  imgretrycount = (int)((ImageView)sender).Tag;
+			var  position = (int)((ImageView)sender).Tag;
 			string filePath;
 
 
-			if (_messageList [imgretrycount].FileDownloadStatus == FileDownloadStatus.Failed ) {
+			if (_messageList [position].FileDownloadStatus == FileDownloadStatus.Failed ) {
 
 			var firstListItemPosition = msglistview.FirstVisiblePosition;
 				var lastListItemPosition =  msglistview.LastVisiblePosition;
 
 				for (int index = firstListItemPosition; index <= lastListItemPosition; index++) {
-					if (_messageList [imgretrycount].Id == GetConversationItem (index).Id) {
+					if (_messageList [position].Id == GetConversationItem (index).Id) {
 						View view = msglistview.GetChildAt (index - firstListItemPosition);
 
 						ImageView imgretry = (ImageView)view.FindViewById (Resource.Id.filerecbtnRetry);
@@ -1004,22 +1004,22 @@ namespace TorbeNix.Droid
 				}
 			}
 	        
-			if(_messageList[imgretrycount].IsMine)
+			if(_messageList[position].IsMine)
 			{
 
-				string opponentname = _messageList [imgretrycount].OpponentName;
-				 filePath = Util.LocalFileDirectory(opponentname,_messageList[imgretrycount].Message);
-				await FileManager.UploadFile (filePath, _messageList [imgretrycount].Message, SharedPrefs.VoiceUserName, _messageList [imgretrycount].Id);
+				string opponentname = _messageList [position].OpponentName;
+				 filePath = Util.LocalFileDirectory(opponentname,_messageList[position].Message);
+				await FileManager.UploadFile (filePath, _messageList [position].Message, SharedPrefs.VoiceUserName, _messageList [position].Id);
 			}
 			else
 			{
-				await SMDatabase.DataAccess.UpdateFileStatus (_messageList [imgretrycount].Id, FileDownloadStatus.Started);
-				FileDownloadStatus fileDownlaod = SMDatabase.DataAccess.GetFileDownlaodStatus (_messageList [imgretrycount].Id);
+				await SMDatabase.DataAccess.UpdateFileStatus (_messageList [position].Id, FileDownloadStatus.Started);
+				FileDownloadStatus fileDownlaod = SMDatabase.DataAccess.GetFileDownlaodStatus (_messageList [position].Id);
 				if (fileDownlaod == FileDownloadStatus.Started) {
-					_messageList [imgretrycount].FileDownloadStatus = FileDownloadStatus.Started;
+					_messageList [position].FileDownloadStatus = FileDownloadStatus.Started;
 				}
 
-				await FileManager.DownloadFile (_messageList [imgretrycount].Message, _messageList [imgretrycount].OpponentName, _messageList [imgretrycount].Id);
+				await FileManager.DownloadFile (_messageList [position].Message, _messageList [position].OpponentName, _messageList [position].Id);
 			}
 
 
@@ -1081,17 +1081,17 @@ namespace TorbeNix.Droid
 		}
 		async void Btnretry_Click (object sender, EventArgs e)
 		{
-			var  imgretrycount = (int)((Button)sender).Tag;
+			var  position = (int)((Button)sender).Tag;
 			string filePath;
 
 
-			if (_messageList [imgretrycount].FileDownloadStatus == FileDownloadStatus.Failed ) {
+			if (_messageList [position].FileDownloadStatus == FileDownloadStatus.Failed ) {
 
 				var firstListItemPosition = msglistview.FirstVisiblePosition;
 				var lastListItemPosition =  msglistview.LastVisiblePosition;
 
 				for (int index = firstListItemPosition; index <= lastListItemPosition; index++) {
-					if (_messageList [imgretrycount].Id == GetConversationItem (index).Id) {
+					if (_messageList [position].Id == GetConversationItem (index).Id) {
 						View view = msglistview.GetChildAt (index - firstListItemPosition);
 
 						Button imgretry = (Button)view.FindViewById (Resource.Id.filerecbtnRetry);
@@ -1102,22 +1102,22 @@ namespace TorbeNix.Droid
 				}
 			}
 
-			if(_messageList[imgretrycount].IsMine)
+			if(_messageList[position].IsMine)
 			{
 
-				string opponentname = _messageList [imgretrycount].OpponentName;
-				filePath = Util.LocalFileDirectory(opponentname,_messageList[imgretrycount].Message);
-				await FileManager.UploadFile (filePath, _messageList [imgretrycount].Message, SharedPrefs.VoiceUserName, _messageList [imgretrycount].Id);
+				string opponentname = _messageList [position].OpponentName;
+				filePath = Util.LocalFileDirectory(opponentname,_messageList[position].Message);
+				await FileManager.UploadFile (filePath, _messageList [position].Message, SharedPrefs.VoiceUserName, _messageList [position].Id);
 			}
 			else
 			{
-				await SMDatabase.DataAccess.UpdateFileStatus (_messageList [imgretrycount].Id, FileDownloadStatus.Started);
-				FileDownloadStatus fileDownlaod = SMDatabase.DataAccess.GetFileDownlaodStatus (_messageList [imgretrycount].Id);
+				await SMDatabase.DataAccess.UpdateFileStatus (_messageList [position].Id, FileDownloadStatus.Started);
+				FileDownloadStatus fileDownlaod = SMDatabase.DataAccess.GetFileDownlaodStatus (_messageList [position].Id);
 				if (fileDownlaod == FileDownloadStatus.Started) {
-					_messageList [imgretrycount].FileDownloadStatus = FileDownloadStatus.Started;
+					_messageList [position].FileDownloadStatus = FileDownloadStatus.Started;
 				}
 
-				await FileManager.DownloadFile (_messageList [imgretrycount].Message, _messageList [imgretrycount].OpponentName, _messageList [imgretrycount].Id);
+				await FileManager.DownloadFile (_messageList [position].Message, _messageList [position].OpponentName, _messageList [position].Id);
 			}
 
 		}
@@ -1125,11 +1125,11 @@ namespace TorbeNix.Droid
 		void Btnplay_Click (object sender, EventArgs e)
 		{
 			int position = (int)((ImageButton)sender).Tag;
-			Intent savefileactivity = new Intent(context, typeof(FileFullViewActivity));
-			savefileactivity.PutExtra("filename", _messageList [position].Message);
-			savefileactivity.PutExtra ("selcontactname", _messageList [position].OpponentName);
-			savefileactivity.PutExtra ("msgfrom",_messageList [position].IsMine);
-			context.StartActivity (savefileactivity);
+			Intent fileViewIntent = new Intent(context, typeof(FileFullViewActivity));
+			fileViewIntent.PutExtra("filename", _messageList [position].Message);
+			fileViewIntent.PutExtra ("selcontactname", _messageList [position].OpponentName);
+			fileViewIntent.PutExtra ("msgfrom",_messageList [position].IsMine);
+			context.StartActivity (fileViewIntent);
 		}
 
 		public  void FileDisplay(string filetypePath)
