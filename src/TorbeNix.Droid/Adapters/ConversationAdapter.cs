@@ -91,8 +91,7 @@ namespace TorbeNix.Droid
 		}
 		public Conversation GetConversationItem(int position)
 		{
-			var conversation= _messageList [position];
-			return conversation;
+			return _messageList [position];
 		}
 
 		public override View GetView (int position, View convertView, ViewGroup parent)
@@ -967,12 +966,11 @@ namespace TorbeNix.Droid
 				return view;
 			} catch (Exception e) {
 				if (Insights.IsInitialized) {
-					var ex = e;
 					var newData = new Dictionary<string, string> ();
 					newData.Add ("source file", "ConversationAdapter.cs");
 					newData.Add ("method name", "GetView");
 					newData.Add ("Issue", e.Message);
-					Insights.Report (ex, newData);
+					Insights.Report (e, newData);
 				} 
 				return view;
 			}
@@ -1257,7 +1255,7 @@ namespace TorbeNix.Droid
 
 
 		public void OnProgressChanged(SeekBar seekBar, int progress, bool fromUser) {
-			int currentpos = (int)((SeekBar)seekBar).Tag;
+			int currentpos = (int)seekBar.Tag;
 			if (fromUser && player != null && currentpos==playPosition && ivPlay.Visibility!=ViewStates.Visible) {
 
 				ivPlay.Visibility=ViewStates.Visible;
@@ -1268,7 +1266,7 @@ namespace TorbeNix.Droid
 		}
 
 		public void OnStartTrackingTouch(SeekBar seekBar) {
-			int currentpos = (int)((SeekBar)seekBar).Tag;
+			int currentpos = (int)seekBar.Tag;
 			if (ivPlay.Visibility == ViewStates.Gone && player != null && currentpos==playPosition) {
 				player.Pause();
 
@@ -1278,7 +1276,7 @@ namespace TorbeNix.Droid
 		}
 
 		public void OnStopTrackingTouch(SeekBar seekBar) {
-			int currentpos = (int)((SeekBar)seekBar).Tag;
+			int currentpos = (int)seekBar.Tag;
 			if (player != null && currentpos==playPosition) {
 				//current position in milliseconds
 				player.SeekTo(seekbar.Progress);
