@@ -529,7 +529,7 @@ namespace TorbeNix.Droid
 
         public Task UpdateProgressView(int progress, int msgid)
         {
-            var messagetype = selectedUserChat.Where(v => v.Id == msgid).SingleOrDefault();
+            var message = selectedUserChat.Where(v => v.Id == msgid).SingleOrDefault();
             return Task.Run(() =>
             {
                 if (mScrollState == ScrollState.Idle)
@@ -547,7 +547,7 @@ namespace TorbeNix.Droid
                                 View retry = view.FindViewById(Resource.Id.filerecbtnRetry);
                                 btncancel = view.FindViewById<ImageButton>(Resource.Id.fileBtnCancel);
 
-                                switch (messagetype.MessageType)
+                                switch (message.MessageType)
                                 {
                                     case MsgFormat.File:
                                         fileimageview = view.FindViewById<ImageView>(Resource.Id.fileotherview);
@@ -1180,9 +1180,9 @@ namespace TorbeNix.Droid
             }
         }
 
-        public async void SendMessage(string edmessage, MsgFormat format)
+        public async void SendMessage(string message, MsgFormat format)
         {            
-            if (edmessage.Trim().Length == 0)
+            if (message.Trim().Length == 0)
             {
                 Android.Widget.Toast.MakeText(this, "Please enter text to send", ToastLength.Short).Show();
                 return;
@@ -1190,7 +1190,7 @@ namespace TorbeNix.Droid
             else
             {
                 var cmsg = new Conversation();
-                cmsg.Message = edmessage.Trim();
+                cmsg.Message = message.Trim();
                 cmsg.OpponentName = userName;
                 cmsg.IsMine = true;
                 cmsg.MessageType = format;
@@ -1198,18 +1198,18 @@ namespace TorbeNix.Droid
                 cmsg.MessageStatus = MessageStatus.Unsent;
                 cmsg.IsBroadcast = format.HasFlag(MsgFormat.Broadcast);
                 cmsg.IsEvaporate = format.HasFlag(MsgFormat.Evaporate);
-                var contacttype = DataAccess.GetContact(userName);
+                var contact = DataAccess.GetContact(userName);
 
-                if (contacttype != null)
+                if (contact != null)
                 {
                     if (userName != Manager.chatBotuserId)
                     {
                         #region sendermessageiduser
 
-                        if (contacttype.Version != null && contacttype.Platform != null)
+                        if (contact.Version != null && contact.Platform != null)
                         {
-                            var inputVersion = new System.Version(contacttype.Version);
-                            switch (contacttype.Platform)
+                            var inputVersion = new System.Version(contact.Version);
+                            switch (contact.Platform)
                             {
                                 case "0":
                                     TargetVersion = new System.Version(androidAppVersion);
@@ -1222,8 +1222,8 @@ namespace TorbeNix.Droid
                                 cmsg.SenderId = Util.GetMessageSenderId();
                             else
                             {
-                                var u = (DateTime.Now.ToUniversalTime() - new DateTime(2016, 1, 1, 0, 0, 0, DateTimeKind.Utc));
-                                cmsg.SenderId = Convert.ToInt32((u.TotalMilliseconds / 250)).ToString();
+                                var elapsed = (DateTime.Now.ToUniversalTime() - new DateTime(2016, 1, 1, 0, 0, 0, DateTimeKind.Utc));
+                                cmsg.SenderId = Convert.ToInt32((elapsed.TotalMilliseconds / 250)).ToString();
                             }
 
                         }
@@ -1253,7 +1253,7 @@ namespace TorbeNix.Droid
                 {
                     cmsg.FileDownloadStatus = FileDownloadStatus.Started;
 
-                    string imgname = edmessage;
+                    string imgname = message;
                     string imgpath = Util.LocalFileDirectory(userName,imgname);
                     if (Util.IsNetworkAvailable)
                     {
@@ -1269,7 +1269,7 @@ namespace TorbeNix.Droid
                 else if (format == MsgFormat.Audio || format == (MsgFormat.Evaporate | MsgFormat.Audio))                    
                 {
                     cmsg.FileDownloadStatus = FileDownloadStatus.Started;
-                     string audname = edmessage;
+                     string audname = message;
                     string audpath = Util.LocalFileDirectory(userName,audname);
                     if (Util.IsNetworkAvailable)
                     {
@@ -1284,7 +1284,7 @@ namespace TorbeNix.Droid
                 else if (format == MsgFormat.Video || format == (MsgFormat.Evaporate | MsgFormat.Video))                    
                 {
                     cmsg.FileDownloadStatus = FileDownloadStatus.Started;
-                    string vidname = edmessage;
+                    string vidname = message;
                     string vidpath = Util.LocalFileDirectory(userName,vidname);
                     if (Util.IsNetworkAvailable)
                     {
@@ -1298,7 +1298,7 @@ namespace TorbeNix.Droid
                 else if (format == MsgFormat.File || format == (MsgFormat.Evaporate | MsgFormat.File))
                 {
                     cmsg.FileDownloadStatus = FileDownloadStatus.Started;
-                    string filename = edmessage;
+                    string filename = message;
                     string filepath = Util.LocalFileDirectory(userName,filename);
                     if (Util.IsNetworkAvailable)
                     {
@@ -1312,7 +1312,7 @@ namespace TorbeNix.Droid
                 else if (format == MsgFormat.Location || format == (MsgFormat.Evaporate | MsgFormat.Location))
                 {
                     cmsg.FileDownloadStatus = FileDownloadStatus.Started;
-                    string filename = edmessage;
+                    string filename = message;
                     string filepath = Util.LocalFileDirectory(userName, filename);
                     if (Util.IsNetworkAvailable) {
                         IsFileUploaded = await FileManager.UploadFile(filepath, filename, SharedPrefs.VoiceUserName, cmsg.Id); }
@@ -1334,7 +1334,7 @@ namespace TorbeNix.Droid
 
                 if (cmsg.MessageType != MsgFormat.Text && IsFileUploaded)
                 {
-                    string messagebody = Util.FormMessageBody(edmessage.Trim(), userName, format);
+                    string messagebody = Util.FormMessageBody(message.Trim(), userName, format);
                     if (Manager.ConnectionStatus == XmppConnectionStatus.Connected)
                     {
                         Manager.SendChat(userName + "@" + SharedPrefs.TeamDomain, messagebody, cmsg.SenderId);
@@ -1347,7 +1347,7 @@ namespace TorbeNix.Droid
                         for (int i = 0; i < distributionMembers.Count; i++)
                         {
                             var membermsg = new Conversation();
-                            membermsg.Message = edmessage.Trim();
+                            membermsg.Message = message.Trim();
                             membermsg.OpponentName = distributionMembers[i].UserName;
                             membermsg.IsMine = true;
                             membermsg.MessageType = format;
@@ -1358,7 +1358,7 @@ namespace TorbeNix.Droid
                             membermsg.SenderId = Guid.NewGuid().ToString("N");
                             membermsg.Id = DataAccess.AddNewChatConversation(membermsg);
 
-                            string memberbody = Util.FormMessageBody(edmessage.Trim(), distributionMembers[i].UserName, format);
+                            string memberbody = Util.FormMessageBody(message.Trim(), distributionMembers[i].UserName, format);
                             if (Manager.ConnectionStatus == XmppConnectionStatus.Connected)
                             {
                                 Manager.SendChat(distributionMembers[i].UserName + "@" + SharedPrefs.TeamDomain, memberbody, membermsg.SenderId);
@@ -1376,7 +1376,7 @@ namespace TorbeNix.Droid
                     }
                     else
                     {
-                        string messagebody = Util.FormMessageBody(edmessage.Trim(), userName, format);
+                        string messagebody = Util.FormMessageBody(message.Trim(), userName, format);
                         if (Manager.ConnectionStatus == XmppConnectionStatus.Connected)
                         {
                             Manager.SendChat(userName + "@" + SharedPrefs.TeamDomain, messagebody, cmsg.SenderId);
@@ -1483,7 +1483,7 @@ namespace TorbeNix.Droid
             alertDialog.SetTitle("Recording Voice");
             alertDialog.SetIcon(Resource.Drawable.Icon);
             alertDialog.SetMessage("Do you want to cancel recording...?");
-            alertDialog.SetButton("Yes", (s, EventLog) =>
+            alertDialog.SetButton("Yes", (s, args) =>
             {
                 _isRecording = false;
                 _recordTimer.Stop();
@@ -1504,7 +1504,7 @@ namespace TorbeNix.Droid
                 alertDialog.Dismiss();
 
             });
-            alertDialog.SetButton2("No", (s, EventLog) =>
+            alertDialog.SetButton2("No", (s, args) =>
             {
                 HideSoftKeyboard();
                 recordlayout.Visibility = ViewStates.Visible;
@@ -1693,12 +1693,12 @@ namespace TorbeNix.Droid
                         string locname = selectedUserChat[e.Position].Message;
                         char[] loc1Sep = { '@', '_'};
                         string[] loc1Array = locname.Split(loc1Sep);
-                        string plong = loc1Array[2];   string plat=loc1Array[3];
-                    string latlong=plong+","+plat;
+                        string latitude = loc1Array[2];   string longitude=loc1Array[3];
+                    string latlong=latitude+","+longitude;
                          
                     Intent intent = new Intent(Intent.ActionView);
                     intent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
-                        intent.SetData(Android.Net.Uri.Parse("http://maps.google.com/maps?q=loc:" + plong + "," + plat + "(" + latlong + ")"));
+                        intent.SetData(Android.Net.Uri.Parse("http://maps.google.com/maps?q=loc:" + latitude + "," + longitude + "(" + latlong + ")"));
 
                     StartActivity(intent);                       
                         break;
@@ -2066,10 +2066,10 @@ namespace TorbeNix.Droid
                         conversationadapter.player.Pause();
                         conversationadapter.NotifyDataSetChanged();
                     }
-                    Intent dashboard = new Intent(this, typeof(DiallingActivity));
-                    dashboard.SetFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
-                    dashboard.PutExtra("DialContact", userName);
-                    StartActivity(dashboard);
+                    Intent diallingIntent = new Intent(this, typeof(DiallingActivity));
+                    diallingIntent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
+                    diallingIntent.PutExtra("DialContact", userName);
+                    StartActivity(diallingIntent);
                     Finish();
                 }
                 else
@@ -2286,8 +2286,8 @@ namespace TorbeNix.Droid
             Util.AskPin = false;
             string dtaext = string.Empty;
             string mimeType = string.Empty;
-            Android.Net.Uri f = data.Data;
-            mimeType = Util.GetMimeType(f);
+            Android.Net.Uri selectedUri = data.Data;
+            mimeType = Util.GetMimeType(selectedUri);
             if (mimeType != null && mimeType.StartsWith("image"))
             {
                 imgfilepath = data.Data.Path;
