@@ -234,7 +234,7 @@ namespace TorbeNix.Droid
                 actionBar.SetDisplayShowHomeEnabled(false);
                 actionBar.SetDisplayShowTitleEnabled(false);
 
-                LayoutInflater layoutinflater = (LayoutInflater)LayoutInflater.From(this);
+                LayoutInflater layoutinflater = LayoutInflater.From(this);
                 View view = layoutinflater.Inflate(Resource.Layout.conversationtitleview, null);
                 _auserIconView = view.FindViewById<CircleImageView>(Resource.Id.user_icon);
                 _ausernametv = view.FindViewById<TextView>(Resource.Id.ausertxt);
@@ -876,7 +876,7 @@ namespace TorbeNix.Droid
 
                 long totalAudioLen = 0;
                 long totalDataLen = totalAudioLen + 36;
-                long longSampleRate = (long)11025;
+                long longSampleRate = 11025;
                 int channels = 1;
                 long byteRate = longSampleRate * channels * 16 / 8;
 
