@@ -4,6 +4,7 @@ using Android.Preferences;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using Android.Util;
+using RALMERIO.TelephonyEx.Voip.IAX;
 
 namespace TorbeNix.Droid
 {
@@ -678,7 +679,7 @@ namespace TorbeNix.Droid
 
         public static int CodecSelected { 
             get {
-                return sp.GetInt ("Codec", 1073741824);
+                return sp.GetInt ("Codec", (int)AudioFormat.afIAXC_FORMAT_OPUS);
             }
             set {
                 spEditor.PutInt ("Codec", value);

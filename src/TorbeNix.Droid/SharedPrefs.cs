@@ -1,6 +1,7 @@
 using System;
 using Android.Content;
 using Android.OS;
+using RALMERIO.TelephonyEx.Voip.IAX;
 
 namespace TorbeNix.Droid
 {
@@ -728,7 +729,7 @@ namespace TorbeNix.Droid
         public static int CodecSelected {
 
             get {
-                return sp.GetInt ("Codec", 1073741824);
+                return sp.GetInt ("Codec", (int)AudioFormat.afIAXC_FORMAT_OPUS);
             }
             set {
                 spEditor.PutInt ("Codec", value);
