@@ -925,8 +925,8 @@ namespace TorbeNix.Droid
                 return _requestFrom;
             }
             set {
-                if (RequestFrom != (int)value) {
-                    _requestFrom = (int)value;
+                if (RequestFrom != value) {
+                    _requestFrom = value;
                     spEditor.PutString ("RequestFrom", Util.EncryptIntSharedPref(value));
                     spEditor.Commit ();
                 }
