@@ -618,7 +618,7 @@ namespace TorbeNix.Droid
 							db.Update (chathist);
 						}
 					}
-					var tm = db.Table<Conversation> ().Where (v => v.OpponentName == userName && (int)v.MessageStatus == 3);
+					var tm = db.Table<Conversation> ().Where (v => v.OpponentName == userName && (int)v.MessageStatus == (int)MessageStatus.Received);
 					Conversation message;
 					foreach (var item in tm) {
 						message = item;
@@ -995,7 +995,7 @@ namespace TorbeNix.Droid
 		void GetOfflineMessages(){
 			try {
 				lock (db) {
-					_OfflineMsgs = db.Query<Conversation>("select * from Conversation where MessageStatus = ?", 0);
+					_OfflineMsgs = db.Query<Conversation>("select * from Conversation where MessageStatus = ?", (int)MessageStatus.Unsent);
 				}
 			} catch (Exception) {
 				
@@ -1020,7 +1020,7 @@ namespace TorbeNix.Droid
 		void GetDownloadFailedMessages(){
 			try {
 				lock (db) {
-					_downloadFailedMessages = db.Query<Conversation>("select * from Conversation where FileDownloadStatus = ?", 4);
+					_downloadFailedMessages = db.Query<Conversation>("select * from Conversation where FileDownloadStatus = ?", (int)FileDownloadStatus.Failed);
 				}
 			} catch (Exception) {
 
