@@ -372,14 +372,14 @@ namespace TorbeNix.Droid
 						if (list != null && list.Count > 0) {
 							var msg = list.ToArray () [0];
 							if (msg.MessageStatus != MessageStatus.Delivered) {
-								var query = db.Query<Conversation> ("UPDATE Conversation SET MessageStatus = '" + ((int)(changeStatus)) + "' WHERE SenderId = ?",msgsenderId);
+								db.Query<Conversation> ("UPDATE Conversation SET MessageStatus = '" + ((int)(changeStatus)) + "' WHERE SenderId = ?",msgsenderId);
 							} else if (msg.MessageStatus == MessageStatus.Delivered) {
 								changeStatus = MessageStatus.Delivered;
 							}
 						}
 
 					} else {
-						var query1 = db.Query<Conversation> ("UPDATE Conversation SET MessageStatus = '" + ((int)(changeStatus)) + "' WHERE SenderId = ?", msgsenderId);
+						db.Query<Conversation> ("UPDATE Conversation SET MessageStatus = '" + ((int)(changeStatus)) + "' WHERE SenderId = ?", msgsenderId);
 
 					}
 					var olist = db.Query<Conversation> ("select * from Conversation where SenderId=?", msgsenderId);
@@ -455,7 +455,7 @@ namespace TorbeNix.Droid
 		{
 			List<Conversation> lastelement = db.Query<Conversation> ("select Id from Conversation order by Id desc limit 1");
 			if (lastelement.Count > 0) {
-				return Convert.ToInt32(lastelement.ToArray () [0].Id);
+				return lastelement.ToArray () [0].Id;
 			} else {
 				return 0;
 			}
@@ -619,16 +619,14 @@ namespace TorbeNix.Droid
 						}
 					}
 					var tm = db.Table<Conversation> ().Where (v => v.OpponentName == userName && (int)v.MessageStatus == (int)MessageStatus.Received);
-					Conversation message;
-					foreach (var item in tm) {
-						message = item;
+					foreach (var message in tm) {
 						message.MessageStatus = MessageStatus.Seen;
 						db.Update (message);
 						if (message.IsEvaporate) {
 							if (!evaporateTimer.Enabled) {
 								evaporateTimer.Start ();
 							}
-							var query = db.Query<Conversation> ("UPDATE Conversation SET EvaporateTime = '" + DateTimeOffset.Now.AddSeconds (EvaporationTime).ToUnixTimeSeconds () + "' WHERE Id = ?", message.Id);
+							db.Query<Conversation> ("UPDATE Conversation SET EvaporateTime = '" + DateTimeOffset.Now.AddSeconds (EvaporationTime).ToUnixTimeSeconds () + "' WHERE Id = ?", message.Id);
 						}
 					}
 					UpdateChatHistoryLog ();
@@ -865,7 +863,7 @@ namespace TorbeNix.Droid
 							if (!evaporateTimer.Enabled) {
 								evaporateTimer.Start ();
 							}
-							var query = db.Query<Conversation> ("UPDATE Conversation SET EvaporateTime = '" + DateTimeOffset.Now.AddSeconds (EvaporationTime).ToUnixTimeSeconds () + "' WHERE SenderId = ?", newchat.SenderId);
+							db.Query<Conversation> ("UPDATE Conversation SET EvaporateTime = '" + DateTimeOffset.Now.AddSeconds (EvaporationTime).ToUnixTimeSeconds () + "' WHERE SenderId = ?", newchat.SenderId);
 
 						}
 					}
@@ -903,9 +901,7 @@ namespace TorbeNix.Droid
 				lock (db) {
 					var tm = db.Table<Conversation> ().Where (v => v.OpponentName == displayName);
 					if (tm != null && tm.Count () != 0) {
-						Conversation message;
-						foreach (var item in tm) {
-							message = item;
+						foreach (var message in tm) {
 							string displayname = GetUsername (message.OpponentName);
 							if (!string.IsNullOrEmpty (displayname)) {
 								message.OpponentName = displayname;
@@ -1193,8 +1189,7 @@ namespace TorbeNix.Droid
 
         public List<NoteItem> GetItem (int id)
         {
-            var itemselect = db.Query<NoteItem> ("select Name,Notes from NoteItem where Id = ?", id);
-            return itemselect;
+            return db.Query<NoteItem> ("select Name,Notes from NoteItem where Id = ?", id);
         }
 
         public void AddNoteItems (NoteItem item)
@@ -1242,8 +1237,7 @@ namespace TorbeNix.Droid
         public List<NoteItem> GetNoteName (string noteName)
         {
             lock (db) {
-                var item = db.Query<NoteItem> ("select Name,Notes from NoteItem where Name= ?", noteName);
-                return item;
+                return db.Query<NoteItem> ("select Name,Notes from NoteItem where Name= ?", noteName);
             }
         }
         #endregion
@@ -1342,14 +1336,12 @@ namespace TorbeNix.Droid
 
         public IEnumerable<TransferHistory> GetFileTransferitems()
         {
-            var item = db.Query<TransferHistory>("select * from TransferHistory");
-            return item;
+            return db.Query<TransferHistory>("select * from TransferHistory");
         }
 
         public List<FileItem> GetFileitems(int fileid)
         {
-            var item = db.Query<FileItem>("select * from FileItem where Id=?", fileid);
-            return item;
+            return db.Query<FileItem>("select * from FileItem where Id=?", fileid);
         }
 
         #endregion
@@ -1383,8 +1375,7 @@ namespace TorbeNix.Droid
        
         public List<DraftMessage> GetDraftMessage (string oppuser)
         {
-			var msglist = db.Query<DraftMessage> ("select DraftMsg from DraftMessage where OpponentUser = ?",oppuser);
-            return msglist;
+			return db.Query<DraftMessage> ("select DraftMsg from DraftMessage where OpponentUser = ?",oppuser);
         }
 
         public void DeleteDraftMessage (string userName)
@@ -1437,8 +1428,7 @@ namespace TorbeNix.Droid
 
         public List<UserStatus> GetList (int id)
         {
-            var itemselect = db.Query<UserStatus> ("select StatusMsg from UserStatus where Id = ?", id);
-            return itemselect;
+            return db.Query<UserStatus> ("select StatusMsg from UserStatus where Id = ?", id);
         }
 
         public void DeleteSelectedStatus (int id)
@@ -1459,8 +1449,7 @@ namespace TorbeNix.Droid
         {
             try {
                 lock (db) {
-                    var list = db.Query<UserStatus> ("select StatusMsg from UserStatus where StatusMsg= ?", status);
-                    return list;
+                    return db.Query<UserStatus> ("select StatusMsg from UserStatus where StatusMsg= ?", status);
                 }
             } catch (Exception) {
                 return null;
@@ -1657,8 +1646,7 @@ namespace TorbeNix.Droid
         }
         public List<DistributionMember> GetDistributionMembers(string guidName)
         {
-            var member = db.Query<DistributionMember>("select * from DistributionMember where GuidName= ?", guidName);
-            return member;
+            return db.Query<DistributionMember>("select * from DistributionMember where GuidName= ?", guidName);
 
         }
 
