@@ -382,19 +382,19 @@ namespace TorbeNix.Droid
 						db.Query<Conversation> ("UPDATE Conversation SET MessageStatus = '" + ((int)(changeStatus)) + "' WHERE SenderId = ?", msgsenderId);
 
 					}
-					var olist = db.Query<Conversation> ("select * from Conversation where SenderId=?", msgsenderId);
-					if (olist != null && olist.Count != 0) {
-						Conversation om = olist.ToArray () [0];
+					var messages = db.Query<Conversation> ("select * from Conversation where SenderId=?", msgsenderId);
+					if (messages != null && messages.Count != 0) {
+						Conversation message = messages.ToArray () [0];
 						if (changeStatus == MessageStatus.Delivered || changeStatus == MessageStatus.Seen) {
-							if (om.IsEvaporate) {
-								switch (om.MessageType) {
+							if (message.IsEvaporate) {
+								switch (message.MessageType) {
 								case MsgFormat.Text | MsgFormat.Evaporate:
 								case MsgFormat.Text | MsgFormat.Evaporate | MsgFormat.Broadcast:
 							
 									if (!evaporateTimer.Enabled) {
 										evaporateTimer.Start ();
 									}
-									olist = db.Query<Conversation> ("UPDATE Conversation SET EvaporateTime = '" + DateTimeOffset.Now.AddSeconds (EvaporationTime).ToUnixTimeSeconds () + "' WHERE SenderId = ?", om.SenderId);
+									messages = db.Query<Conversation> ("UPDATE Conversation SET EvaporateTime = '" + DateTimeOffset.Now.AddSeconds (EvaporationTime).ToUnixTimeSeconds () + "' WHERE SenderId = ?", message.SenderId);
 
 									break;
 								case MsgFormat.Image | MsgFormat.Evaporate:
@@ -403,13 +403,13 @@ namespace TorbeNix.Droid
 								case MsgFormat.File | MsgFormat.Evaporate:
 								case MsgFormat.Location | MsgFormat.Evaporate:
 									{
-										if (om.FileDownloadStatus == FileDownloadStatus.Completed) {
+										if (message.FileDownloadStatus == FileDownloadStatus.Completed) {
 											
 											if (!evaporateTimer.Enabled) {
 												evaporateTimer.Start ();
 											}
 											
-											olist = db.Query<Conversation> ("UPDATE Conversation SET EvaporateTime = '" + DateTimeOffset.Now.AddSeconds (EvaporationTime).ToUnixTimeSeconds () + "' WHERE SenderId = ?", om.SenderId);
+											messages = db.Query<Conversation> ("UPDATE Conversation SET EvaporateTime = '" + DateTimeOffset.Now.AddSeconds (EvaporationTime).ToUnixTimeSeconds () + "' WHERE SenderId = ?", message.SenderId);
 										}
 
 									}
@@ -589,8 +589,8 @@ namespace TorbeNix.Droid
         public string GetUsername (string contactName)
 		{
 			try {
-				List<Contact> username = db.Query<Contact> ("select Username from Contact where ContactName = ?", contactName);
-				return username.ToArray () [0].Username;
+				List<Contact> contacts = db.Query<Contact> ("select Username from Contact where ContactName = ?", contactName);
+				return contacts.ToArray () [0].Username;
 			} catch (Exception) {
 				return contactName.ToLower ();
 			}
@@ -611,15 +611,15 @@ namespace TorbeNix.Droid
 		{
 			try {
 				lock (db) {
-					List<ChatHistory> msgseenCount = db.Query<ChatHistory> ("select * from ChatHistory where UserName = ?", userName);
-					foreach (var chathist in msgseenCount) {
+					List<ChatHistory> chatHistories = db.Query<ChatHistory> ("select * from ChatHistory where UserName = ?", userName);
+					foreach (var chathist in chatHistories) {
 						if (chathist.MsgSeen) {
 							chathist.MsgSeen = false;
 							db.Update (chathist);
 						}
 					}
-					var tm = db.Table<Conversation> ().Where (v => v.OpponentName == userName && (int)v.MessageStatus == (int)MessageStatus.Received);
-					foreach (var message in tm) {
+					var messages = db.Table<Conversation> ().Where (v => v.OpponentName == userName && (int)v.MessageStatus == (int)MessageStatus.Received);
+					foreach (var message in messages) {
 						message.MessageStatus = MessageStatus.Seen;
 						db.Update (message);
 						if (message.IsEvaporate) {
@@ -642,8 +642,8 @@ namespace TorbeNix.Droid
 		public string GetContactName (string Username)
 		{
 			try {
-				List<Contact> ContactName = db.Query<Contact> ("select ContactName from Contact where Username = ?", Username);
-				return ContactName.ToArray () [0].ContactName;
+				List<Contact> contacts = db.Query<Contact> ("select ContactName from Contact where Username = ?", Username);
+				return contacts.ToArray () [0].ContactName;
 			} catch (Exception) {
 				return Username [0].ToString ().ToUpper () + Username.Substring (1, Username.Length - 1);
 			}
@@ -899,12 +899,12 @@ namespace TorbeNix.Droid
 		{
 			try {
 				lock (db) {
-					var tm = db.Table<Conversation> ().Where (v => v.OpponentName == displayName);
-					if (tm != null && tm.Count () != 0) {
-						foreach (var message in tm) {
-							string displayname = GetUsername (message.OpponentName);
-							if (!string.IsNullOrEmpty (displayname)) {
-								message.OpponentName = displayname;
+					var messages = db.Table<Conversation> ().Where (v => v.OpponentName == displayName);
+					if (messages != null && messages.Count () != 0) {
+						foreach (var message in messages) {
+							string username = GetUsername (message.OpponentName);
+							if (!string.IsNullOrEmpty (username)) {
+								message.OpponentName = username;
 								db.Update (message);
 							}
 						}
@@ -920,8 +920,8 @@ namespace TorbeNix.Droid
 		{
 			try {
 				lock (db) {
-					int currentvalue = (int)DateTimeOffset.Now.ToUnixTimeSeconds ();
-					var list = db.Table<Conversation> ().Where (v => v.EvaporateTime > 0 && v.EvaporateTime <= currentvalue);
+					int now = (int)DateTimeOffset.Now.ToUnixTimeSeconds ();
+					var list = db.Table<Conversation> ().Where (v => v.EvaporateTime > 0 && v.EvaporateTime <= now);
 					if (list != null && list.Count () != 0) {
 						foreach (var msg in list) {
 							db.Delete (msg);
@@ -958,8 +958,8 @@ namespace TorbeNix.Droid
 							}
 						}
 					}
-					var clist = db.Table<Conversation> ().Where (v => v.EvaporateTime > 0);
-					if (clist == null || clist.Count () == 0) {
+					var remaining = db.Table<Conversation> ().Where (v => v.EvaporateTime > 0);
+					if (remaining == null || remaining.Count () == 0) {
 						if (evaporateTimer.Enabled) {
 							evaporateTimer.Stop ();
 						}
@@ -1051,10 +1051,10 @@ namespace TorbeNix.Droid
 			{
 				lock (db)
 				{
-					var tm = db.Table<Conversation>().Where(v =>  v.MessageTime <= dateTime);
-					if (tm != null && tm.Count() !=0)
+					var messages = db.Table<Conversation>().Where(v =>  v.MessageTime <= dateTime);
+					if (messages != null && messages.Count() !=0)
 					{
-						foreach (var msg in tm)
+						foreach (var msg in messages)
 						{
 							db.Delete(msg);
 							if (msg.MessageType != MsgFormat.Text && !SharedPrefs.RetainFilesEnabled) {
@@ -1110,8 +1110,8 @@ namespace TorbeNix.Droid
 			return Task.Run (() => {
 				try {
 					lock (db) {
-						var tm = db.Table<Conversation> ().Where (v => v.Id == id);
-						Conversation message = tm.FirstOrDefault ();
+						var messages = db.Table<Conversation> ().Where (v => v.Id == id);
+						Conversation message = messages.FirstOrDefault ();
 						if (message != null) {
 							message.FileDownloadStatus = status;
 							db.Update (message);
@@ -1316,14 +1316,14 @@ namespace TorbeNix.Droid
             }
         }
 
-        public void AddTransferItems(TransferHistory transferList)
+        public void AddTransferItems(TransferHistory transfer)
         {
             var exists =
-                db.Query<TransferHistory>("select * from TransferHistory").Where(v => v.FileId == transferList.FileId).FirstOrDefault();
+                db.Query<TransferHistory>("select * from TransferHistory").Where(v => v.FileId == transfer.FileId).FirstOrDefault();
             if (exists == null)
             {
-                db.Insert(transferList);
-                if (transferList.IsDownload)
+                db.Insert(transfer);
+                if (transfer.IsDownload)
                 {
                     RefreshDownloadsHistoryCache();
                 }
@@ -1348,15 +1348,15 @@ namespace TorbeNix.Droid
 
         #region Save DraftMsg
 
-        public void SaveDraftMessage (DraftMessage draft_list)
+        public void SaveDraftMessage (DraftMessage draft)
         {
             try {
                 lock (db) {
-                    List<DraftMessage> msgexist = db.Query<DraftMessage> ("select * from DraftMessage where OpponentUser = ?", draft_list.OpponentUser);
+                    List<DraftMessage> msgexist = db.Query<DraftMessage> ("select * from DraftMessage where OpponentUser = ?", draft.OpponentUser);
                     if (msgexist.Count == 0) {
-                        db.Insert (draft_list);
+                        db.Insert (draft);
                     } else {
-                        msgexist [0].DraftMsg = draft_list.DraftMsg;
+                        msgexist [0].DraftMsg = draft.DraftMsg;
                         db.Update (msgexist [0]);
                     }
                 }
@@ -1395,10 +1395,10 @@ namespace TorbeNix.Droid
         {
             try {
                 lock (db) {
-                    var count = db.Query<UserStatus> ("select * from UserStatus").ToList ();
-                    if(count.Count>=10)
+                    var statuses = db.Query<UserStatus> ("select * from UserStatus").ToList ();
+                    if(statuses.Count>=10)
                     {
-                        DeleteSelectedStatus(count[0].ID);
+                        DeleteSelectedStatus(statuses[0].ID);
                     }
                         foreach (var item in status_list) {
                             db.Insert (item);
@@ -1716,11 +1716,11 @@ namespace TorbeNix.Droid
 
             try
             {
-					var dis = db.Query<DistributionMember> ("select * from DistributionMember where UserName= ? AND GuidName=?", username, guidName).FirstOrDefault ();
-                if (dis != null)
+					var member = db.Query<DistributionMember> ("select * from DistributionMember where UserName= ? AND GuidName=?", username, guidName).FirstOrDefault ();
+                if (member != null)
                 {
-                    dis.IsAdmin = isAdmin;
-                    db.Update(dis);
+                    member.IsAdmin = isAdmin;
+                    db.Update(member);
                 }
             }
             catch (Exception)
