@@ -26,8 +26,7 @@ namespace TorbeNix.Droid
 				var passwordBytes = Encoding.UTF8.GetBytes(masterpassword);
 				var shas256 = SHA256.Create();
 				var keyHash = shas256.ComputeHash(passwordBytes);
-				var enk = await EncryptData(data_byte, keyHash);
-				return enk;
+				return await EncryptData(data_byte, keyHash);
 			});
 		}
 
@@ -39,18 +38,18 @@ namespace TorbeNix.Droid
 				var passwordBytes = Encoding.UTF8.GetBytes(masterpassword);
 				var shas256 = SHA256.Create();
 				var keyHash = shas256.ComputeHash(passwordBytes);
-				var enk = await DecryptedData(key, keyHash);
-				if(enk != null)
+				var decrypted = await DecryptedData(key, keyHash);
+				if(decrypted != null)
 				{
 					var auth_byte = new byte[32];
 					for(int i =0;i<32;i++)
 					{
-						 auth_byte[i] = enk[enk.Length - 1 - i];
+						 auth_byte[i] = decrypted[decrypted.Length - 1 - i];
 					}
 					var shares = new byte[32];
 					for (int i = 0;i<32;i++)
 					{
-						shares[i] = enk[i];
+						shares[i] = decrypted[i];
 					}
 					Array.Reverse(auth_byte, 0, auth_byte.Length);
 					var sha = SHA256.Create();
@@ -102,12 +101,12 @@ namespace TorbeNix.Droid
 				try
 				{
 					var aesAlg = GetAlgorithm(passwordBytes);
-					byte[] encrypted;
+					byte[] decrypted;
 					using (var transform = aesAlg.CreateDecryptor(aesAlg.Key, aesAlg.IV))
 					{
-						encrypted = InMemoryCrypt(bytesToBeDecrypted, transform);
+						decrypted = InMemoryCrypt(bytesToBeDecrypted, transform);
 					}
-					return encrypted;
+					return decrypted;
 				}
 				catch (Exception)
 				{
