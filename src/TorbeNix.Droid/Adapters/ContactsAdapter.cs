@@ -296,15 +296,15 @@ namespace TorbeNix.Droid
                     var contactname = _contacts[position].ContactName;
 
 
-                    var appversion = false;
+                    var isAppVersionUpdated = false;
 
                     if (_addContacts)
                     {
                         
 
                         var ischecked = _broadcastselectednames.Exists(p => p == username);
-                        appversion = Util.IsAppVersionUpdatedByUser(username);
-                        if (appversion)
+                        isAppVersionUpdated = Util.IsAppVersionUpdatedByUser(username);
+                        if (isAppVersionUpdated)
                         {
 
                             holder.cb_check.Enabled = true;
@@ -338,14 +338,14 @@ namespace TorbeNix.Droid
                         }
                     }
                    
-                    var vv = _contacts[position].ContactName;
-                    if (vv.Length < 25)
+                    var name = _contacts[position].ContactName;
+                    if (name.Length < 25)
                     {
-                        holder.ContactName.Text = vv;
+                        holder.ContactName.Text = name;
                     }
                     else
                     {
-                        holder.ContactName.Text = vv.Substring(0, 25) + "...";
+                        holder.ContactName.Text = name.Substring(0, 25) + "...";
 
                     }
                     {
@@ -366,19 +366,19 @@ namespace TorbeNix.Droid
                         }
                     }
                    
-                    var v = _contacts[position].StatusMessage;
+                    var statusMessage = _contacts[position].StatusMessage;
                     if (!_addContacts)
                     {
-                        if (v != null)
+                        if (statusMessage != null)
                         {
-                            if (v.Length < 25)
+                            if (statusMessage.Length < 25)
                             {
-                                holder.tvstatusMsg.Text = v;
+                                holder.tvstatusMsg.Text = statusMessage;
                                 
                             }
                             else
                             {
-                                holder.tvstatusMsg.Text = v.Substring(0, 25) + "....";
+                                holder.tvstatusMsg.Text = statusMessage.Substring(0, 25) + "....";
                                
                             }
                         }
@@ -389,18 +389,18 @@ namespace TorbeNix.Droid
 
                     }else
                     {
-                        if (appversion)
+                        if (isAppVersionUpdated)
                         {
-                            if (v != null)
+                            if (statusMessage != null)
                             {
-                                if (v.Length < 25)
+                                if (statusMessage.Length < 25)
                                 {
-                                    holder.tvstatusMsg.Text = v;
+                                    holder.tvstatusMsg.Text = statusMessage;
 
                                 }
                                 else
                                 {
-                                    holder.tvstatusMsg.Text = v.Substring(0, 25) + "....";
+                                    holder.tvstatusMsg.Text = statusMessage.Substring(0, 25) + "....";
 
                                 }
                             }
@@ -440,8 +440,8 @@ namespace TorbeNix.Droid
                  
                     if (_addContact)
                     {
-                        bool version = Util.IsAppVersionUpdatedByUser(username);
-                        if (version)
+                        bool isAppVersionUpdated = Util.IsAppVersionUpdatedByUser(username);
+                        if (isAppVersionUpdated)
                         {
                             holder.iv_addcontact.Visibility = ViewStates.Visible;
                             holder.cb_check.Visibility = ViewStates.Gone;
@@ -653,13 +653,13 @@ namespace TorbeNix.Droid
 
             var filepath = _contacts[selposition].ProfilePath;
 
-            var un = _contacts[selposition].Username;
+            var userName = _contacts[selposition].Username;
 
 
 			var i = new Intent(context, typeof(ProfileFullView));
 			i.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
 			i.PutExtra("profilefilepath", filepath);
-			i.PutExtra("UserName", un);
+			i.PutExtra("UserName", userName);
 			context.StartActivity(i);
 		}
 
