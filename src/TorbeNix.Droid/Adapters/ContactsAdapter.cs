@@ -568,12 +568,10 @@ namespace TorbeNix.Droid
                 var selposition = (int)((LinearLayout)sender).Tag;
                 var recipient = _contacts[selposition].ContactName;
 
-                var contname = recipient;              
-                
-                string call = "Do you want to call " + contname + " ?";
+                string call = "Do you want to call " + recipient + " ?";
 
 
-                if ((int)Build.VERSION.SdkInt <= 19)
+                if (Build.VERSION.SdkInt <= BuildVersionCodes.Kitkat)
                 {
                     View view_dialog_call = LayoutInflater.From(context).Inflate(Resource.Layout.dialog_update, null);
 
@@ -589,8 +587,8 @@ namespace TorbeNix.Droid
 
                     alertdialog.Show();
 
-                    var posButton = (Button)alertdialog.GetButton((int)DialogButtonType.Positive);
-                    var negButton = (Button)alertdialog.GetButton((int)DialogButtonType.Negative);
+                    var posButton = alertdialog.GetButton((int)DialogButtonType.Positive);
+                    var negButton = alertdialog.GetButton((int)DialogButtonType.Negative);
                     if (posButton != null && negButton != null)
                     {
                         posButton.SetBackgroundColor(Color.White);
