@@ -39,12 +39,12 @@ namespace TorbeNix.Droid
         public List<string> memberslist;
         Distribution distribution;
         string distributionGuid;
-        DistributionMember distributionposition;
+        DistributionMember selectedMember;
         bool contactexist;
         Button _addcontacts;
         public static List<Contact> removeusers;
         Contact contact;
-        Contact contactposition;
+        Contact selectedContact;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -227,8 +227,8 @@ namespace TorbeNix.Droid
             {
                     int countval = _distributionmemberlist.Count;
                     var contactname = _bcadapter[e.Position].UserName;
-                    distributionposition = _distributionmemberlist[e.Position];
-                    contactposition = removeusers[e.Position];
+                    selectedMember = _distributionmemberlist[e.Position];
+                    selectedContact = removeusers[e.Position];
                     
                     if (_viewopenedfrom.Equals("BroadcastDetailedActivity") && _distributionmemberlist.Count==1)
                     {
@@ -245,9 +245,9 @@ namespace TorbeNix.Droid
                         }
                         else
                         {
-                            _distributionmemberlist.Remove(distributionposition);
+                            _distributionmemberlist.Remove(selectedMember);
                             _bcadapter.RefreshBroadcastContactsList();
-                            removeusers.Remove(contactposition);
+                            removeusers.Remove(selectedContact);
                             RefreshContacts();
                         }
                     }
@@ -255,9 +255,9 @@ namespace TorbeNix.Droid
                     {
                         if (userName == "default")
                         {
-                            _distributionmemberlist.Remove(distributionposition);
+                            _distributionmemberlist.Remove(selectedMember);
                             _bcadapter.RefreshBroadcastContactsList();
-                            removeusers.Remove(contactposition);
+                            removeusers.Remove(selectedContact);
                             RefreshContacts();
                         }
                         else
@@ -446,10 +446,10 @@ namespace TorbeNix.Droid
 
         private void DeleteBroadcast()
         {
-            memberslist.Add(distributionposition.UserName);
-            _distributionmemberlist.Remove(distributionposition);
+            memberslist.Add(selectedMember.UserName);
+            _distributionmemberlist.Remove(selectedMember);
             _bcadapter.RefreshBroadcastContactsList();
-            removeusers.Remove(contactposition);
+            removeusers.Remove(selectedContact);
             RefreshContacts();
         }
       
@@ -497,7 +497,7 @@ namespace TorbeNix.Droid
                     dialog.SetMessage(message);
                     dialog.SetPositiveButton("Yes", (s, ex) =>
                     {
-                        if (distributionposition != null)
+                        if (selectedMember != null)
                             DeleteBroadcast();
                         SMDatabase.DataAccess.DeleteChatThread(userName);
                         SMDatabase.DataAccess.DeleteDistribution(userName);
