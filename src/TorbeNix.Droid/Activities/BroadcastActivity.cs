@@ -134,7 +134,7 @@ namespace TorbeNix.Droid
             Android.Support.V7.App.ActionBar actionbar = SupportActionBar;
             actionbar.SetDisplayHomeAsUpEnabled(true);
             LayoutInflater inflater = LayoutInflater.From(this);
-            View customView = (View)inflater.Inflate(Resource.Layout.CustomActionBar, null);
+            View customView = inflater.Inflate(Resource.Layout.CustomActionBar, null);
             btn_create = customView.FindViewById<Button>(Resource.Id.btn_save);
             tv_broadcastmembers = customView.FindViewById<TextView>(Resource.Id.text_headername);
             tv_broadcastmembers.Text = "BROADCAST MEMBERS";
@@ -457,7 +457,7 @@ namespace TorbeNix.Droid
         {
             try
             {
-                if ((int)Android.OS.Build.VERSION.SdkInt <= 19)
+                if (Android.OS.Build.VERSION.SdkInt <= BuildVersionCodes.Kitkat)
                 {
                     View customView = LayoutInflater.From(this).Inflate(Resource.Layout.DistributionDialog, null);
                     var messagedeletetext = customView.FindViewById<TextView>(Resource.Id.deleteMessage_text);
