@@ -82,7 +82,7 @@ namespace TorbeNix.Droid
         {
             try
             {
-                if ((int)Android.OS.Build.VERSION.SdkInt <= 19)
+                if (Android.OS.Build.VERSION.SdkInt <= BuildVersionCodes.Kitkat)
                 {
                     View view = LayoutInflater.From(this).Inflate(Resource.Layout.activity_customalertdialogbox, null);
                     TextView tv_dialogtext = view.FindViewById<TextView>(Resource.Id.dialogtext);
@@ -153,7 +153,7 @@ namespace TorbeNix.Droid
                     Android.App.AlertDialog alert = dialog.Create();
 
                     alert.Show();
-                    alert.Window.SetLayout(-1, -2);
+                    alert.Window.SetLayout(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
                 }
                 
             }            
