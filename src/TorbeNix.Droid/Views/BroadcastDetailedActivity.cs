@@ -61,9 +61,9 @@ namespace TorbeNix.Droid
             BCcontactsList.Adapter = _bcadapter;
             _bcadapter.NotifyDataSetChanged();
             
-            Distribution _fndlist = SMDatabase.DataAccess.GetDistributionDetails(userName);
-            tv_bcinfo.Text = _fndlist.Name;
-            tv_bccreatetime.Text = "Created at: " + Util.DateTimeToString(_fndlist.CreateTime);
+            Distribution distribution = SMDatabase.DataAccess.GetDistributionDetails(userName);
+            tv_bcinfo.Text = distribution.Name;
+            tv_bccreatetime.Text = "Created at: " + Util.DateTimeToString(distribution.CreateTime);
 
             
         }
