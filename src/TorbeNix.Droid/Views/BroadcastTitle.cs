@@ -97,8 +97,8 @@ namespace TorbeNix.Droid
                     {
                         if (broadcasttitle.Length < 26)
                         {
-                            bool _broadcasttitle = SMDatabase.DataAccess.IsDistributionExist(broadcasttitle);
-                            if (_broadcasttitle == false)
+                            bool titleExists = SMDatabase.DataAccess.IsDistributionExist(broadcasttitle);
+                            if (titleExists == false)
                             {
                                 Intent chatwindow = new Intent(this, typeof(BroadcastActivity));
                                 chatwindow.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTop);
