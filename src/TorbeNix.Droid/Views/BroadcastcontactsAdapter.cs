@@ -89,7 +89,7 @@ namespace TorbeNix.Droid
                 }
             }
             string name = SMDatabase.DataAccess.GetContactName(_distributionmemberList[position].UserName);
-            holder.OpponentName.Text = Convert.ToString(name);
+            holder.OpponentName.Text = name;
 
 
             holder.iv_delete.Tag = position;
