@@ -90,7 +90,7 @@ namespace TorbeNix.Droid
 			bool hasCheckedItems = m_Adapter.GetSelectedCount() > 0;
 
 			if (hasCheckedItems && _actionMode == null)
-				_actionMode = (this.Activity as Android.App.Activity).StartActionMode(this);
+				_actionMode = this.Activity.StartActionMode(this);
 			else if (!hasCheckedItems && _actionMode != null)
 				_actionMode.Finish();
 
