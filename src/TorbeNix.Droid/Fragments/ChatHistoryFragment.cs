@@ -235,8 +235,8 @@ namespace TorbeNix.Droid
 
 		public async void SendArchiveAsEmail ( string username )
 		{
-			var ext = Android.OS.Environment.GetExternalStoragePublicDirectory ( Android.OS.Environment.DirectoryDownloads );
-			var filepath = System.IO.Path.Combine ( ext.Path , "ChatConversations.txt" );
+			var downloadsDirectory = Android.OS.Environment.GetExternalStoragePublicDirectory ( Android.OS.Environment.DirectoryDownloads );
+			var filepath = System.IO.Path.Combine ( downloadsDirectory.Path , "ChatConversations.txt" );
 
 			using StreamWriter archive = File.CreateText ( filepath );
 			List<Conversation> specificChat = DataAccess.GetSpecificContactChatLog ( username ).ToList ( );
