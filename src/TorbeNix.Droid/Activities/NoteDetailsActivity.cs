@@ -26,7 +26,7 @@ namespace TorbeNix.Droid
 		EditText notes;
 		string strNoteName;
 		int id;
-		bool flag;
+		bool isExistingNote;
 		bool menuflag;
 		bool textEditFlag;
 		IMenu iMenu;
@@ -47,7 +47,7 @@ namespace TorbeNix.Droid
 					lstitems = SMDatabase.DataAccess.GetItem(id);
 					noteName.Text = lstitems[0].Name;
 					notes.Text = lstitems[0].Notes;
-					flag = true;
+					isExistingNote = true;
 					menuflag = true;
 					Window.SetSoftInputMode(SoftInput.AdjustPan);
 			}
@@ -133,7 +133,7 @@ namespace TorbeNix.Droid
 				NoteItem item = new NoteItem();
 
 				//New note or Updating note
-				if (flag)
+				if (isExistingNote)
 				{
 					item.Id = id;
 				}
