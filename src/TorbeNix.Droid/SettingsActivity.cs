@@ -80,8 +80,8 @@ namespace TorbeNix.Droid
             shreddedDateEditText.AfterTextChanged += ShreddedDateEditText_AfterTextChanged;
             shreddedDateEditText.SetSelection(shreddedDateEditText.Length());
 
-            var assemblyName = PackageManager.GetPackageInfo(PackageName, 0);
-            tvAppVersion.Text = "Version " + assemblyName.VersionName;
+            var packageInfo = PackageManager.GetPackageInfo(PackageName, 0);
+            tvAppVersion.Text = "Version " + packageInfo.VersionName;
 
             if (SharedPrefs.ShreddedTime == 0)
             {
