@@ -202,7 +202,7 @@ namespace TorbeNix.Droid
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
-            if ((int)resultCode == -1)
+            if (resultCode == Result.Ok)
             {
                 Util.AskPin = false;
                 switch (requestCode)
