@@ -35,8 +35,8 @@ namespace AlleNia.Azure.Blob
 			try { new Uri(string.Format ("https://{0}.blob.core.windows.net/", account));} 
 			catch (UriFormatException) { throw new AzureException ("400", "Invalid account format");}
 			if (proxy != null) {
-				HttpClientHandler hdler = new HttpClientHandler () { Proxy = proxy, UseProxy = true };
-				client = new HttpClient(hdler) { Timeout = timeout };
+				HttpClientHandler handler = new HttpClientHandler () { Proxy = proxy, UseProxy = true };
+				client = new HttpClient(handler) { Timeout = timeout };
 			} else {
 				client = new HttpClient () { Timeout = timeout };
 			}
@@ -609,7 +609,7 @@ namespace AlleNia.Azure.Blob
 			byte[] bytes = new byte[blockSize];
 			var context = SynchronizationContext.Current;
 			int count = 0;
-			long uploooooadedBytes = 0;
+			long uploadedBytes = 0;
 			while (true) {
 				bool recalculateSignature = true;
 
@@ -648,10 +648,10 @@ namespace AlleNia.Azure.Blob
 						ProcessError(result);
 
 						// count uploaded bytes
-						uploooooadedBytes += bytesRead;
+						uploadedBytes += bytesRead;
 						count++;
 						if (progress != null) {
-							var capture = uploooooadedBytes;
+							var capture = uploadedBytes;
 							if (context != null) {
 								context.Post((b) => progress(capture), null);
 							} else
@@ -873,8 +873,7 @@ namespace AlleNia.Azure.Blob
 			{
 				if (list == null)
 				{
-					FileList ls = await drive.GetFileListAsync(bucket);
-					list = ls;
+					list = await drive.GetFileListAsync(bucket);
 					return list.items.Length > 0;
 				}
 
@@ -889,8 +888,7 @@ namespace AlleNia.Azure.Blob
 				// and keep loading them togenther but Azure  interface
 				// has been optimized towards web applications)
 				index = 0;
-				FileList ls2 = await drive.GetFileListAsync(bucket, list.nextLink);
-				list = ls2;
+				list = await drive.GetFileListAsync(bucket, list.nextLink);
 				return list.items.Length > 0;
 			}
 
