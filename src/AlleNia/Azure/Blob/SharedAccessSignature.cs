@@ -120,31 +120,28 @@ namespace AlleNia.Azure.Blob
         public async Task<byte[]> GetObjectAsByteArrayAsync(string objectName = "", CancellationToken cancellationToken = default(CancellationToken))
         {
             var content = await PrepareGetObjectAsync(objectName, cancellationToken);
-            var data = await content.ReadAsByteArrayAsync();
-            return data;
+            return await content.ReadAsByteArrayAsync();
         }
 
         public async Task<System.IO.Stream> GetObjectAsStreamAsync(string objectName = "", CancellationToken cancellationToken = default(CancellationToken))
         {
             var content = await PrepareGetObjectAsync(objectName, cancellationToken);
-            var stream = await content.ReadAsStreamAsync();
-            return stream;
+            return await content.ReadAsStreamAsync();
         }
         public async Task<string> GetObjectAsStringAsync(string objectName = "", CancellationToken cancellationToken = default(CancellationToken))
         {
             var content = await PrepareGetObjectAsync(objectName, cancellationToken);
-            var stream = await content.ReadAsStringAsync();
-            return stream;
+            return await content.ReadAsStringAsync();
         }
         public async Task<IEnumerable<string>> ListObjectsAsync()
         {
             var items = new List<string>();
-            var drive = GetFileNamesAsyncEnumerator();
+            var enumerator = GetFileNamesAsyncEnumerator();
 
-            while (await drive.Next())
-                items.Add(drive.Current);
+            while (await enumerator.Next())
+                items.Add(enumerator.Current);
 
-            return (IEnumerable<string>)items;
+            return items;
         }
 
         private async Task<HttpContent> PrepareGetObjectAsync(string objectName, CancellationToken cancellationToken)
@@ -153,7 +150,6 @@ namespace AlleNia.Azure.Blob
             var response = await client.SendAsync(request, cancellationToken);
             if (response.StatusCode != HttpStatusCode.OK && response.StatusCode != HttpStatusCode.PartialContent)
             {
-                var headers = response.Headers;
                 var result = await response.Content.ReadAsStringAsync();
                 ProcessError(result);
                 throw new Exception();
