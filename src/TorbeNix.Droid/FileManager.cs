@@ -254,8 +254,8 @@ namespace TorbeNix.Droid
 					{
 						Log.Debug("FileDownload", "Contact is null to get user version, downloading as Non-encrypted file...");
 
-						bool doqueststatus = await FileDownload(id, opponentUserName, filename, path);
-						if (!doqueststatus)
+						bool downloadStatus = await FileDownload(id, opponentUserName, filename, path);
+						if (!downloadStatus)
 						{
 							await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Failed);
 
@@ -297,8 +297,8 @@ namespace TorbeNix.Droid
 						else
 						{
 							string decpath = Util.LocalFileDirectory(opponentUserName, filename);
-							var declocation = Util.DecryptFile(dpath, decpath);
-							if (declocation == 1)
+							var decstatus = Util.DecryptFile(dpath, decpath);
+							if (decstatus == 1)
 							{
 								await DataAccess.UpdateFileStatus(id, FileDownloadStatus.Completed);
 
