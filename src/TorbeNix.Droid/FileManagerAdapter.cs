@@ -40,7 +40,7 @@ namespace TorbeNix.Droid
 
         Bitmap bmp;
 
-        public int[] creatureLocationPixel = new int[2];
+        public int[] locationOnScreen = new int[2];
 
         private FilesTransferRecent objFragmentRecent;
         private FileTransferFragment objFragmentUser;
@@ -227,12 +227,12 @@ namespace TorbeNix.Droid
             });
         }
 
-        public string GetParentPath(string temp)
+        public string GetParentPath(string path)
         {
             if (SharedPrefs.SelectedDrive == "device")
             {
                 string ParentDir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/Media";
-                if (temp == ParentDir)
+                if (path == ParentDir)
                 {
                     return ParentDir;
                 }
@@ -240,26 +240,26 @@ namespace TorbeNix.Droid
             }
             else
             {
-                if (temp == _rootFolder + "/")
+                if (path == _rootFolder + "/")
                 {
                     return _rootFolder + "/";
                 }
 
             }
 
-            var parts = temp.TrimEnd('/').Split('/');
+            var parts = path.TrimEnd('/').Split('/');
             List<string> taken = parts.Take(parts.Length - 1).ToList();
 
-            string var = string.Empty;
+            string parentPath = string.Empty;
             foreach (var part in taken)
             {
-                var += part + '/';
+                parentPath += part + '/';
             }
-            if (SharedPrefs.SelectedDrive == "device" && var != RootFolder)
+            if (SharedPrefs.SelectedDrive == "device" && parentPath != RootFolder)
             {
-                var = var.TrimEnd('/');
+                parentPath = parentPath.TrimEnd('/');
             }
-            return var;
+            return parentPath;
 
         }
 
@@ -282,8 +282,8 @@ namespace TorbeNix.Droid
             }
 
 
-            string temp = GetParentPath(_currentPath);
-            RefreshFilesList(temp);
+            string parentPath = GetParentPath(_currentPath);
+            RefreshFilesList(parentPath);
             return true;
         }
 
@@ -432,10 +432,10 @@ namespace TorbeNix.Droid
                 viewPosition = objFragmentUser.GetViewForPosition(position);
             }
 
-            viewPosition.GetLocationOnScreen(creatureLocationPixel);
+            viewPosition.GetLocationOnScreen(locationOnScreen);
 
-            int top = creatureLocationPixel[1];
-            int verticalHalfSize = top + viewPosition.Height;
+            int top = locationOnScreen[1];
+            int bottom = top + viewPosition.Height;
 
             // File Pick Up logic.
             var pickedFileItem = files.ElementAtOrDefault(position);
