@@ -47,8 +47,8 @@ namespace TorbeNix.Droid
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            var filestransfView1 = inflater.Inflate(Resource.Layout.fileslistfragment, container, false);
-            fileslistView = filestransfView1.FindViewById<ListView>(Resource.Id.fileslistviewid);
+            var view = inflater.Inflate(Resource.Layout.fileslistfragment, container, false);
+            fileslistView = view.FindViewById<ListView>(Resource.Id.fileslistviewid);
             _adapter = new FileManagerAdapter(Activity, "device", "User Files", "user");
             fileslistView.Adapter = _adapter;
             //for deleting empty dirs
@@ -64,7 +64,7 @@ namespace TorbeNix.Droid
             }
             fileslistView.ItemClick += FilesItemClick;
             fileslistView.ItemLongClick += FileslistView_ItemLongClick;
-            return filestransfView1;
+            return view;
         }
         private void FileslistView_ItemLongClick(object sender, AdapterView.ItemLongClickEventArgs e)
         {
@@ -111,8 +111,8 @@ namespace TorbeNix.Droid
                         {
                             string path = _adapter.CurrentItems.ElementAtOrDefault(pos).FilePath;
                             FileInfo f = new FileInfo(path);
-                            var pa = f.Directory;
-                            var parentfoldername = pa.Name;
+                            var directory = f.Directory;
+                            var parentfoldername = directory.Name;
                             var fileitemname = f.Name;
 
                             try
