@@ -87,9 +87,9 @@ namespace TorbeNix.Droid
 			dialog = new Dialog (this);
 			dialog.SetContentView (Resource.Layout.sorting_popup_up_or_down);
 			dialog.SetTitle ("View");
-			var sse_size = dialog.FindViewById<ImageView> (Resource.Id.imgTickASE_size);
-			var sse_name = dialog.FindViewById<ImageView> (Resource.Id.imgTickASE_name);
-			var sse_modi = dialog.FindViewById<ImageView> (Resource.Id.imgTickASE_modi);
+			var ase_size = dialog.FindViewById<ImageView> (Resource.Id.imgTickASE_size);
+			var ase_name = dialog.FindViewById<ImageView> (Resource.Id.imgTickASE_name);
+			var ase_modi = dialog.FindViewById<ImageView> (Resource.Id.imgTickASE_modi);
 
 			var dse_name = dialog.FindViewById<ImageView> (Resource.Id.imgTickDSE_name);
 			var dse_size = dialog.FindViewById<ImageView> (Resource.Id.imgTickDSE_size);
@@ -97,9 +97,9 @@ namespace TorbeNix.Droid
 
 			dialog.Show ();
 
-			sse_name.Click += Ase_name_Click;
-			sse_size.Click += Ase_size_Click;
-			sse_modi.Click += Ase_modi_Click;
+			ase_name.Click += Ase_name_Click;
+			ase_size.Click += Ase_size_Click;
+			ase_modi.Click += Ase_modi_Click;
 
 			dse_name.Click += Dse_name_Click;
 			dse_size.Click += Dse_size_Click;
