@@ -128,8 +128,8 @@ namespace TorbeNix.Droid
 				ivFailed.Visibility = 	ViewStates.Gone;
 				Toast.MakeText(context,"Resume  Downloading...",ToastLength.Short).Show();
 			};
-			var temp = SMDatabase.DataAccess.GetFileitems(fileTransferList.ElementAt(position).FileId).ToList<FileItem>();
-			tx_Name.Text = temp[0].Name;
+			var fileItems = SMDatabase.DataAccess.GetFileitems(fileTransferList.ElementAt(position).FileId).ToList<FileItem>();
+			tx_Name.Text = fileItems[0].Name;
 			pb.Progress = 100;
 			return view;
 
