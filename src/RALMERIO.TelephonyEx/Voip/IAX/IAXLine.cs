@@ -57,8 +57,8 @@ namespace RALMERIO.TelephonyEx.Voip.IAX
     {
     	try
     	{
-    		string st1 = string.Format(CALLFORMAT, FCollection.Host.User, FCollection.Host.Password, FCollection.Host.Server, number);
-    		TorbeNix.Droid.MyApplication.IaxFunctions.Call(st1);
+    		string dialString = string.Format(CALLFORMAT, FCollection.Host.User, FCollection.Host.Password, FCollection.Host.Server, number);
+    		TorbeNix.Droid.MyApplication.IaxFunctions.Call(dialString);
     	}
     	catch(FormatException e)
     	{
