@@ -401,8 +401,8 @@ namespace TorbeNix.Droid
 
     async void ReconnectCall()
     {
-        bool dummy = await ReconnectionTimeStatus();
-        if(dummy==false)//True if connectivity resumed before the wait ran out
+        bool reconnected = await ReconnectionTimeStatus();
+        if(reconnected==false)//True if connectivity resumed before the wait ran out
         {
             Manager.iaxc.StopRing();
             Manager.CallStatus = CallState.None;
@@ -441,16 +441,16 @@ namespace TorbeNix.Droid
         {
             return Task.Run(async () =>
             {
-                int TenSecondCounter = 500000;
+                int countdown = 500000;
 
                 while (isNetworkConnected == false)
                 {
-                    if (TenSecondCounter == 0)
+                    if (countdown == 0)
                         break;
                     else
                     {
                         await Task.Delay(100);
-                        TenSecondCounter = TenSecondCounter - 200;
+                        countdown = countdown - 200;
                     }
                 }
                 return isNetworkConnected;
