@@ -274,9 +274,7 @@ namespace TorbeNix.Droid
                 if (text.Contains(','))
                 {
                     var split = text.Split(',');
-                    var subsplit = split[1];
-
-                     string cause = subsplit;
+                    string cause = split[1];
                     //Pass the cause code to DisplayCauseCode
                     switch (cause)
                     {
