@@ -359,7 +359,7 @@ namespace TorbeNix.Droid
                     Util.IPAddress = netIpAddress;
 
                     Manager.iaxc.UnRegister();
-                    Manager.iaxc.Lines[Manager.iaxc.Lines.SelectedLine].DropCall(38);
+                    Manager.iaxc.Lines[Manager.iaxc.Lines.SelectedLine].DropCall((int)CauseCodeType.ctCAUSE_NETWORK_OUT_OF_ORDER);
 
                     calldurationName.Text = "Reconnecting";
                     calldurationName.SetTextColor(Android.Graphics.Color.ParseColor("#0E4F6E"));
@@ -406,7 +406,7 @@ namespace TorbeNix.Droid
             Manager.CallStatus = CallState.None;
             Manager.DialerUserName = string.Empty;
             //Call Disconect with cause code 38-Network out of order
-            Manager.iaxc.Lines[Manager.iaxc.Lines.SelectedLine].DropCall(38);
+            Manager.iaxc.Lines[Manager.iaxc.Lines.SelectedLine].DropCall((int)CauseCodeType.ctCAUSE_NETWORK_OUT_OF_ORDER);
 
             if (BackgroundService.Instance != null)
             {
