@@ -228,11 +228,7 @@ namespace TorbeNix.Droid
 
             if (text.StartsWith("Call from"))
             {
-                string ss = text.Substring(10);
-
-
-                string displayString = ss;
-                string userName = displayString;
+                string userName = text.Substring(10);
                 if (!SMDatabase.DataAccess.IsContactExists(userName))
                 {
                     Manager.StopRingTone();
@@ -284,9 +280,7 @@ namespace TorbeNix.Droid
             {
                 string[] calllog = text.Split(',');
 
-                string ss = calllog[0].Substring(22);
-                string displayString = ss;
-                var userName = displayString;
+                var userName = calllog[0].Substring(22);
                 var displayName = SMDatabase.DataAccess.GetContactName(userName);
                 CallHistory chatObj = new CallHistory();
                 chatObj.UserName = userName;
