@@ -264,13 +264,13 @@ namespace TorbeNix.Droid
                         Manager.CallStatus = CallState.None;
                         Manager.DialerUserName = string.Empty;
 
-                        CallHistory chatObj = new CallHistory();
-                        chatObj.UserName = userName;
-                        chatObj.DisplayName = displayName;
-                        chatObj.CallType = "MissedCall";
-                        chatObj.CallTime = DateTime.Now;
+                        CallHistory callHistory = new CallHistory();
+                        callHistory.UserName = userName;
+                        callHistory.DisplayName = displayName;
+                        callHistory.CallType = "MissedCall";
+                        callHistory.CallTime = DateTime.Now;
 
-                        SMDatabase.DataAccess.AddNewCallHistoryLog(chatObj);
+                        SMDatabase.DataAccess.AddNewCallHistoryLog(callHistory);
                         RefreshIncallIcon(IncallIconState.MissedCall, displayName);
                     }
                 }
@@ -282,13 +282,13 @@ namespace TorbeNix.Droid
 
                 var userName = calllog[0].Substring(22);
                 var displayName = SMDatabase.DataAccess.GetContactName(userName);
-                CallHistory chatObj = new CallHistory();
-                chatObj.UserName = userName;
-                chatObj.DisplayName = displayName;
-                chatObj.CallType = "MissedCall";
-                chatObj.CallTime = DateTime.Now;
+                CallHistory callHistory = new CallHistory();
+                callHistory.UserName = userName;
+                callHistory.DisplayName = displayName;
+                callHistory.CallType = "MissedCall";
+                callHistory.CallTime = DateTime.Now;
 
-                SMDatabase.DataAccess.AddNewCallHistoryLog(chatObj);
+                SMDatabase.DataAccess.AddNewCallHistoryLog(callHistory);
                 RefreshIncallIcon(IncallIconState.MissedCall, displayName);
             }
             if (text.StartsWith("Call disconnected by remote") || text.Equals("Call 0 timed out."))
