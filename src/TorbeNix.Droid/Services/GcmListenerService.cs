@@ -60,14 +60,14 @@ namespace TorbeNix.Droid
             string oppUserId = msg.From.User;
             string MessageBody = string.Empty;
 
-            int groupType = 0;
+            int msgFormat = 0;
             if (msg.Body.Contains(","))
             {
                 int index = msg.Body.LastIndexOf(",");
                 string originalMsgBody = msg.Body.Substring(0, index);
-                string groupNumber = msg.Body.Substring(index + 1);
-                bool IsGroup = int.TryParse(groupNumber, out groupType);
-                if (IsGroup)
+                string formatNumber = msg.Body.Substring(index + 1);
+                bool hasFormat = int.TryParse(formatNumber, out msgFormat);
+                if (hasFormat)
                 {
                     if (!oppUserId.Equals(Manager.chatBotuserId))
                     {
@@ -105,7 +105,7 @@ namespace TorbeNix.Droid
             }
             if (string.IsNullOrEmpty(MessageBody))
                 return;
-            var parseMsg = Manager.GetParseMessageBody(MessageBody, groupType, oppUserId);
+            var parseMsg = Manager.GetParseMessageBody(MessageBody, msgFormat, oppUserId);
 
             if (DataAccess.IsContactExists(oppUserId))
             {
