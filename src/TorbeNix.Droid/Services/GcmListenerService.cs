@@ -27,7 +27,7 @@ namespace TorbeNix.Droid
 
             if (!string.IsNullOrEmpty(message))
             {
-                CreateNotification("GCM Message", message.ToString());
+                CreateNotification("GCM Message", message);
             }
            
         }
@@ -196,8 +196,7 @@ namespace TorbeNix.Droid
                 PlayNotificationSound();
             }
 
-            Notification notification = builder.Build();
-            return notification;
+            return builder.Build();
         }
 
         public void PlayNotificationSound()
