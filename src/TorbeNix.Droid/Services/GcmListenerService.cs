@@ -187,7 +187,7 @@ namespace TorbeNix.Droid
                       .SetContentIntent(intent)
                       .SetLargeIcon(Bitmap.CreateScaledBitmap(contactIcon, 100, 100, false));
 
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 builder.SetDefaults(7);
             }
