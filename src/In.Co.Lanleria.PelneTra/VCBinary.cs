@@ -50,9 +50,9 @@ namespace In.Co.Lanleria.PelneTra
             byte[] shares = new byte[noOfShares * data.Length];
             for (int i = 0; i < data.Length; i++)
             {
-                byte[] temp = CreateShares(data[i], noOfShares);
+                byte[] byteShares = CreateShares(data[i], noOfShares);
                 for (int j = 0; j < noOfShares; j++)
-                    shares[data.Length * j + i] = temp[j];
+                    shares[data.Length * j + i] = byteShares[j];
             }
             return shares;
         }
