@@ -120,12 +120,12 @@ namespace TorbeNix.Droid
                 }
                 catch (TimeoutException ex)
                 {
-                    sf();
+                    ShowRequestTimeoutErrorMsg();
                     return;
                 }
                 catch (Exception ex)
                 {
-                    sg();
+                    ShowInternalServerErrorMsg();
                 }
             }
             else
@@ -193,12 +193,12 @@ namespace TorbeNix.Droid
                 }
                 catch (TimeoutException ex)
                 {
-                    sf();
+                    ShowRequestTimeoutErrorMsg();
                     return;
                 }
                 catch (Exception ex)
                 {
-                    sg();
+                    ShowInternalServerErrorMsg();
                 }
 
             }
@@ -219,7 +219,7 @@ namespace TorbeNix.Droid
 
         }
         #region Snackbar
-        void sf()
+        void ShowRequestTimeoutErrorMsg()
         {
 
             AndroidHUD.AndHUD.Shared.ShowErrorWithStatus(this, "Request Timedout!!Error:Unable to connect to server,Please try again", MaskType.Clear, null, () =>
@@ -227,7 +227,7 @@ namespace TorbeNix.Droid
                 AndroidHUD.AndHUD.Shared.Dismiss();
             });
         }
-        void sg()
+        void ShowInternalServerErrorMsg()
         {
             AndroidHUD.AndHUD.Shared.ShowErrorWithStatus(this, "Internal Server Error", MaskType.Clear, null, () =>
             {
