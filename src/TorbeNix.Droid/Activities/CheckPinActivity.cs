@@ -60,8 +60,7 @@ namespace TorbeNix.Droid
 				case Resource.Id.imgButton:
 					if (editPin.Text.ToString().Trim().Length > 0)
 					{
-						var strung = editPin.Text.ToString().Substring(0, editPin.Text.ToString().Length - 1);
-						editPin.Text = strung;
+						editPin.Text = editPin.Text.ToString().Substring(0, editPin.Text.ToString().Length - 1);
 					}
 					break;
 			}
