@@ -120,8 +120,8 @@ namespace TorbeNix.Droid
 
                     if (this.filePath != string.Empty)
                     {
-                        var jsonobkey = await QRGeneration.ReadQRImage(this.filePath);
-                        HandleScanResult(new ZXing.Result(jsonobkey as string, null, null, ZXing.BarcodeFormat.QR_CODE), password);
+                        var qrText = await QRGeneration.ReadQRImage(this.filePath);
+                        HandleScanResult(new ZXing.Result(qrText as string, null, null, ZXing.BarcodeFormat.QR_CODE), password);
                     }
                     else
                     {
@@ -135,14 +135,14 @@ namespace TorbeNix.Droid
             string msg = string.Empty;
             if (result != null && !string.IsNullOrEmpty(result.Text))
             {
-                string jsonaccBackUpKey = result.Text;
+                string backupKey = result.Text;
                 try
                 {
 
-                    var resjason = await Crypto.GetDecryptedKey(jsonaccBackUpKey, password);
-                    if (resjason != null)
+                    var decryptedKey = await Crypto.GetDecryptedKey(backupKey, password);
+                    if (decryptedKey != null)
                     {
-                        SharedPrefs.ShareKey = jsonaccBackUpKey;
+                        SharedPrefs.ShareKey = backupKey;
                     }
                     else
                     {
@@ -182,15 +182,15 @@ namespace TorbeNix.Droid
             try
             {
                 string doc_id = string.Empty;
-                using (ICursor c1 = this.ContentResolver.Query(uri, null, null, null, null))
+                using (ICursor documentCursor = this.ContentResolver.Query(uri, null, null, null, null))
                 {
-                    if (c1 == null)
+                    if (documentCursor == null)
                     {
                        return uri.Path;
 
                     }
-                    c1.MoveToFirst();
-                    string document_id = c1.GetString(0);
+                    documentCursor.MoveToFirst();
+                    string document_id = documentCursor.GetString(0);
                     doc_id = document_id.Substring(document_id.LastIndexOf(":") + 1);
                 }
 
