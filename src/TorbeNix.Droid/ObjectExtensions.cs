@@ -43,8 +43,7 @@ namespace TorbeNix.Droid
                 return null;
             }
 
-            var holder = new JavaHolder(value);
-            return holder;
+            return new JavaHolder(value);
         }
 
         /// <summary>
@@ -52,8 +51,8 @@ namespace TorbeNix.Droid
 		/// </summary>
 		public static T Cast<T>(this Java.Lang.Object obj) where T : class
         {
-            var propInfo = obj.GetType().GetField("Instance");
-            return propInfo == null ? null : propInfo.GetValue(obj) as T;
+            var instanceField = obj.GetType().GetField("Instance");
+            return instanceField == null ? null : instanceField.GetValue(obj) as T;
         }
     }
 }
