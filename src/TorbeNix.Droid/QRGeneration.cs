@@ -58,7 +58,7 @@ namespace TorbeNix.Droid
             }
         }
 
-        private static Task<Bitmap> GenerateCustomQR(object obj)
+        private static Task<Bitmap> GenerateCustomQR(object content)
         {
             return Task.Run(() =>
             {
@@ -69,7 +69,7 @@ namespace TorbeNix.Droid
                     Margin = 0,
                     Color = Android.Graphics.Color.Coral
                 };
-                var ecodeText = obj.ToString();
+                var ecodeText = content.ToString();
                 var renderer = new BitmapRenderer();
                 renderer.Foreground = encodingOptions.Color;
                 var writer = new BarcodeWriter
@@ -82,8 +82,7 @@ namespace TorbeNix.Droid
                 writer.Options.Margin = encodingOptions.Margin;
                 writer.Options.Hints.Add(ZXing.EncodeHintType.ERROR_CORRECTION, ZXing.QrCode.Internal.ErrorCorrectionLevel.H);
                 writer.Renderer = renderer;
-                var bitmap = writer.Write(ecodeText);
-                return bitmap;
+                return writer.Write(ecodeText);
             });
 
         }
