@@ -48,8 +48,8 @@ namespace TorbeNix.Droid
 					break;
 			}
 			
-			btn_resend.PaintFlags = (Android.Graphics.PaintFlags)Android.Graphics.PaintFlags.UnderlineText;
-			btn_changemobilenumber.PaintFlags = (Android.Graphics.PaintFlags)Android.Graphics.PaintFlags.UnderlineText;
+			btn_resend.PaintFlags = Android.Graphics.PaintFlags.UnderlineText;
+			btn_changemobilenumber.PaintFlags = Android.Graphics.PaintFlags.UnderlineText;
 			btn_validate.Click += Btn_validate_Click;
 			btn_resend.Click += Btn_resend_Click;
 			btn_changemobilenumber.Click += Btn_changemobilenumber_Click;
