@@ -181,11 +181,11 @@ namespace TorbeNix.Droid
             {
                 try
                 {
-                    Java.IO.File file1 = new Java.IO.File(mImageCaptureUri.ToString());
-                    string path1 = file1.AbsolutePath;
-                    path1 = path1.Substring(6);
+                    Java.IO.File capturedFile = new Java.IO.File(mImageCaptureUri.ToString());
+                    string capturedPath = capturedFile.AbsolutePath;
+                    capturedPath = capturedPath.Substring(6);
 
-                    await ImageProcess(path1);
+                    await ImageProcess(capturedPath);
                 }
                 catch (Exception ex)
                 {
@@ -325,8 +325,8 @@ namespace TorbeNix.Droid
 
                     if (shareRes == 0)
                     {
-                        string[] f = Directory.GetFiles(DestPath, "*.bmp").OrderBy(p => p).ToArray();
-                        Android.Graphics.Bitmap imgbmp1 = TorbeNix.Droid.Util.GetProfileImage(f[0], 350, 350);
+                        string[] shareFiles = Directory.GetFiles(DestPath, "*.bmp").OrderBy(p => p).ToArray();
+                        Android.Graphics.Bitmap imgbmp1 = TorbeNix.Droid.Util.GetProfileImage(shareFiles[0], 350, 350);
 
                         RunOnUiThread(() =>
                         {
@@ -335,7 +335,7 @@ namespace TorbeNix.Droid
 
                         AndroidHUD.AndHUD.Shared.Show(this, "Generating SecureShares®", -1, MaskType.Clear);
                         await Wait(2000);
-                        Android.Graphics.Bitmap imgbmp2 = TorbeNix.Droid.Util.GetProfileImage(f[1], 350, 350);
+                        Android.Graphics.Bitmap imgbmp2 = TorbeNix.Droid.Util.GetProfileImage(shareFiles[1], 350, 350);
 
                         RunOnUiThread(() =>
                         {
@@ -343,7 +343,7 @@ namespace TorbeNix.Droid
                         });
                         AndroidHUD.AndHUD.Shared.Show(this, "SecureShare®1 Generated", -1, MaskType.Clear);
                         await Wait(2000);
-                        Android.Graphics.Bitmap imgbmp3 = TorbeNix.Droid.Util.GetProfileImage(f[2], 350, 350);
+                        Android.Graphics.Bitmap imgbmp3 = TorbeNix.Droid.Util.GetProfileImage(shareFiles[2], 350, 350);
 
                         RunOnUiThread(() =>
                         {
@@ -359,8 +359,8 @@ namespace TorbeNix.Droid
                     int ret = TorbeNix.Droid.Util.joinshares(DestPath);
                     if (ret == 0)
                     {
-                        string[] f = Directory.GetFiles(DestPath, "*.bmp").OrderBy(p => p).ToArray();
-                        Android.Graphics.Bitmap imgbmp = TorbeNix.Droid.Util.GetProfileImage(f[5], 350, 350);
+                        string[] shareFiles = Directory.GetFiles(DestPath, "*.bmp").OrderBy(p => p).ToArray();
+                        Android.Graphics.Bitmap imgbmp = TorbeNix.Droid.Util.GetProfileImage(shareFiles[5], 350, 350);
                         if (imgbmp != null)
                         {
                             RunOnUiThread(() =>
