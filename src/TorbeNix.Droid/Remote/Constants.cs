@@ -41,7 +41,7 @@ namespace TorbeNix.Droid
         /// <summary>
         /// Domain of the team's XMPP server (string resource xmpp_domain).
         /// </summary>
-        public static string Api
+        public static string XmppDomain
         {
             get { return Application.Context.GetString(Resource.String.xmpp_domain); }
         }

@@ -228,7 +228,7 @@ namespace TorbeNix.Droid
         {
                         SharedPrefs.IsMobilenoValidated = true;
                         SharedPrefs.IsMobileOtpValidated = true;
-                        Util.Hostname = EndPointMapper.Api.ToString();
+                        Util.Hostname = EndPointMapper.XmppDomain.ToString();
                         Util.Domain = Util.Hostname;
                         SharedPrefs.Password = otp;
                     SharedPrefs.Domain = resp.XmppIPAddress;
