@@ -24,7 +24,7 @@ namespace TorbeNix.Droid
 		//Defining widgets
 		EditText edpwd;
 		EditText edrepwd;
-		Button btncontinue;
+		Button btnbackup;
 		Button btnskip;
 		string password;
 		string repassword;
@@ -40,10 +40,10 @@ namespace TorbeNix.Droid
 			//init
 			edpwd = FindViewById<EditText>(Resource.Id.edpwd);
 			edrepwd = FindViewById<EditText>(Resource.Id.edrepwd);
-			btncontinue = FindViewById<Button>(Resource.Id.btnBackup);
+			btnbackup = FindViewById<Button>(Resource.Id.btnBackup);
 			btnskip = FindViewById<Button>(Resource.Id.btnskip);
 
-			btncontinue.Click += Btnbackup_Click;
+			btnbackup.Click += Btnbackup_Click;
 			btnskip.Click += Btnskip_Click;
 
 			sharedata = Intent.GetByteArrayExtra("sharedata");
