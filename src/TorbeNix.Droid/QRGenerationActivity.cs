@@ -58,7 +58,7 @@ namespace TorbeNix.Droid
             {
                 filepath = await QRGeneration.GenerateQR(contnet);
 
-                var options = Util.GetBitmapOptionsOfImageAsync(filepath);
+                var options = Util.GetBitmapOptionsOfImage(filepath);
                 var bitmap = Util.LoadScaledDownBitmapForDisplay(filepath, options, 250, 300);
                 ivbackupimage.SetImageBitmap(bitmap);
             }

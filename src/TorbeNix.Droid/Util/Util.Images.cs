@@ -195,7 +195,7 @@ namespace TorbeNix.Droid
 		}
 
 		/// <summary>Size of the picture at path without decoding its pixels (OutWidth, OutHeight, OutMimeType).</summary>
-		public static BitmapFactory.Options GetBitmapOptionsOfImageAsync(string path)
+		public static BitmapFactory.Options GetBitmapOptionsOfImage(string path)
 		{
 			var options = new BitmapFactory.Options { InJustDecodeBounds = true };
 			BitmapFactory.DecodeFile(path, options);
@@ -228,7 +228,7 @@ namespace TorbeNix.Droid
 		{
 			if (string.IsNullOrEmpty(fileName) || !System.IO.File.Exists(fileName))
 				return null;
-			var options = GetBitmapOptionsOfImageAsync(fileName);
+			var options = GetBitmapOptionsOfImage(fileName);
 			if (options.OutWidth <= 0 || options.OutHeight <= 0)
 				return null;
 			return LoadScaledDownBitmapForDisplay(fileName, options, width, height);
