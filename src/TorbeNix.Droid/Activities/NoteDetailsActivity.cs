@@ -17,7 +17,7 @@ using Android.Views.InputMethods;
 
 namespace TorbeNix.Droid
 {
-	#region Insurance
+	#region Notes
 	[Activity(Label = "NoteDetailAcitvity",Theme = "@style/ConversationTheme",ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]
 	public class NoteDetailAcitvity : PinProtectedActivity,View.IOnTouchListener,TextView.IOnEditorActionListener
 	{

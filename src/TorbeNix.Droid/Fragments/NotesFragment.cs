@@ -9,7 +9,7 @@ using Android.Widget;
 
 namespace TorbeNix.Droid
 {
-	#region Insurance
+	#region Notes
 	/// <summary>
 	/// The Notes page of the dashboard: the saved notes, newest first; tap opens a note, long press selects notes to delete.
 	/// </summary>
